@@ -1,0 +1,157 @@
+using UWPAdvance.Mode;
+using Windows.UI.Xaml.Controls;
+
+namespace UWPAdvance.Mapping.Controller
+{
+    /// 【page】控制器按键设置
+    public sealed partial class MappingSettingController : global::Windows.UI.Xaml.Controls.Page
+    {
+        public MappingSettingController.MappingSettingControllerDelegate m_delegate;
+
+
+        private global::Windows.UI.Xaml.Controls.Button focusButton;
+        private global::UWPAdvance.Mode.KeyMap focusKeymap;
+        private global::UWPAdvance.Mode.KeyMap setTypeKeymap;
+        private global::UWPAdvance.Mode.KeyMap setMappingKeyMap;
+        private global::UWPAdvance.Mode.KeyMap[] settingMappings;
+        private global::UWPAdvance.Mode.KeyMap[] settingMappings_Swap;
+
+
+        private void MappingSettingController_KeyUp(object sender, global::Windows.UI.Xaml.Input.KeyRoutedEventArgs e)
+        {
+            if (UWPAdvance.Tools.KeyTools.isEscape(e))
+            {
+                m_delegate(setTypeKeymap, setMappingKeyMap);
+                e.Handled = true;
+            }
+        }
+        private void MappingSettingController_Loaded(object sender, global::Windows.UI.Xaml.RoutedEventArgs e)
+        {
+            if (focusButton == null) { return; }
+            focusButton.Focus(global::Windows.UI.Xaml.FocusState.Programmatic);
+        }
+
+
+        private void initButton()
+        {
+            bool isjieji = false;
+            if (UWPAdvance.Tools.PIDVID.current_PID == UWPAdvance.Tools.PIDVID.jieJi_PID || UWPAdvance.Tools.PIDVID.current_PID == UWPAdvance.Tools.PIDVID.jieJi_PID1)
+            {
+                isjieji = true;
+            }
+
+
+            int gap = 14;
+            int row = 6;
+            int btnWidth = 56;
+            int btnHeight = 56;
+            int containerWidth = 406;
+
+            if (UWPAdvance.Tools.DeviceTypeHelper.IsXbox())
+            {
+                gap = 10;
+                btnWidth = 38;
+                btnHeight = 38;
+                containerWidth = 406 - 128;
+            }
+
+            int last_x = 0;
+            int last_y = 0;
+            int setIndex = 0;
+            for (int i = 0; i < settingMappings.Length; i += 1)
+            {
+
+                KeyMap item = settingMappings[i];
+                int width = btnWidth;
+                if (item == KeyMap.KeyMap_N || item == KeyMap.KeyMap_Swap)
+                {
+                    width = btnWidth * 2 + gap;
+                }
+
+                int x = last_x + gap + width;
+                int y = last_y;
+                if (setIndex == 0)
+                {
+                    x = (btnWidth + gap) * (setIndex % row);
+                    y = (btnHeight + gap) * (setIndex / row);
+                }
+                if (x >= containerWidth)
+                {
+                    x = 0;
+                    y = last_y + gap + btnWidth;
+                }
+                System.Diagnostics.Debug.WriteLine("x : " + x.ToString() + " y:" + y.ToString() + "  " + item.ToString());
+                Button btn = new Button();
+                btn.Tag = item;
+                btn.Click += mapping_Click;
+                if (UWPAdvance.Tools.DeviceTypeHelper.isPC())
+                {
+                    btn.PointerEntered += Button_PointerEntered;
+                }
+
+                btn.Style = Windows.UI.Xaml.Application.Current.Resources["MappingSettingButtonStyle"] as Windows.UI.Xaml.Style;
+
+                btn.Width = width;
+
+
+                myCanvas.Children.Add(btn);
+                Image img = new Image();
+                string str = "/Assets/XboxWired/mapping/settingMapping/" + UWPAdvance.Assets.Mapping.Mode.MappingImageEngineer.getMappingSettingString(item, false, isjieji) + ".png";
+                img.Source = new global::Windows.UI.Xaml.Media.Imaging.BitmapImage(new global::System.Uri(this.BaseUri, str));
+                img.Style = Windows.UI.Xaml.Application.Current.Resources["MappingSettingImageStyle"] as Windows.UI.Xaml.Style;
+
+                img.Width = width;
+
+                btn.Content = img;
+
+                Canvas.SetLeft(btn, x);
+                Canvas.SetTop(btn, y);
+
+                if (focusKeymap == item)
+                {
+                    focusButton = btn;
+                }
+
+                last_x = x;
+                last_y = y;
+
+                if (item == setTypeKeymap || ((setTypeKeymap == KeyMap.KeyMap_P2 || setTypeKeymap == KeyMap.KeyMap_P1) && item == KeyMap.KeyMap_N) || (setTypeKeymap == KeyMap.KeyMap_Share && item == KeyMap.KeyMap_Swap))
+                {
+                    Windows.UI.Xaml.Shapes.Ellipse arc = new global::Windows.UI.Xaml.Shapes.Ellipse();
+                    arc.Width = 4;
+                    arc.Height = 4;
+
+                    arc.Fill = new Windows.UI.Xaml.Media.SolidColorBrush(Windows.UI.Colors.White);
+                    arc.StrokeThickness = 2;
+                    arc.Stroke = new Windows.UI.Xaml.Media.SolidColorBrush(Windows.UI.Colors.White);
+                    myCanvas.Children.Add(arc);
+                    Canvas.SetLeft(arc, x + img.Width * 0.46f);
+                    Canvas.SetTop(arc, y + btnHeight * 0.8f);
+                }
+
+
+
+                setIndex += 1;
+
+                if (item == KeyMap.KeyMap_N || item == KeyMap.KeyMap_Swap)
+                {
+                    setIndex += 1;
+                }
+            }
+        }
+
+        private void Button_PointerEntered(object sender, global::Windows.UI.Xaml.Input.PointerRoutedEventArgs e)
+        {
+            (sender as Button).Focus(Windows.UI.Xaml.FocusState.Pointer);
+        }
+
+        private void mapping_Click(object sender, global::Windows.UI.Xaml.RoutedEventArgs e)
+        {
+            KeyMap selectedKeyMap = (KeyMap)((Button)sender).Tag;
+            if (m_delegate != null)
+            {
+                m_delegate(setTypeKeymap, selectedKeyMap);
+            }
+        }
+    }
+}

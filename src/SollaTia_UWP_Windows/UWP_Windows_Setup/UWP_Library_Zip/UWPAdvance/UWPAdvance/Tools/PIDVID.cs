@@ -1,0 +1,31 @@
+using System;
+
+namespace UWPAdvance.Tools
+{
+    public static class PIDVID
+    {
+
+        public static  UInt32 xboxWired_PID = (UInt32)0x807;
+        public static UInt32 jieJi_PID = (UInt32)0x10;
+        public static UInt32 jieJi_PID1 = (UInt32)0x16;
+        public static UInt32 UltimateWired_PID = (UInt32)0x811;
+        public static UInt32 none_PID = (UInt32)0xffff;
+        /// <summary>
+        /// 当前连接设备的PID
+        /// </summary>
+        public static UInt32 current_PID = none_PID;
+
+        public static int getType()
+        {
+            if (current_PID == xboxWired_PID)
+                return 36;
+            else
+            {
+                System.Diagnostics.Debug.WriteLine("getType 获取异常 !");
+                return 9999;
+            }
+        }
+
+
+    }
+}

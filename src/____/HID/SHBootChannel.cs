@@ -1,0 +1,604 @@
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using UWPAdvance.Tools;
+
+namespace UWPAdvance.HID
+{
+    [EagerStaticClassConstruction]
+    public static class SHBootChannel
+    {
+        public enum BOOT_CMD_E
+        {
+            BOOT_RSP_OK_CMD,
+            BOOT_RSP_ERROR_CMD,
+            BOOT_WRITE_FLASH_CMD,
+            BOOT_ENCRYPT_WRITE_FLASH_CMD,
+            BOOT_ERASE_FLASH_CMD,
+            BOOT_READ_DATA_CMD,
+            BOOT_JUMP_TO_CMD,
+            BOOT_RESET_CMD,
+            BOOT_GET_DEVICE_PID,
+            BOOT_GET_UID,
+            BOOT_GET_GAMEPAD_INFO_CMD = 192,
+            BOOT_NONE_CMD
+        }
+
+        public struct FIRMWARE_HEADER_T
+        {
+            public uint version;
+
+            public uint desAddress;
+
+            public uint desLen;
+
+            public uint pid;
+
+            public uint mcu;
+
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2, ArraySubType = (UnmanagedType)80)]
+            public uint[] reserved;
+        }
+
+        public struct GAMEAPD_INFO_T
+        {
+            public ushort pid;
+
+            public byte sub_pid;
+
+            public byte reserved;
+
+            public uint version;
+
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = (UnmanagedType)80)]
+            public uint[] chip_uid;
+
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = (UnmanagedType)80)]
+            public uint[] boot_id;
+
+            public uint boot_id_flash_address;
+
+            public uint application_id_flash_address;
+
+            public uint application_version_flash_address;
+
+            public ushort revision;
+        }
+
+        [InitDataBlob(typeof(bb), "$$UWPAdvance_HID_SHBootChannel__boot_key_index")]
+        public static uint[] boot_key_index;
+
+        [InitDataBlob(typeof(bb), "$$UWPAdvance_HID_SHBootChannel__app_key_index")]
+        public static uint[] app_key_index;
+
+        private static uint[] m_pBootKey;
+
+        private static uint[] m_pAppKey;
+
+        public static SHBootChannel.GAMEAPD_INFO_T gamepad_Info;
+
+        private static uint get_boot_key_0()
+        {
+            return 3559411179U;
+        }
+
+        private static uint get_boot_key_1()
+        {
+            return 4048201324U;
+        }
+
+        private static uint get_boot_key_2()
+        {
+            return 2351264212U;
+        }
+
+        private static uint get_boot_key_3()
+        {
+            return 2405949385U;
+        }
+
+        private static uint get_boot_key_4()
+        {
+            return 3076224851U;
+        }
+
+        private static uint get_boot_key_5()
+        {
+            return 529529436U;
+        }
+
+        private static uint get_boot_key_6()
+        {
+            return 3220754243U;
+        }
+
+        private static uint get_boot_key_7()
+        {
+            return 3297993063U;
+        }
+
+        private static void Get_key_data()
+        {
+            SHBootChannel.m_pBootKey[0] = SHBootChannel.get_boot_key_0();
+            SHBootChannel.m_pBootKey[1] = SHBootChannel.get_boot_key_1();
+            SHBootChannel.m_pBootKey[2] = SHBootChannel.get_boot_key_2();
+            SHBootChannel.m_pBootKey[3] = SHBootChannel.get_boot_key_3();
+            SHBootChannel.m_pAppKey[4] = SHBootChannel.get_boot_key_4();
+            SHBootChannel.m_pAppKey[5] = SHBootChannel.get_boot_key_5();
+            SHBootChannel.m_pAppKey[6] = SHBootChannel.get_boot_key_6();
+            SHBootChannel.m_pAppKey[7] = SHBootChannel.get_boot_key_7();
+        }
+
+        private static void initialize()
+        {
+            SHBootChannel.m_pBootKey = SHBootChannel.app_key_index;
+            SHBootChannel.m_pAppKey = SHBootChannel.boot_key_index;
+            uint[] pBootKey = SHBootChannel.m_pBootKey;
+            SHBootChannel.m_pBootKey = SHBootChannel.m_pAppKey;
+            SHBootChannel.m_pAppKey = pBootKey;
+            SHBootChannel.Get_key_data();
+        }
+
+        private static bool Gamepad_infoChannel_onfinished(SHChannel channel)
+        {
+            SHBootChannel.gamepad_Info = SHBuffer.copy<SHBootChannel.GAMEAPD_INFO_T>(channel.m_Cumstom_config.cumstom_config_data_src, 0);
+            NoticeTools.Instance.postNotice(SHNotificationString.Notification_gamepadInfoDone, null);
+            return true;
+        }
+
+        private static bool Gamepad_infoChannel_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool Gamepad_infoChannel_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        public static void read_Gamepad_info()
+        {
+            SHChannel gamepadInfo = SHChannelEngineer.getGamepadInfo();
+            gamepadInfo.outTimer = 2;
+            gamepadInfo.onfinished += new SHChannel.ChannelBlock(Gamepad_infoChannel_onfinished);
+            gamepadInfo.unfinished += new SHChannel.ChannelBlock(Gamepad_infoChannel_unfinished);
+            gamepadInfo.overtime += new SHChannel.ChannelBlock(Gamepad_infoChannel_overtime);
+            SHHIDChannel.cmd_packet = gamepadInfo.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(gamepadInfo);
+        }
+
+        private static bool ReadDeviceSerialChannel_onfinished(SHChannel channel)
+        {
+            SHBootChannel.read_BootEncodeID();
+            return true;
+        }
+
+        private static bool ReadDeviceSerialChannel_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool ReadDeviceSerialChannel_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        public static void read_Serial()
+        {
+            Debug.WriteLine("read_Serial: " + XControllerUpdate.isUpdate);
+            SHChannel readDeviceSerial = SHChannelEngineer.getReadDeviceSerial();
+            readDeviceSerial.outTimer = 2;
+            readDeviceSerial.onfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerialChannel_onfinished);
+            readDeviceSerial.unfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerialChannel_unfinished);
+            readDeviceSerial.overtime += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerialChannel_overtime);
+            SHHIDChannel.cmd_packet = readDeviceSerial.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(readDeviceSerial);
+        }
+
+        private static bool ReadBootEncodeChannel_onfinished(SHChannel channel)
+        {
+            SHBootChannel.EraseFlash();
+            return true;
+        }
+
+        private static bool ReadBootEncodeChannel_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool ReadBootEncodeChannel_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void read_BootEncodeID()
+        {
+            Debug.WriteLine("read_BootEncodeID");
+            SHChannel readBootEncodeID = SHChannelEngineer.getReadBootEncodeID();
+            readBootEncodeID.outTimer = 2;
+            readBootEncodeID.onfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadBootEncodeChannel_onfinished);
+            readBootEncodeID.unfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadBootEncodeChannel_unfinished);
+            readBootEncodeID.overtime += new SHChannel.ChannelBlock(SHBootChannel.ReadBootEncodeChannel_overtime);
+            SHHIDChannel.cmd_packet = readBootEncodeID.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(readBootEncodeID);
+        }
+
+        private static bool EraseFlashChannel_onfinished(SHChannel channel)
+        {
+            SHBootChannel.WriteFirmware();
+            return true;
+        }
+
+        private static bool EraseFlashChannel_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool EraseFlashChannel_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void EraseFlash()
+        {
+            Debug.WriteLine("EraseFlash");
+            SHChannel eraseFlashChannel = SHChannelEngineer.getEraseFlashChannel(XControllerUpdate.firmwareHeader);
+            eraseFlashChannel.outTimer = 2;
+            eraseFlashChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_onfinished);
+            eraseFlashChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_unfinished);
+            eraseFlashChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_overtime);
+            SHHIDChannel.cmd_packet = eraseFlashChannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(eraseFlashChannel);
+        }
+
+        private static bool WriteFimwarefileChannel_onfinished(SHChannel channel)
+        {
+            SHBootChannel.WriteFirmwareVersion();
+            return true;
+        }
+
+        private static bool WriteFimwarefileChannel_unfinished(SHChannel channel)
+        {
+            int count = (int)(XControllerUpdate.firmwareHeader.desLen + XControllerUpdate.firmwareHeaderBLE.desLen);
+            int obj = (int)((float)channel.m_Cumstom_config.cumstom_config_data_offset * 1f / (float)count * 100f);
+            NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareing, obj);
+            return true;
+        }
+
+        private static bool WriteFimwarefileChannel_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void WriteFirmware()
+        {
+            Debug.WriteLine("WriteFirmware");
+            SHChannel writeFimwarefileChannel = SHChannelEngineer.getWriteFimwarefileChannel(XControllerUpdate.firmwareHeader);
+            writeFimwarefileChannel.outTimer = 2;
+            writeFimwarefileChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_onfinished);
+            writeFimwarefileChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_unfinished);
+            writeFimwarefileChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_overtime);
+            SHHIDChannel.cmd_packet = writeFimwarefileChannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeFimwarefileChannel);
+        }
+
+        private static bool WriteFimwarefileChannel_onfinished1(SHChannel channel)
+        {
+            SHBootChannel.WriteAPPID();
+            return true;
+        }
+
+        private static bool WriteFimwarefileChannel_unfinished1(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool WriteFimwarefileChannel_overtime1(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void WriteFirmwareVersion()
+        {
+            Debug.WriteLine("WriteFirmwareVersion");
+            SHChannel writeFimwarefileVersionChannel = SHChannelEngineer.getWriteFimwarefileVersionChannel();
+            writeFimwarefileVersionChannel.outTimer = 2;
+            writeFimwarefileVersionChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_onfinished1);
+            writeFimwarefileVersionChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_unfinished1);
+            writeFimwarefileVersionChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_overtime1);
+            SHHIDChannel.cmd_packet = writeFimwarefileVersionChannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeFimwarefileVersionChannel);
+        }
+
+        private static bool WriteENCRYPTAPPIDChannel_onfinished(SHChannel channel)
+        {
+            if (XControllerUpdate.isUpdateBLE())
+            {
+                SHBootChannel.EraseFlash_BLE();
+            }
+            else
+            {
+                NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareDone, null);
+            }
+            return true;
+        }
+
+        private static bool WriteENCRYPTAPPIDChannel_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool WriteENCRYPTAPPIDChannel_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void WriteAPPID()
+        {
+            Debug.WriteLine("WriteAPPID");
+            SHBootChannel.initialize();
+            SHChannel writeENCRYPTAPPIDChannel = SHChannelEngineer.getWriteENCRYPTAPPIDChannel();
+            writeENCRYPTAPPIDChannel.outTimer = 1;
+            writeENCRYPTAPPIDChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_onfinished);
+            writeENCRYPTAPPIDChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_unfinished);
+            writeENCRYPTAPPIDChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_overtime);
+            SHHIDChannel.cmd_packet = writeENCRYPTAPPIDChannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeENCRYPTAPPIDChannel);
+        }
+
+        private static bool ChangeAppChannel_onfinished(SHChannel channel)
+        {
+            XControllerUpdate.isUpdate = false;
+            return true;
+        }
+
+        private static bool ChangeAppChannel_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool ChangeAppChannel_overtime(SHChannel channel)
+        {
+            Debug.WriteLine("ChangeAppChannel_overtime");
+            return true;
+        }
+
+        public static void changeApp()
+        {
+            SHChannel changeAppChannel = SHChannelEngineer.getChangeAppChannel();
+            changeAppChannel.outTimer = 0;
+            changeAppChannel.overtimeTotal = 0;
+            changeAppChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.ChangeAppChannel_onfinished);
+            changeAppChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.ChangeAppChannel_unfinished);
+            changeAppChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.ChangeAppChannel_overtime);
+            SHHIDChannel.cmd_packet = changeAppChannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(changeAppChannel);
+        }
+
+        private static bool PIDChannel_onfinished(SHChannel channel)
+        {
+            NoticeTools.Instance.postNotice(SHNotificationString.Notification_GetPID, null);
+            return true;
+        }
+
+        private static bool PIDChannel_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool PIDChannel_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        public static void getPid()
+        {
+            SHChannel pidchannel = SHChannelEngineer.getPIDChannel();
+            pidchannel.outTimer = 2;
+            pidchannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.PIDChannel_onfinished);
+            pidchannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.PIDChannel_unfinished);
+            pidchannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.PIDChannel_overtime);
+            SHHIDChannel.cmd_packet = pidchannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(pidchannel);
+        }
+
+        private static bool VersionInBootChannel_onfinished(SHChannel channel)
+        {
+            NoticeTools.Instance.postNotice(SHNotificationString.Notification_getVersionInBoot, null);
+            return true;
+        }
+
+        private static bool VersionInBootChannel_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool VersionInBootChannel_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        public static void read_Version_InBoot()
+        {
+            SHChannel versionInBootChannel = SHChannelEngineer.getVersionInBootChannel();
+            versionInBootChannel.outTimer = 2;
+            versionInBootChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.VersionInBootChannel_onfinished);
+            versionInBootChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.VersionInBootChannel_unfinished);
+            versionInBootChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.VersionInBootChannel_overtime);
+            SHHIDChannel.cmd_packet = versionInBootChannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(versionInBootChannel);
+        }
+
+        private static bool BootEncodeID_BLE_onfinished(SHChannel channel)
+        {
+            SHBootChannel.EraseFlash_BLE();
+            return true;
+        }
+
+        private static bool BootEncodeID_BLE_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool BootEncodeID_BLE_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        public static void read_BootEncodeID_BLE()
+        {
+            Debug.WriteLine("read_BootEncodeID_BLE");
+            SHChannel readBootEncodeID_BLE = SHChannelEngineer.getReadBootEncodeID_BLE();
+            readBootEncodeID_BLE.outTimer = 2;
+            readBootEncodeID_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.BootEncodeID_BLE_onfinished);
+            readBootEncodeID_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.BootEncodeID_BLE_unfinished);
+            readBootEncodeID_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.BootEncodeID_BLE_overtime);
+            SHHIDChannel.cmd_packet = readBootEncodeID_BLE.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(readBootEncodeID_BLE);
+        }
+
+        private static bool ReadDeviceSerial_BLE_onfinished(SHChannel channel)
+        {
+            SHBootChannel.read_BootEncodeID_BLE();
+            return true;
+        }
+
+        private static bool ReadDeviceSerial_BLE_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool ReadDeviceSerial_BLE_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        public static void read_Serial_BLE()
+        {
+            Debug.WriteLine("read_Serial_BLE");
+            SHChannel readDeviceSerial_BLE = SHChannelEngineer.getReadDeviceSerial_BLE();
+            readDeviceSerial_BLE.outTimer = 2;
+            readDeviceSerial_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerial_BLE_onfinished);
+            readDeviceSerial_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerial_BLE_unfinished);
+            readDeviceSerial_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerial_BLE_overtime);
+            SHHIDChannel.cmd_packet = readDeviceSerial_BLE.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(readDeviceSerial_BLE);
+        }
+
+        private static bool EraseFlashChannel_BLE_onfinished(SHChannel channel)
+        {
+            SHBootChannel.WriteFirmware_BLE();
+            return true;
+        }
+
+        private static bool EraseFlashChannel_BLE_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool EraseFlashChannel_BLE_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void EraseFlash_BLE()
+        {
+            Debug.WriteLine("EraseFlash_BLE");
+            SHChannel eraseFlashChannel_BLE = SHChannelEngineer.getEraseFlashChannel_BLE(XControllerUpdate.firmwareHeaderBLE);
+            eraseFlashChannel_BLE.outTimer = 4;
+            eraseFlashChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_BLE_onfinished);
+            eraseFlashChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_BLE_unfinished);
+            eraseFlashChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_BLE_overtime);
+            SHHIDChannel.cmd_packet = eraseFlashChannel_BLE.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(eraseFlashChannel_BLE);
+        }
+
+        private static bool WriteFimwarefileChannel_BLE_onfinished(SHChannel channel)
+        {
+            SHBootChannel.WriteAPPID_BLE();
+            return true;
+        }
+
+        private static bool WriteFimwarefileChannel_BLE_unfinished(SHChannel channel)
+        {
+            Debug.WriteLine("WriteFimwarefileChannel_BLE_unfinished:" + channel.m_Cumstom_config.cumstom_config_data_offset + "  " + channel.m_Cumstom_config.cumstom_config_data_total_len);
+            int count = (int)(XControllerUpdate.firmwareHeader.desLen + XControllerUpdate.firmwareHeaderBLE.desLen);
+            int obj = (int)((int)(channel.m_Cumstom_config.cumstom_config_data_offset + XControllerUpdate.firmwareHeader.desLen) * 1f / count * 100f);
+            NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareing, obj);
+            return true;
+        }
+
+        private static bool WriteFimwarefileChannel_BLE_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void WriteFirmware_BLE()
+        {
+            Debug.WriteLine("WriteFirmware_BLE");
+            SHChannel writeFimwarefileChannel_BLE = SHChannelEngineer.getWriteFimwarefileChannel_BLE(XControllerUpdate.firmwareHeaderBLE);
+            writeFimwarefileChannel_BLE.outTimer = 2;
+            writeFimwarefileChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_onfinished);
+            writeFimwarefileChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_unfinished);
+            writeFimwarefileChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_overtime);
+            SHHIDChannel.cmd_packet = writeFimwarefileChannel_BLE.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeFimwarefileChannel_BLE);
+        }
+
+        private static bool WriteENCRYPTAPPIDChannel_BLE_onfinished(SHChannel channel)
+        {
+            SHBootChannel.WriteFirmwareVersion_BLE();
+            return true;
+        }
+
+        private static bool WriteENCRYPTAPPIDChannel_BLE_unfinished(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool WriteENCRYPTAPPIDChannel_BLE_overtime(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void WriteAPPID_BLE()
+        {
+            Debug.WriteLine("WriteAPPID_BLE");
+            SHChannel writeENCRYPTAPPIDChannel_BLE = SHChannelEngineer.getWriteENCRYPTAPPIDChannel_BLE();
+            writeENCRYPTAPPIDChannel_BLE.outTimer = 1;
+            writeENCRYPTAPPIDChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_BLE_onfinished);
+            writeENCRYPTAPPIDChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_BLE_unfinished);
+            writeENCRYPTAPPIDChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_BLE_overtime);
+            SHHIDChannel.cmd_packet = writeENCRYPTAPPIDChannel_BLE.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeENCRYPTAPPIDChannel_BLE);
+        }
+
+        private static bool WriteFimwarefileChannel_BLE_onfinished1(SHChannel channel)
+        {
+            NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareDone, null);
+            return true;
+        }
+
+        private static bool WriteFimwarefileChannel_BLE_unfinished1(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static bool WriteFimwarefileChannel_BLE_overtime1(SHChannel channel)
+        {
+            return true;
+        }
+
+        private static void WriteFirmwareVersion_BLE()
+        {
+            Debug.WriteLine("WriteFirmwareVersion_BLE");
+            SHChannel writeFimwarefileVersionChannel_BLE = SHChannelEngineer.getWriteFimwarefileVersionChannel_BLE();
+            writeFimwarefileVersionChannel_BLE.outTimer = 2;
+            writeFimwarefileVersionChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_onfinished1);
+            writeFimwarefileVersionChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_unfinished1);
+            writeFimwarefileVersionChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_overtime1);
+            SHHIDChannel.cmd_packet = writeFimwarefileVersionChannel_BLE.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeFimwarefileVersionChannel_BLE);
+        }
+    }
+}

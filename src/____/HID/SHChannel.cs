@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using Windows.System.Threading;
+using UWPAdvance.Tools;
+
+namespace UWPAdvance.HID
+{
+    public sealed class SHChannel
+    {
+        public SHChannel()
+        {
+            this.outTimer = 0;
+            this.overtimeCount = 0;
+            this.overtimeTotal = 9999;
+        }
+
+        public event SHChannel.ChannelBlock onfinished;
+
+        public event SHChannel.ChannelBlock unfinished;
+
+        public event SHChannel.ChannelBlock overtime;
+
+        public void start()
+        {
+            bool flag = this.outTimer <= 0;
+            if (!flag)
+            {
+                bool flag2 = this.Timer != null;
+                if (!flag2)
+                {
+                    TimeSpan period = TimeSpan.FromSeconds((double)this.outTimer);
+                    this.Timer = ThreadPoolTimer.CreatePeriodicTimer(new TimerElapsedHandler(this.SHChannelTimer), period);
+                }
+            }
+        }
+
+        private async void SHChannelTimer(ThreadPoolTimer timer)
+        {
+            bool flag = this.Timer == null;
+            if (!flag)
+            {
+                this.Timer.Cancel();
+                this.Timer = null;
+                this.runOvertime();
+            }
+        }
+
+        public void end()
+        {
+            bool flag = this.Timer == null;
+            if (!flag)
+            {
+                this.Timer.Cancel();
+                this.Timer = null;
+            }
+        }
+
+        public void runOnfinished()
+        {
+            bool flag = this.onfinished != null;
+            if (flag)
+            {
+                this.onfinished(this);
+            }
+        }
+
+        public void runUnfinished()
+        {
+            bool flag = this.unfinished != null && this.unfinished(this);
+            if (flag)
+            {
+                SHHIDChannel.cmd_packet = this.cmd_packet;
+                this.start();
+                SHHIDChannel.Generate_CustomDataCmd(this.m_Cumstom_config);
+            }
+        }
+
+        public void runOvertime()
+        {
+            bool flag = this.overtime != null && this.overtime(this);
+            if (flag)
+            {
+                bool flag2 = this.overtimeCount >= this.overtimeTotal;
+                if (flag2)
+                {
+                    SHHIDChannel.channels_Custom.Remove(this);
+                    Debug.WriteLine("超时结束");
+                }
+                else
+                {
+                    Debug.WriteLine("超时重新发送:" + this.CMD.ToString() + "   isUpdate:" + XControllerUpdate.isUpdate.ToString());
+                    SHHIDChannel.cmd_packet = this.cmd_packet;
+                    this.overtimeCount++;
+                    SHHIDChannel.baseChannel(this);
+                }
+            }
+        }
+
+        public int CMD;
+
+        public int cmd_packet;
+
+        public Cumstom_config m_Cumstom_config;
+
+        public bool isSave_Cumstom_config_Pointer;
+
+        public int outTimer = 2;
+
+        public int overtimeCount;
+
+        public int overtimeTotal;
+
+        private ThreadPoolTimer Timer;
+
+        public delegate bool ChannelBlock(SHChannel channel);
+    }
+}

@@ -1,0 +1,394 @@
+using System;
+using System.Collections.Generic;
+using UWPAdvance.Tools;
+
+namespace UWPAdvance.HID
+{
+
+    public static class SHHIDChannel
+    {
+        private static int MAX_ATT_MTU;
+        public static int cmd_packet;
+
+        public struct cumstom_header_t
+        {
+            public ushort cmd;
+            public ushort cmd_params;
+            public uint len;
+            public uint total_len;
+            public uint offset;
+        }
+
+        public static List<SHChannel> channels_Custom = new List<SHChannel>();//做任务的 通道
+
+        public static List<SHChannel> channels_Boot = new List<SHChannel>();//做任务的 boot通道
+
+        public static void readBleHidData(byte[] data)
+        {
+
+            cumstom_header_t custom_header = SHBuffer.copy<cumstom_header_t>(data, 0);
+            byte[] readData;
+            if (XControllerUpdate.isUpdate)
+            {
+                byte[] temp = new byte[data.Length - 1];
+                for (int i = 0; i < temp.Length; i++)
+                {
+                    temp[i] = data[i + 1];
+                }
+                data = temp;
+                custom_header = SHBuffer.copy<cumstom_header_t>(data, 2);
+            }
+            readData = new byte[data.Length - SHBuffer.getLength<cumstom_header_t>()];
+            
+            SHBuffer.memcpy(readData, 0, data, (int)SHBuffer.getLength<cumstom_header_t>(), data.Length - (int)SHBuffer.getLength<cumstom_header_t>());
+            if (XControllerUpdate.isUpdate)
+            {
+                SHBuffer.memcpy(readData, 0, data, (int)SHBuffer.getLength<cumstom_header_t>() + 2, data.Length - (int)SHBuffer.getLength<cumstom_header_t>() - 2);
+            }
+            SHChannel channel = null;
+            //根据任务的cmd查找任务
+
+            if (custom_header.cmd == 4)
+                channel = getCumstomChannelsWithCMD(custom_header.cmd_params);
+
+            if (custom_header.cmd == 0)
+                channel = getBootChannelsWithCMD(custom_header.cmd_params);
+
+            if (custom_header.cmd == 5)
+            {
+                Const.mainPage.setDeadZore(1);
+                System.Diagnostics.Debug.WriteLine("回应出现错误了");
+                return;
+            }
+            if ((custom_header.cmd & 0xff) == 55)
+            {
+                if ((custom_header.cmd & 0xff00) == 0x100)
+                {
+                    channel = getCumstomChannelsWithCMD1(custom_header.cmd);
+                }
+                else
+                {
+                    System.Diagnostics.Debug.WriteLine("读到的数据是空值：");
+                    return;
+                }
+            }
+            if ((custom_header.cmd & 0xff) == 57)
+            {
+                if ((custom_header.cmd & 0xff00) == 0x100)
+                {
+
+                    channel = getCumstomChannelsWithCMD1(custom_header.cmd);
+
+                }
+                else
+                {
+                    System.Diagnostics.Debug.WriteLine("读到的数据是空值：");
+                    return;
+                }
+            }
+
+            if (channel == null)
+            {
+                System.Diagnostics.Debug.WriteLine("读到的数据是空值：");
+                return;
+            }
+
+            System.Diagnostics.Debug.WriteLine("header_ptr:cmd:" + custom_header.cmd + "---cmd_params:" + custom_header.cmd_params + "---len:" + custom_header.len + "---total_len:" + custom_header.total_len + "---offset:" + custom_header.offset);
+            handleChannel(channel, custom_header, readData);
+        }
+
+        static void handleChannel(SHChannel channel, cumstom_header_t header, byte[] readData)
+        { //开始处理数据
+            if (channel.isSave_Cumstom_config_Pointer)
+            {
+                Cumstom_config target_config = channel.m_Cumstom_config;
+                if (target_config.cumstom_config_data_src == null
+                    || header.len > (uint)readData.Length
+                    || (long)target_config.cumstom_config_data_offset + header.len > target_config.cumstom_config_data_src.Length)
+                {
+                    System.Diagnostics.Debug.WriteLine("读到的数据长度不正确：len:" + header.len + "---offset:" + header.offset);
+                    return;
+                }
+            }
+            channel.end();
+            Cumstom_config cumstom_config = channel.m_Cumstom_config;
+            if (channel.isSave_Cumstom_config_Pointer)
+            {   //如果需要保存 则将 从ble读到的数据保存到定义好的指针地址
+                SHBuffer.memcpy(cumstom_config.cumstom_config_data_src, (int)cumstom_config.cumstom_config_data_offset, readData, 0, (int)header.len);
+
+            }
+
+            ushort cmd = header.cmd;
+            cumstom_config.cumstom_config_data_offset_address = header.len + header.offset;
+            cumstom_config.cumstom_config_data_offset = header.len + header.offset;
+
+            //查询profile  返回CMD=0 可是返回的偏移是0
+            if (cmd == 0 && header.cmd_params == 4)
+                cumstom_config.cumstom_config_data_offset = cumstom_config.cumstom_config_data_total_len;
+
+            System.Diagnostics.Debug.WriteLine("offest:" + cumstom_config.cumstom_config_data_offset + "---len:" + cumstom_config.cumstom_config_data_total_len + "---header:" + header.len);
+            if (cumstom_config.cumstom_config_data_offset >= cumstom_config.cumstom_config_data_total_len)
+            {
+                if (cmd == 4)
+                    channels_Custom.Remove(channel);
+                if (cmd == 0)
+                    channels_Boot.Remove(channel);
+                if (cmd == 311 || cmd == 313)
+                    channels_Custom.Remove(channel);
+                channel.runOnfinished();
+                return;
+            }
+
+            //这个包文还不够则    checkout_next_packet
+            cumstom_config.cumstom_config_data_len = cumstom_config.cumstom_config_data_total_len - cumstom_config.cumstom_config_data_offset;
+            channel.m_Cumstom_config = cumstom_config;
+            channel.runUnfinished();
+        }
+
+        //发配置
+        public static void baseSendSHChannel(SHChannel channel)
+        {
+            if (channel.cmd_packet == 5)
+                baseBootChannel(channel);
+            if (channel.cmd_packet == 4)
+                baseCumstomChannel(channel);
+            if (channel.cmd_packet == 0)
+                baseCumstomChannel(channel);
+        }
+        private static void baseBootChannel(SHChannel channel)
+        {
+            if (!channels_Boot.Contains(channel))
+            {
+                channels_Boot.Add(channel);
+            }
+            baseChannel(channel);
+        }
+        private static void baseCumstomChannel(SHChannel channel)
+        {
+            if (!channels_Custom.Contains(channel) && channel.CMD != 8)
+            {
+                channels_Custom.Add(channel);
+            }
+            baseChannel(channel);
+        }
+        public static void baseChannel(SHChannel channel)
+        {
+            channel.start();
+            Generate_CustomDataCmd(channel.m_Cumstom_config);
+        }
+
+        public static void Generate_CustomDataCmd(Cumstom_config cofig)
+        {
+            if(XControllerUpdate.isUpdate ||HIDControllerTools.isUpdate)
+            {
+                MAX_ATT_MTU = 65;
+            }
+            else
+            {
+                MAX_ATT_MTU = 60;
+            }
+ 
+            byte[] buf = new byte[MAX_ATT_MTU - 1];
+            cumstom_header_t header = default(cumstom_header_t);
+            if (cofig.cumstom_config_data_len > buf.Length - 2 - SHBuffer.getLength<cumstom_header_t>())
+            {//分包的地方了（带后续包）
+                cofig.cumstom_config_data_len = (uint)(buf.Length - 2 - SHBuffer.getLength<cumstom_header_t>());
+            }
+            header.cmd = cofig.cmd;
+            header.cmd_params = cofig.cmd_params;
+            header.len = cofig.cumstom_config_data_len;
+            header.offset = cofig.cumstom_config_data_offset_address;
+            header.total_len = cofig.cumstom_config_data_total_len;
+
+            System.Diagnostics.Debug.WriteLine("header_ptr:cmd:" + header.cmd + "---cmd_params:" + header.cmd_params + "---len:" + header.len + "---total_len:" + header.total_len + "---offset:" + header.offset);
+            byte[] tempHeader = SHBuffer.StructToBytes(header);
+            SHBuffer.memcpy(buf, 0, tempHeader, 0, tempHeader.Length);
+
+
+            if (cofig.cumstom_config_data_src != null && cofig.cumstom_config_data_len > 0)
+            {
+                SHBuffer.memcpy(buf, (int)SHBuffer.getLength<cumstom_header_t>(), cofig.cumstom_config_data_src, (int)cofig.cumstom_config_data_offset, (int)cofig.cumstom_config_data_len);
+            }
+            else
+            {
+                cofig.cumstom_config_data_len = 0;
+            }
+
+            Send_CustomCmdPacket(buf, buf.Length);
+
+        }
+
+        private static void Send_CustomCmdPacket(byte[] src, int len)
+        {
+
+            if(XControllerUpdate.isUpdate)
+            {
+                MAX_ATT_MTU = 65;
+            }
+            else
+            {
+                MAX_ATT_MTU = 60;
+            }
+            byte[] buf = new byte[MAX_ATT_MTU];
+            buf[0] = (byte)cmd_packet;
+            if (len > buf.Length - 2)
+            {
+                len = buf.Length - 2;
+            }
+            SHBuffer.memcpy(buf, 1, src, 0, len);
+
+
+            WriteBleHidData(buf);
+
+
+
+        }
+
+        
+
+        private static void WriteBleHidData(byte[] src)
+        {
+            
+                if (XControllerUpdate.isUpdate)
+                {
+                
+                    XControllerUpdate.SendMessageToXController(src);
+                    System.Diagnostics.Debug.WriteLine("HID发送升级数据");
+                    return;
+                }
+                else if(HIDControllerTools.isUpdate)
+                {
+                    HIDControllerTools.SendMessageToXController(src);
+                    System.Diagnostics.Debug.WriteLine("HID发送数据");
+                    return;
+                }
+            
+            
+            XControllerTools.SendMessageToXController(src);
+            System.Diagnostics.Debug.WriteLine("D4X发送数据");
+        }
+        //获得相同cmd的任务数
+        private static int getEqually(int cmd)
+        {
+            int count = 0;
+            foreach (SHChannel channel in channels_Custom)
+            {
+                if (channel.CMD == cmd)
+                {
+                    count = count + 1;
+                }
+            }
+            return count;
+        }
+        //查找制定cmd参数的任务
+
+        private static SHChannel getCumstomChannelsWithCMD(int cmd)
+        {
+            SHChannel channel = null;
+            foreach (var i in channels_Custom)
+            {
+                if (i.CMD == cmd)
+                {
+                    channel = i;
+                    break;
+                }
+            }
+            return channel;
+        }
+
+        private static SHChannel getCumstomChannelsWithCMD1(int cmd)
+        {
+            SHChannel channel = null;
+            foreach (var i in channels_Custom)
+            {
+                if ((i.CMD == 54 && cmd == 311) || (i.CMD == 56 && cmd == 313))
+                {
+                    channel = i;
+                    break;
+                }
+
+            }
+            return channel;
+        }
+
+        private static SHChannel getBootChannelsWithCMD(int cmd)
+        {
+            SHChannel channel = null;
+            foreach (var i in channels_Boot)
+            {
+                if (i.CMD == cmd)
+                {
+                    channel = i;
+                    break;
+                }
+            }
+            return channel;
+
+        }
+        //当前发送的cmd是否重复发送
+        public static bool isSendCoustom(int cmd)
+        {
+            // 3.8：写入用户配置补偿，防止出错；另外用户按键查询的时候(cmd == 8)，直接允许不用判断
+            if (3 != cmd && 8 != cmd && getCumstomChannelsWithCMD(cmd) != null)
+            {
+                System.Diagnostics.Debug.WriteLine("管道有此指令不可重发 : " + cmd);
+                return false;
+            }
+
+            //读写按键互斥
+            if (1 == cmd)
+            {
+                if (getCumstomChannelsWithCMD(2) != null)
+                {
+                    System.Diagnostics.Debug.WriteLine("当前有读起配置指令，不可以继续操作 : " + cmd);
+                    return false;
+                }
+
+
+            }
+            else if (2 == cmd)
+            {
+                if (getCumstomChannelsWithCMD(1) != null)
+                {
+                    System.Diagnostics.Debug.WriteLine("当前有写入配置指令，不可以继续操作 : " + cmd);
+                    return false;
+                }
+
+            }
+            else
+            {
+                if (getCumstomChannelsWithCMD(2) != null)
+                {
+                    System.Diagnostics.Debug.WriteLine("当前有读起配置指令，不可以继续操作 : " + cmd);
+                    return false;
+                }
+                if (getCumstomChannelsWithCMD(1) != null)
+                {
+                    System.Diagnostics.Debug.WriteLine("当前有写入配置指令，不可以继续操作 : " + cmd);
+                    return false;
+                }
+
+            }
+
+            return true;
+        }
+
+        public static void removeAllchannels_Boot()
+        {
+            for (int i = channels_Boot.Count - 1; i >= 0; i--)
+            {
+                channels_Boot[i].end();
+                channels_Boot.RemoveAt(i);
+            }
+        }
+        public static void removeAllchannels_Custom()
+        {
+            for (int i = channels_Custom.Count - 1; i >= 0; i--)
+            {
+                channels_Custom[i].end();
+                channels_Custom.RemoveAt(i);
+            }
+        }
+    }
+
+}
