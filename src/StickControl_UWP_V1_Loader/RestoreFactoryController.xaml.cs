@@ -10,7 +10,6 @@ using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
 
-using static UWPAdvance.Logger.LoggerHelper;
 using static UWPAdvance.HID.SHNotificationString;
 using UWPAdvance.Tools;
 
@@ -20,9 +19,13 @@ namespace UWPAdvance.StatusBar
     {
         private StatusBarView statusBarView;
 
-        public RestoreFactoryController()
+        public RestoreFactoryController(StatusBarView statusBarView)
         {
             this.InitializeComponent();
+            this.statusBarView = statusBarView;
+            initFont();
+            Loaded += RestoreFactoryController_Loaded;
+            KeyDown += RestoreFactoryController_KeyDown;
          }
 
         private void RestoreFactoryController_KeyDown(object sender, KeyRoutedEventArgs e)

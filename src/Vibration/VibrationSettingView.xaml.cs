@@ -15,7 +15,6 @@ using Windows.UI.Xaml.Media.Animation;
 using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.Xaml.Navigation;
 using Windows.UI.Xaml.Shapes;
-using UWPAdvance.Weather;
 using System.Diagnostics;
 
 namespace UWPAdvance.Vibration
@@ -23,6 +22,7 @@ namespace UWPAdvance.Vibration
     public sealed partial class VibrationSettingView : Page
     {
         public int currentLv;
+        public delegate void VibrationSettingViewDelegateClick(int lv);
         public VibrationSettingViewDelegateClick m_delegate;
 
         private bool isPressed;

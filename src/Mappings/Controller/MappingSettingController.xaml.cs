@@ -6,6 +6,7 @@ namespace UWPAdvance.Mapping.Controller
     /// 【page】控制器按键设置
     public sealed partial class MappingSettingController : global::Windows.UI.Xaml.Controls.Page
     {
+        public delegate void MappingSettingControllerDelegate(KeyMap type, KeyMap mapping);
         public MappingSettingController.MappingSettingControllerDelegate m_delegate;
 
 
@@ -16,6 +17,12 @@ namespace UWPAdvance.Mapping.Controller
         private global::UWPAdvance.Mode.KeyMap[] settingMappings;
         private global::UWPAdvance.Mode.KeyMap[] settingMappings_Swap;
 
+
+        public MappingSettingController(KeyMap typeKeyMap)
+        {
+            this.InitializeComponent();
+            setTypeKeymap = typeKeyMap;
+        }
 
         private void MappingSettingController_KeyUp(object sender, global::Windows.UI.Xaml.Input.KeyRoutedEventArgs e)
         {

@@ -6,7 +6,6 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using UWPAdvance.HID;
 using Windows.Foundation;
 using Windows.Foundation.Collections;
-using Windows.Phone.UI.Input;
 using Windows.UI.Popups;
 using Windows.UI.ViewManagement;
 using Windows.UI.Xaml;

@@ -10,12 +10,10 @@ using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
 
-using static UWPAdvance.Logger.LoggerHelper;
 using static UWPAdvance.Gamepad.JiejiAdvanceUI;
 
 namespace UWPAdvance.Sticks
 {
-    [EagerStaticClassConstruction]
     public static class S_Sticks
     {
         public static int leftStart_value;

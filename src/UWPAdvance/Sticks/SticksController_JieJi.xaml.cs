@@ -10,9 +10,6 @@ using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.Xaml.Navigation;
-using UWPAdvance.AppInterop;
-using UWPAdvance.Device;
-using UWPAdvance.UserControlskit.Model;
 using Windows.Graphics.Display;
 
 namespace UWPAdvance.Sticks
@@ -24,6 +21,52 @@ namespace UWPAdvance.Sticks
         Dap dap;
 
         private bool isFirstFocus = true;
+
+        public SticksController_JieJi()
+        {
+            this.InitializeComponent();
+            leftStickItem.Content = Strings.S_Strings.getLeftSticks();
+            rightStickItem.Content = Strings.S_Strings.getRightSticks();
+            dpadItem.Content = Strings.S_Strings.getDpad();
+            allAroundItem.Content = Strings.S_Strings.getAllAround();
+            fourDirectionalItem.Content = Strings.S_Strings.getFourDirectional();
+            PadBox.SelectedIndex = (int)Dap.Dap_LS;
+            Loaded += SticksController_Loaded;
+        }
+
+        /// <summary>
+        /// 选择要设置的摇杆/十字键：显示它当前的模式
+        /// </summary>
+        private void PadBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            dap = (Dap)PadBox.SelectedIndex;
+            if (dap == Dap.Dap_LS)
+                comboBox.SelectedIndex = S_JiejiSticks.LS;
+            else if (dap == Dap.Dap_RS)
+                comboBox.SelectedIndex = S_JiejiSticks.RS;
+            else
+                comboBox.SelectedIndex = S_JiejiSticks.DP;
+        }
+
+        /// <summary>
+        /// 选择模式：0 全方向，1 四方向
+        /// </summary>
+        private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (comboBox.SelectedIndex < 0)
+                return;
+            if (dap == Dap.Dap_LS)
+                S_JiejiSticks.LS = comboBox.SelectedIndex;
+            else if (dap == Dap.Dap_RS)
+                S_JiejiSticks.RS = comboBox.SelectedIndex;
+            else
+                S_JiejiSticks.DP = comboBox.SelectedIndex;
+
+            if (comboBox.SelectedIndex == 0)
+                setImageallaround();
+            else
+                setImagefourdirectional();
+        }
 
         private void SticksController_Loaded(object sender, RoutedEventArgs e)
         {

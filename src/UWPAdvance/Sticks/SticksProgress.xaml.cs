@@ -36,6 +36,8 @@ namespace UWPAdvance.Sticks
     {
         #region one 初始化和更新数据回调委托
 
+        public delegate void SticksProgressDelegate(double left, double right, int width);
+        public delegate void SticksProgressDelegate_Escape();
         public SticksProgressDelegate m_delegate;
         public SticksProgressDelegate_Escape m_Escapedelegate;
 

@@ -3,6 +3,7 @@ using Windows.Foundation;
 
 namespace UWPAdvance.Tools
 {
+    using Mapping = UWPAdvance.Mode.Mapping;
     public static class CustomizePosition
     {
         public static System.Collections.Generic.List<Mapping> getXboxWired()

@@ -3,7 +3,6 @@ using UWPAdvance.Tools;
 using UWPAdvance.HID;
 using UWPAdvance.Mode;
 using UWPAdvance.Triggers;
-using UWPAdvance.Interface.KeyMap;
 using UWPAdvance.Gamepad;
 using UWPAdvance.Sticks;
 

@@ -1,4 +1,3 @@
-using UWPAdvance.Message;
 using UWPAdvance.Sticks;
 using UWPAdvance.Tools;
 using Windows.UI.Xaml;

@@ -4,10 +4,8 @@ using UWPAdvance.Advances;
 using UWPAdvance.Gamepad;
 using UWPAdvance.HID;
 using UWPAdvance.Mode;
-using UWPAdvance.SetKeyMappings;
 using UWPAdvance.Strings;
 using UWPAdvance.Tools;
-using UWPAdvance.UltimateConfigTool.CustomAdvance;
 using Windows.Storage;
 using Windows.System.Threading;
 using Windows.UI;
@@ -191,7 +189,7 @@ namespace UWPAdvance.StatusBar
                     {
                         return;
                     }
-                    short curslot = UltimateWiredAdvance.getCurslot();
+                    int curslot = UltimateWiredAdvance.getCurslot();
                     if (UltimateWiredAdvance.getFlag(curslot) != BasicAdvanceUI.flag_enable && Const.cur_index!=3)
                     {
                         return;

@@ -5,7 +5,6 @@ using UWPAdvance.Tools;
 
 namespace UWPAdvance.HID
 {
-    [EagerStaticClassConstruction]
     public static class SHBootChannel
     {
         public enum BOOT_CMD_E
@@ -22,6 +21,18 @@ namespace UWPAdvance.HID
             BOOT_GET_UID,
             BOOT_GET_GAMEPAD_INFO_CMD = 192,
             BOOT_NONE_CMD
+        }
+
+        //SHChannelEngineer 使用的指令名
+        public enum SH_BOOT_CHANNEL_CMD
+        {
+            WRITE_FLASH = BOOT_CMD_E.BOOT_WRITE_FLASH_CMD,
+            WRITE_FIRMWARE = BOOT_CMD_E.BOOT_ENCRYPT_WRITE_FLASH_CMD,
+            ERASER_FLASH = BOOT_CMD_E.BOOT_ERASE_FLASH_CMD,
+            READ_FLASH = BOOT_CMD_E.BOOT_READ_DATA_CMD,
+            GOTO_APP = BOOT_CMD_E.BOOT_JUMP_TO_CMD,
+            PID = BOOT_CMD_E.BOOT_GET_DEVICE_PID,
+            GET_GAMEPAD_INFO = BOOT_CMD_E.BOOT_GET_GAMEPAD_INFO_CMD,
         }
 
         public struct FIRMWARE_HEADER_T
@@ -65,11 +76,10 @@ namespace UWPAdvance.HID
             public ushort revision;
         }
 
-        [InitDataBlob(typeof(bb), "$$UWPAdvance_HID_SHBootChannel__boot_key_index")]
-        public static uint[] boot_key_index;
+        //首次提交不含 InitDataBlob 的数据：只按代码使用的长度分配（boot 写 [0..3]，app 读 [w & 0xF]）
+        public static uint[] boot_key_index = new uint[4];
 
-        [InitDataBlob(typeof(bb), "$$UWPAdvance_HID_SHBootChannel__app_key_index")]
-        public static uint[] app_key_index;
+        public static uint[] app_key_index = new uint[16];
 
         private static uint[] m_pBootKey;
 

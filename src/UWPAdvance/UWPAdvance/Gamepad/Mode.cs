@@ -1,5 +1,3 @@
-using UWPAdvance.Resources;
-using UWPAdvance.HttpsRestAPI;
 using UWPAdvance.Tools;
 
 namespace UWPAdvance.Mode

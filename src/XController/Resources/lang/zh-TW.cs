@@ -173,5 +173,29 @@ namespace UWPAdvance.Strings
                 return "Ok";
             return "好";
         }
+        public static String getDpad()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "D-pad";
+            return "十字键";
+        }
+        public static String getAllAround()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "All-around";
+            return "全方向";
+        }
+        public static String getFourDirectional()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Four-directional";
+            return "四方向";
+        }
+        public static String getSearchDevice()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Please connect your controller";
+            return "请连接手柄";
+        }
     }
 }

@@ -10,7 +10,6 @@ using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Media.Imaging;
 using Windows.UI.Xaml.Media;
-using UWPAdvance.Texts;
 
 namespace UWPAdvance.Gamepad
 {

@@ -1,5 +1,4 @@
 using UWPAdvance.Tools;
-using UWPAdvance.Backup;
 using UWPAdvance.View;
 
 namespace UWPAdvance.Sticks

@@ -10,7 +10,7 @@ namespace UWPAdvance.Gamepad
 {
     public class BasicAdvanceUI
     {
-        public static long flag_enable = Common.MAGIC_NUM;
+        public static long flag_enable = JiejiAdvanceUI.flag_enable;
         public static float version = 0.0f;
         public static float beta = 0.0f;
         public static bool isReadDone = false;

@@ -4,10 +4,14 @@ namespace UWPAdvance.Tools
 {
     public static class PIDVID
     {
+        public static UInt32 VID = (UInt32)0x2DC8;
+        public static UInt32 USB_BTValue_Specialised = (UInt32)0x2006;
 
         public static  UInt32 xboxWired_PID = (UInt32)0x807;
         public static UInt32 jieJi_PID = (UInt32)0x10;
         public static UInt32 jieJi_PID1 = (UInt32)0x16;
+        public static UInt32 jieJi_SetID = jieJi_PID;
+        public static UInt32 jieJi_SetID1 = jieJi_PID1;
         public static UInt32 UltimateWired_PID = (UInt32)0x811;
         public static UInt32 none_PID = (UInt32)0xffff;
         /// <summary>
