@@ -9,8 +9,8 @@ namespace UWPAdvance.HID
 {
     public static class SHChannelEngineer
     {
-        private static byte[] profileFlag;
-        public static byte[] vibrationData_Xbox;
+        private static byte[] profileFlag = new byte[8];
+        public static byte[] vibrationData_Xbox = new byte[6];
 
         public static SHChannel getXboxWiredReadCofigChannel()
         {
@@ -161,7 +161,7 @@ namespace UWPAdvance.HID
             return ch;
         }
 
-        public static byte[] firmwareFile_Version;
+        public static byte[] firmwareFile_Version = new byte[4];
         public static SHChannel getVersionChannel()
         {
             SHChannel ch = new SHChannel();
@@ -223,7 +223,7 @@ namespace UWPAdvance.HID
             return ch;
         }
         private static uint VIRTUAL_APPLICATION_ADDRESS;
-        private static byte[] curindex;
+        private static byte[] curindex = new byte[3];
         private static uint NVIC_VectTab_FLASH;
 
 
@@ -372,9 +372,9 @@ namespace UWPAdvance.HID
         }
 
 
-        private static byte[] Device_Serial;
-        private static byte[] Boot_Serial;
-        private static byte[] App_Serial;
+        private static byte[] Device_Serial = new byte[12];
+        private static byte[] Boot_Serial = new byte[12];
+        private static byte[] App_Serial = new byte[12];
 
         public static SHChannel getWriteENCRYPTAPPIDChannel()
         {
@@ -458,7 +458,7 @@ namespace UWPAdvance.HID
         }
 
 
-        public static byte[] BootPID;
+        public static byte[] BootPID = new byte[2];
 
         public static SHChannel getPIDChannel()
         {
@@ -592,11 +592,11 @@ namespace UWPAdvance.HID
 
         static uint VIRTUAL_APPLICATION_ADDRESS_BLE;
         static uint BOOT_ID_FLASH_ADDRESS_BLE = 6 | VIRTUAL_APPLICATION_ADDRESS_BLE;
-        private static byte[] Boot_Serial_BLE;
+        private static byte[] Boot_Serial_BLE = new byte[2];
 
 
         static uint APP_ID_FLASH_ADDRESS_BLE = SHChannelEngineer.APP_ADDRESS + 6 | VIRTUAL_APPLICATION_ADDRESS_BLE;
-        private static byte[] Device_Serial_BLE;
+        private static byte[] Device_Serial_BLE = new byte[16];
 
 
         public static SHChannel getReadBootEncodeID_BLE()
@@ -746,7 +746,7 @@ namespace UWPAdvance.HID
         }
 
 
-        public static byte[] version;
+        public static byte[] version = new byte[5];
         
         public static SHChannel getJiejiVersion()
         {

@@ -98,6 +98,27 @@ namespace UWPAdvance
 
         public Button getHeasButton { get { return testButton; } }
 
+        public MainPage()
+        {
+            this.InitializeComponent();
+            Const.mainPage = this;
+
+            //耳机选项卡
+            testButton = new Button() { Width = 120, Height = 80, Background = new SolidColorBrush(Const.Transparent), BorderThickness = new Thickness(0) };
+            testButton.Content = new TextBlock() { Text = S_Strings.getHeadset(), Foreground = new SolidColorBrush(Windows.UI.Colors.White) };
+            testButton.Click += headsetButton_Click;
+            stackPanel.Children.Add(testButton);
+
+            initFont();
+            statusBarFrame.Navigate(typeof(StatusBarView), this);
+
+            KeyDown += MainPage_KeyDown;
+            SystemNavigationManager.GetForCurrentView().BackRequested += MainPage_BackRequested;
+
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_ReadKey, this, nameof(readKey));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_Read_CustomConfig_Onfinished, this, nameof(readCustomConfigDone));
+        }
+
         public void setjiejiButton()
         {
             Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
@@ -734,6 +755,15 @@ namespace UWPAdvance
                     myFrame.Navigate(typeof(VibrationController), dict);
                 }
 
+            }
+
+            if (type == MenuType.MenuType_Headset)
+            {
+                myFrame.Navigate(typeof(Headset.HeadsetController), dict);
+
+                currentMenu = MenuType.MenuType_Headset;
+
+                getCurrentMenu = MenuType.MenuType_Headset;
             }
 
             Debug.WriteLine("--------------");

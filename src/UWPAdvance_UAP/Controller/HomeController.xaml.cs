@@ -19,10 +19,33 @@ namespace UWPAdvance
         private SearchController searchController;
         #endregion
 
+        public HomeController()
+        {
+            this.InitializeComponent();
+            Loaded += HomeController_Loaded;
+
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_FindeDevice, this, nameof(findDevice));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_RemoveDevice, this, nameof(removeDevice));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_EnableReport, this, nameof(enableReportIDDone));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_Read_CustomConfig_Onfinished, this, nameof(readCustomConfigDone));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_ReadVersion, this, nameof(readVersion));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_NewFirmwareUpdate, this, nameof(newFirmwareUpdate));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_findBootDevice, this, nameof(findBootDevice));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_GetPID, this, nameof(getPIDDone));
+
+            //搜索界面在下，主界面连接后盖在上面，升级界面在最上
+            searchController = new SearchController();
+            mainPage = new MainPage();
+            mainPage.Visibility = Visibility.Collapsed;
+            Root.Children.Insert(0, searchController);
+            Root.Children.Insert(1, mainPage);
+        }
+
         private void HomeController_Loaded(object sender, Windows.UI.Xaml.RoutedEventArgs e)
         {
             XControllerTools.XControllerToolsInit();
             HIDControllerTools.addBootDevice();
+            XControllerUpdate.addBootDevice();
         }
 
         public void findBootDevice(object parameter)

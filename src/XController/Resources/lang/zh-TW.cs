@@ -191,6 +191,12 @@ namespace UWPAdvance.Strings
                 return "Four-directional";
             return "四方向";
         }
+        public static String getHeadset()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Headset";
+            return "耳机";
+        }
         public static String getSearchDevice()
         {
             if (!UWPAdvance.Tools.Language.isCN())

@@ -34,7 +34,7 @@ namespace UWPAdvance.HID
             }
             SHChannel channel = SHChannelEngineer.getXboxWiredReadCofigChannel();
             channel.outTimer = 3;
-            channel.overtimeCount = 4;
+            channel.overtimeTotal = 4;
             channel.onfinished += Channel_onfinished;
             channel.unfinished += Channel_unfinished;
             channel.overtime += Channel_overtime;
@@ -133,7 +133,7 @@ namespace UWPAdvance.HID
             System.Diagnostics.Debug.WriteLine("执行发送ReportID");
             SHChannel channel = SHChannelEngineer.setReportEnableChaneel(isEanble);
             channel.outTimer = 2;
-            channel.overtimeCount = 4;
+            channel.overtimeTotal = 4;
             if (isEanble == 0)
             {
                 channel.onfinished += enableReport_onfinished;

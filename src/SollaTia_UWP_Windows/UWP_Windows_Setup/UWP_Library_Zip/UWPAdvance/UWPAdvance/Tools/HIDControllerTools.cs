@@ -53,7 +53,9 @@ namespace UWPAdvance.Tools
             {
                 StatusBarView.isSync = false;
                 isUpdate = false;
+                device = null;
                 PIDVID.current_PID = PIDVID.none_PID;
+                Const.mainPage.ResetView();
 
                 NoticeTools.Instance.postNotice(SHNotificationString.Notification_RemoveDevice, null);
 
