@@ -20,6 +20,13 @@ namespace UWPAdvance.Triggers
         public TriggersController()
         {
             InitializeComponent();
+            LeftTrigger.m_delegate = lefeTriggerDelegate;
+            LeftTrigger.m_Escapedelegate = leftTriggerEscapeDelegate;
+            RightTrigger.m_delegate = rightTriggerDelegate;
+            RightTrigger.m_Escapedelegate = rightTriggerEscapeDelegate;
+            initSettingsView();
+            initFont();
+            RefreshUI();
         }
 
         bool isFirstFocus;
@@ -96,10 +103,12 @@ namespace UWPAdvance.Triggers
             LeftTrigger.setProgress(leftStart, leftEnd);
             RightTrigger.setProgress(rightStart, rightEnd);
 
-            LeftTriggerBg.StartAngle = (int)(S_Triggers.leftStart_value * 1.0f / 255 * 90) + 90;
-            LeftTriggerBg.EndAngle = (int)(S_Triggers.leftEnd_value * 1.0f / 255 * 90) + 90;
-            RightTriggerBg.StartAngle = 270 - (int)(S_Triggers.rightStart_value * 1.0f / 255 * 90);
-            RightTriggerBg.EndAngle = 270 - (int)(S_Triggers.rightEnd_value * 1.0f / 255 * 90);
+            //交换扳机键时左扳机的范围画在右边的圆弧上（同 lefeTriggerDelegate / rightTriggerDelegate）
+            bool flip = S_Triggers.isLR_Filp;
+            LeftTriggerBg.StartAngle = (int)((flip ? S_Triggers.rightStart_value : S_Triggers.leftStart_value) * 1.0f / 255 * 90) + 90;
+            LeftTriggerBg.EndAngle = (int)((flip ? S_Triggers.rightEnd_value : S_Triggers.leftEnd_value) * 1.0f / 255 * 90) + 90;
+            RightTriggerBg.StartAngle = 270 - (int)((flip ? S_Triggers.leftStart_value : S_Triggers.rightStart_value) * 1.0f / 255 * 90);
+            RightTriggerBg.EndAngle = 270 - (int)((flip ? S_Triggers.leftEnd_value : S_Triggers.rightEnd_value) * 1.0f / 255 * 90);
             updateCheck();
         }
 

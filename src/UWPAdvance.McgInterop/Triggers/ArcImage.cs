@@ -22,6 +22,13 @@ namespace UWPAdvance.Triggers
         private global::Windows.UI.Xaml.Media.Imaging.BitmapImage bitmapImage;
         private int ImageWidthAndHeight;
 
+        public ArcImage()
+        {
+            //光标大小同 SticksController 的摇杆光标
+            ImageWidthAndHeight = DeviceTypeHelper.IsXbox() ? 33 : 48;
+            Loaded += OnLoaded;
+        }
+
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             bitmapImage = new BitmapImage(new Uri(this.BaseUri, "/Assets/XboxWired/sticks/sticks_cursor.png"));
