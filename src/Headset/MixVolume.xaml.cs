@@ -16,6 +16,17 @@ namespace UWPAdvance.Headset
         public int currentLv;
         bool isPressed = false;
 
+        public MixVolume()
+        {
+            this.InitializeComponent();
+            initFont();
+            KeyDown += MixVolume_KeyDown;
+            // Button 自己处理了按下和抬起，handledEventsToo 才能收到
+            vibrationButton.AddHandler(PointerPressedEvent, new PointerEventHandler(vibrationButton_OnPointerPressed), true);
+            vibrationButton.AddHandler(PointerMovedEvent, new PointerEventHandler(vibrationButton_OnPointerMove), true);
+            vibrationButton.AddHandler(PointerReleasedEvent, new PointerEventHandler(vibrationButton_OnPointerReleased), true);
+        }
+
         public Button getVibrationButton
         {
             get

@@ -20,6 +20,21 @@ namespace UWPAdvance.Headset
         private int pressCount = 0;
         public Button getRightButton { get { return RightButton; }}
 
+        public VolumeView()
+        {
+            this.InitializeComponent();
+            initFont();
+            tispNormalIconSource = new Windows.UI.Xaml.Media.Imaging.BitmapImage(new System.Uri("ms-appx:///Assets/XboxWired/headset/tisp_Normal.png"));
+            tispHighlightIconSource = new Windows.UI.Xaml.Media.Imaging.BitmapImage(new System.Uri("ms-appx:///Assets/XboxWired/headset/tisp_Highlight.png"));
+            setTispImage(false);
+            KeyDown += VolumeView_KeyDown;
+            KeyUp += VolumeView_KeyUp;
+            // Button 自己处理了按下和抬起，handledEventsToo 才能收到
+            RightTisp.AddHandler(PointerPressedEvent, new PointerEventHandler(right_OnPointerPressed), true);
+            RightTisp.AddHandler(PointerMovedEvent, new PointerEventHandler(right_OnPointerMove), true);
+            RightTisp.AddHandler(PointerReleasedEvent, new PointerEventHandler(right_OnPointerReleased), true);
+        }
+
         private void VolumeView_KeyDown(object sender, KeyRoutedEventArgs e)
         {
             if (KeyTools.isEscape(e))

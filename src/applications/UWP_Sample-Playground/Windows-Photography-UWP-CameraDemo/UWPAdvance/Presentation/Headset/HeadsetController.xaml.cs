@@ -14,6 +14,14 @@ namespace UWPAdvance.Headset
         MainPage mainPage;
         bool isFirstFocus = false;
 
+        public HeadsetController()
+        {
+            this.InitializeComponent();
+            Loaded += HeadsetController_Loaded;
+            initXYFocus();
+            volumeView.m_Escapedelegate = volumeViewDelegate_Escape;
+        }
+
         private void HeadsetController_Loaded(object sender, RoutedEventArgs e)
         {
             if (isFirstFocus)
