@@ -27,6 +27,15 @@ namespace UWPAdvance.Vibration
 
         private bool isPressed;
 
+        public VibrationSettingView()
+        {
+            this.InitializeComponent();
+            vibrationButton.AddHandler(PointerPressedEvent, new PointerEventHandler(vibrationButton_OnPointerPressed), true);
+            vibrationButton.AddHandler(PointerMovedEvent, new PointerEventHandler(vibrationButton_OnPointerMove), true);
+            vibrationButton.AddHandler(PointerReleasedEvent, new PointerEventHandler(vibrationButton_OnPointerReleased), true);
+            initFont();
+        }
+
         void initFont()
         {
             title.FontFamily = UWPAdvance.Tools.Language.getFont();

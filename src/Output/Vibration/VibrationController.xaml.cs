@@ -50,6 +50,12 @@ namespace UWPAdvance.Vibration
         {
             this.InitializeComponent();
 
+            initVibration();
+            leftVibration.m_delegate = new VibrationSettingView.VibrationSettingViewDelegateClick(leftVibrationDelegateClick);
+            rightVibration.m_delegate = new VibrationSettingView.VibrationSettingViewDelegateClick(rightVibrationDelegateClick);
+            l2Vibration.m_delegate = new VibrationSettingView.VibrationSettingViewDelegateClick(l2VibrationDelegateClick);
+            r2Vibration.m_delegate = new VibrationSettingView.VibrationSettingViewDelegateClick(r2VibrationDelegateClick);
+            resetEvent(null);
         }
         private void VibrationController_Loaded(object sender, RoutedEventArgs e)
         {

@@ -25,6 +25,16 @@ namespace UWPAdvance.Vibration
 
         private bool isFirstFocus = false;
 
+        public VibrationController_new()
+        {
+            this.InitializeComponent();
+            initVibration();
+            initView();
+            leftVibration.m_delegate = new SticksProgress.SticksProgressDelegate(leftVibrationDelegate);
+            rightVibration.m_delegate = new SticksProgress.SticksProgressDelegate(rightVibrationDelegate);
+            l2Vibration.m_delegate = new SticksProgress.SticksProgressDelegate(l2VibrationDelegate);
+            r2Vibration.m_delegate = new SticksProgress.SticksProgressDelegate(r2VibrationDelegate);
+        }
 
         private void VibrationController_Loaded(object sender, RoutedEventArgs e)
         {
@@ -208,6 +218,12 @@ namespace UWPAdvance.Vibration
             }
         
             setVibration1(vibration_left, vibration_right, vibration_left_l2, vibration_right_r2);
+        }
+
+        //手柄连接后手柄主动上传数据
+        public void resetEvent(object parameter)
+        {
+            initView();
         }
     }
 }
