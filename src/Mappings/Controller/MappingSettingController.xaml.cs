@@ -22,6 +22,23 @@ namespace UWPAdvance.Mapping.Controller
         {
             this.InitializeComponent();
             setTypeKeymap = typeKeyMap;
+
+            //当前映射：Esc 保持不变，焦点落在当前映射上
+            foreach (S_Mappings item in S_KeyMappings.KeyMappings)
+            {
+                if (item.type == typeKeyMap)
+                {
+                    setMappingKeyMap = item.mapping;
+                }
+            }
+            focusKeymap = setMappingKeyMap;
+            keyTitle.Text = typeKeyMap.ToString().Replace("KeyMap_", "");
+
+            //可选映射：各按键的默认映射（本键、P1/P2 为空、Share 为 Swap）
+            settingMappings_Swap = new KeyMap[] { KeyMap.KeyMap_A, KeyMap.KeyMap_B, KeyMap.KeyMap_X, KeyMap.KeyMap_Y, KeyMap.KeyMap_L1, KeyMap.KeyMap_R1, KeyMap.KeyMap_L2, KeyMap.KeyMap_R2,
+                KeyMap.KeyMap_L3, KeyMap.KeyMap_R3, KeyMap.KeyMap_Select, KeyMap.KeyMap_Start, KeyMap.KeyMap_Up, KeyMap.KeyMap_Down, KeyMap.KeyMap_Left, KeyMap.KeyMap_Right, KeyMap.KeyMap_N, KeyMap.KeyMap_Swap };
+            settingMappings = typeKeyMap == KeyMap.KeyMap_Share ? settingMappings_Swap : settingMappings_Swap[..^1];
+            initButton();
         }
 
         private void MappingSettingController_KeyUp(object sender, global::Windows.UI.Xaml.Input.KeyRoutedEventArgs e)

@@ -38,6 +38,26 @@ namespace UWPAdvance.Controller
         {
             this.InitializeComponent();
             this.Loaded += MappingController_Loaded;
+
+            //按当前手柄取按键位置
+            if (PIDVID.current_PID == PIDVID.xboxWired_PID)
+            {
+                mappings = CustomizePosition.getXboxWired();
+            }
+            if (PIDVID.current_PID == PIDVID.UltimateWired_PID)
+            {
+                mappings = CustomizePosition.getUltimateWired();
+            }
+            if (PIDVID.current_PID == PIDVID.jieJi_PID)
+            {
+                mappings = CustomizePosition.getJieJi();
+            }
+            if (PIDVID.current_PID == PIDVID.jieJi_PID1)
+            {
+                mappings = CustomizePosition.getJieJi1();
+            }
+            initMappings();
+            reloadAllMappings();
         }
 
         private void MappingController_Loaded(object sender, RoutedEventArgs e)

@@ -242,18 +242,18 @@ namespace UWPAdvance.Gamepad
                 return mappings;
             }
 
-            mappings[0] = getMappings((int)KeyMap.KeyMap_P1, S_KeyMappings.KeyMappings);
-            mappings[1] = getMappings((int)KeyMap.KeyMap_P2, S_KeyMappings.KeyMappings);
+            mappings[0] = getMappings((int)KeyMap.KeyMap_A, S_KeyMappings.KeyMappings);
+            mappings[1] = getMappings((int)KeyMap.KeyMap_B, S_KeyMappings.KeyMappings);
             mappings[2] = getMappings((int)KeyMap.KeyMap_X, S_KeyMappings.KeyMappings);
             mappings[3] = getMappings((int)KeyMap.KeyMap_Y, S_KeyMappings.KeyMappings);
             mappings[4] = getMappings((int)KeyMap.KeyMap_L1, S_KeyMappings.KeyMappings);
             mappings[5] = getMappings((int)KeyMap.KeyMap_R1, S_KeyMappings.KeyMappings);
             mappings[6] = getMappings((int)KeyMap.KeyMap_L2, S_KeyMappings.KeyMappings);
             mappings[7] = getMappings((int)KeyMap.KeyMap_R2, S_KeyMappings.KeyMappings);
-            mappings[8] = getMappings((int)KeyMap.KeyMap_A, S_KeyMappings.KeyMappings);
-            mappings[9] = getMappings((int)KeyMap.KeyMap_B, S_KeyMappings.KeyMappings);
-            mappings[10] = getMappings((int)KeyMap.KeyMap_L3, S_KeyMappings.KeyMappings);
-            mappings[11] = getMappings((int)KeyMap.KeyMap_R3, S_KeyMappings.KeyMappings);
+            mappings[8] = getMappings((int)KeyMap.KeyMap_L3, S_KeyMappings.KeyMappings);
+            mappings[9] = getMappings((int)KeyMap.KeyMap_R3, S_KeyMappings.KeyMappings);
+            mappings[10] = getMappings((int)KeyMap.KeyMap_Select, S_KeyMappings.KeyMappings);
+            mappings[11] = getMappings((int)KeyMap.KeyMap_Start, S_KeyMappings.KeyMappings);
             mappings[12] = getMappings(123, S_KeyMappings.KeyMappings);
             mappings[13] = getMappings(124, S_KeyMappings.KeyMappings);
             mappings[14] = getMappings((int)KeyMap.KeyMap_Up, S_KeyMappings.KeyMappings);
