@@ -110,6 +110,11 @@ namespace UWPAdvance.Gamepad
                 UltimateWiredAdvanceUI.Instance.reset(menuType);
                 return;
             }
+            if (PIDVID.current_PID == PIDVID.jieJi_PID || PIDVID.current_PID == PIDVID.jieJi_PID1)
+            {
+                Gamepad.JiejiAdvanceUI.Instance.reset(menuType);
+                return;
+            }
         }
 
         public static void InitCurslot()

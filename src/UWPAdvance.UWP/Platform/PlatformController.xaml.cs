@@ -623,6 +623,7 @@ namespace UWPAdvance.Platform
             Tools.Const.click2 = 0;
             Tools.Const.click3 = 0;
             UltimateWiredAdvance.setCurslot(0);
+            Tools.Const.cur_index = 0;
             if (BasicAdvanceUI.isReadDone)
             {
                 GamepadManager.PrepareRefreshUI();
@@ -670,6 +671,7 @@ namespace UWPAdvance.Platform
             Tools.Const.click2 = 1;
             Tools.Const.click3 = 0;
             UltimateWiredAdvance.setCurslot(1);
+            Tools.Const.cur_index = 1;
             if (BasicAdvanceUI.isReadDone)
             {
                 GamepadManager.PrepareRefreshUI();
@@ -721,6 +723,7 @@ namespace UWPAdvance.Platform
             Tools.Const.click2 = 0;
             Tools.Const.click3 = 1;
             UltimateWiredAdvance.setCurslot(2);
+            Tools.Const.cur_index = 2;
             if (BasicAdvanceUI.isReadDone)
             {
                 GamepadManager.PrepareRefreshUI();

@@ -58,7 +58,7 @@ namespace UWPAdvance
 
         private ThreadPoolTimer Timer = null;
 
-        public float timerSeconds = 0;
+        public float timerSeconds = 1;
 
         public bool isShow = false;
 

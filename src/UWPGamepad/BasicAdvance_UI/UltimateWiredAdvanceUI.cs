@@ -547,11 +547,11 @@ namespace UWPAdvance.Gamepad
                 }
                 if (UltimateWiredAdvance.getCurslot() == 1)
                 {
-                    UltimateWiredAdvance.Instance.ultimatewired_record.record2.map_key = SHBuffer.DeepCopyByXml<BasicAdvance.mode_map_key_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record1.map_key);
+                    UltimateWiredAdvance.Instance.ultimatewired_record.record2.map_key = SHBuffer.DeepCopyByXml<BasicAdvance.mode_map_key_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record2.map_key);
                 }
                 if (UltimateWiredAdvance.getCurslot() == 2)
                 {
-                    UltimateWiredAdvance.Instance.ultimatewired_record.record3.map_key = SHBuffer.DeepCopyByXml<BasicAdvance.mode_map_key_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record1.map_key);
+                    UltimateWiredAdvance.Instance.ultimatewired_record.record3.map_key = SHBuffer.DeepCopyByXml<BasicAdvance.mode_map_key_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record3.map_key);
                 }
             }
             if (menuType == MenuType.MenuType_Sticks)

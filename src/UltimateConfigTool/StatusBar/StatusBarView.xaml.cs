@@ -153,6 +153,8 @@ namespace UWPAdvance.StatusBar
             StatusBarCancelText.FontFamily = Tools.Language.getFont();
             restoreFactoryText.FontFamily = Tools.Language.getFont();
             syncText.FontFamily = Tools.Language.getFont();
+            resetText.Text = Tools.Language.isCN() ? "重置" : "Reset";
+            resetText.FontFamily = Tools.Language.getFont();
         }
 
         void resetButtonWith(bool isEnable)
