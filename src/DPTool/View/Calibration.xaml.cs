@@ -66,6 +66,14 @@ namespace UWPAdvance.View
             LStick.Visibility = Visibility.Collapsed;
             RStick.Visibility = Visibility.Collapsed;
             TispText.Visibility = Visibility.Collapsed;
+            cancalText.Text = S_Strings.getCancel();
+
+            // 与 SticksController 相同的圆：直径 144，圆心在 myCanvas 里，有效区为整个圆
+            sticks_distance_MAX = 144;
+            left_Ellipse_origin = new Point(150, 150);
+            right_Ellipse_origin = new Point(350, 150);
+            left_effective_distance = sticks_distance_MAX;
+            right_effective_distance = sticks_distance_MAX;
         }
 
         private void Calibration_Loaded(object sender, RoutedEventArgs e)
@@ -74,6 +82,14 @@ namespace UWPAdvance.View
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_ReadKey, this, nameof(readKey));
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_StartCalibration, this, nameof(StartCalibration));
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_EndCalibration, this, nameof(EndCalibration));
+        }
+
+        // 校准页是 viewtipGrid 的子元素，不经过导航，OnNavigatedFrom 不会被调用
+        private void Calibration_Unloaded(object sender, RoutedEventArgs e)
+        {
+            NoticeTools.Instance.removeNotice(SHNotificationString.Notification_ReadKey, this);
+            NoticeTools.Instance.removeNotice(SHNotificationString.Notification_StartCalibration, this);
+            NoticeTools.Instance.removeNotice(SHNotificationString.Notification_EndCalibration, this);
         }
 
         protected sealed override void OnNavigatedFrom(NavigationEventArgs e)
@@ -550,6 +566,7 @@ namespace UWPAdvance.View
                 calibrationText.Foreground = new SolidColorBrush(Const.mappingLineColor);
                 calibrationText.Text = S_Strings.getCalibrating();
                 TispText.Text = S_Strings.getLStart();
+                TispText.Visibility = Visibility.Visible;
                 step = 1;
             }
 

@@ -36,6 +36,31 @@ namespace UWPAdvance.Sticks
     {
         #region one 初始化和更新数据回调委托
 
+        public SticksProgress()
+        {
+            this.InitializeComponent();
+
+            if (DeviceTypeHelper.IsXbox())
+            {
+                mainPage.Width = 271;
+            }
+
+            //秤砣的拖动（秤砣里的按钮会吃掉按下和抬起，所以 handledEventsToo）
+            LeftTisp.AddHandler(PointerPressedEvent, new PointerEventHandler(left_OnPointerPressed), true);
+            LeftTisp.AddHandler(PointerMovedEvent, new PointerEventHandler(left_OnPointerMove), true);
+            LeftTisp.AddHandler(PointerReleasedEvent, new PointerEventHandler(left_OnPointerReleased), true);
+            RightTisp.AddHandler(PointerPressedEvent, new PointerEventHandler(right_OnPointerPressed), true);
+            RightTisp.AddHandler(PointerMovedEvent, new PointerEventHandler(right_OnPointerMove), true);
+            RightTisp.AddHandler(PointerReleasedEvent, new PointerEventHandler(right_OnPointerReleased), true);
+
+            initFont();
+
+            tispNormalIconSource = new BitmapImage(new System.Uri(this.BaseUri, "/Assets/XboxWired/sticks/sticks_tisp_Normal.png"));
+            tispHighlightIconSource = new BitmapImage(new System.Uri(this.BaseUri, "/Assets/XboxWired/sticks/sticks_tisp_Highlight.png"));
+            setTispImage(false, true);
+            setTispImage(false, false);
+        }
+
         public delegate void SticksProgressDelegate(double left, double right, int width);
         public delegate void SticksProgressDelegate_Escape();
         public SticksProgressDelegate m_delegate;
@@ -71,7 +96,7 @@ namespace UWPAdvance.Sticks
         //计时器
         private int left, right;
 
-        private int speed;
+        private int speed = 5;
         private int pressCount;
 
         #endregion
@@ -122,6 +147,11 @@ namespace UWPAdvance.Sticks
         private void SticksProgress_KeyDown(object sender, KeyRoutedEventArgs e)
         {
             VirtualKey i = e.OriginalKey;
+
+            if (KeyTools.isEscape(e))
+            {
+                m_Escapedelegate?.Invoke();
+            }
 
             if (i == Windows.System.VirtualKey.GamepadDPadLeft)
             {

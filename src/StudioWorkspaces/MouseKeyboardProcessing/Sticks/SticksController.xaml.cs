@@ -37,9 +37,9 @@ namespace UWPAdvance.Sticks
         int right_effective_distance;
         Point right_targetPoint;
 
-        readonly BitmapImage bitmapImage;
-        readonly BitmapImage check_Normal_bitmapImage;
-        readonly BitmapImage check_check_Selection_bitmapImage;
+        readonly BitmapImage bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_Target_Img.png"));
+        readonly BitmapImage check_Normal_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_check_Normal_Img.png"));
+        readonly BitmapImage check_check_Selection_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_check_Selection_Img.png"));
 
         Ellipse ellipse_Left_Bg;
         Ellipse ellipse_Right_Bg;
@@ -73,6 +73,24 @@ namespace UWPAdvance.Sticks
         float timerSeconds = 0.001f;
 
         ThreadPoolTimer Timer;
+
+        public SticksController()
+        {
+            this.InitializeComponent();
+
+            // 两个摇杆圆的圆心（myCanvas 坐标）
+            left_Ellipse_origin = new Point(150, 150);
+            right_Ellipse_origin = new Point(350, 150);
+
+            this.LeftStick.m_delegate = leftStickDelegate;
+            this.LeftStick.m_Escapedelegate = leftStickEscapeDelegate;
+            this.RightStick.m_delegate = rightStickDelegate;
+            this.RightStick.m_Escapedelegate = rightStickEscapeDelegate;
+
+            this.initFont();
+            this.initSettingsView();
+            this.RefreshUI();
+        }
 
         private void SticksController_Loaded(object sender, RoutedEventArgs e)
         {
