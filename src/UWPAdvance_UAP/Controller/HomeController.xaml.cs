@@ -121,6 +121,8 @@ namespace UWPAdvance
         private void loadNewVersion()
         {
             DeviceTypeHelper.IsXbox();
+            var httpTools = new HttpTools(Const.loadVersionAddress);
+            httpTools.loadNewFirmwareVersion(BasicAdvanceUI.version, BasicAdvanceUI.beta);
         }
     }
 }

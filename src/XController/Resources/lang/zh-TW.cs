@@ -197,5 +197,41 @@ namespace UWPAdvance.Strings
                 return "Please connect your controller";
             return "请连接手柄";
         }
+        public static String getUpdate()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Update";
+            return "升级";
+        }
+        public static String getLater()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Later";
+            return "稍后";
+        }
+        public static String getDownloading()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Downloading firmware...";
+            return "正在下载固件...";
+        }
+        public static String getUpdating()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Updating, do not unplug the controller ";
+            return "正在升级，请勿拔出手柄 ";
+        }
+        public static String getUpdateDone()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Update complete";
+            return "升级完成";
+        }
+        public static String getUpdateFail()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Update failed, please try again!";
+            return "升级失败，请重试";
+        }
     }
 }
