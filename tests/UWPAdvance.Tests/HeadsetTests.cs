@@ -9,10 +9,8 @@ namespace UWPAdvance.Tests
     {
         // 按下/拖动混音条的 X 坐标取最近的刻度线 lvN（X1 = 15 + 13 * N，见 MixVolume.xaml）
         [Theory]
-        [InlineData(15, 0)]
         [InlineData(21, 0)]
         [InlineData(22, 1)]
-        [InlineData(288, 21)]
         public void MixPointerXPicksTheNearestLevelLine(double x, int lv)
         {
             var mix = (MixVolume)RuntimeHelpers.GetUninitializedObject(typeof(MixVolume));

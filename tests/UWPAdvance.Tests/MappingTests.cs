@@ -11,9 +11,6 @@ namespace UWPAdvance.Tests
     // 按键映射：弹窗选定 -> S_KeyMappings.updateKeyMappings -> 同步写入记录 -> 读回
     public class MappingTests
     {
-        // JiejiAdvanceUI 是 internal
-        static readonly System.Type JiejiUI = typeof(BasicAdvanceUI).Assembly.GetType("UWPAdvance.Gamepad.JiejiAdvanceUI");
-
         static List<(KeyMap, KeyMap)> Pairs(List<S_Mappings> list) => list.Select(m => (m.type, m.mapping)).ToList();
 
         static void Choose(KeyMap type, KeyMap mapping) =>
@@ -73,15 +70,14 @@ namespace UWPAdvance.Tests
             try
             {
                 JiejiAdvance.Instance.record_Jieji.flag = 0;
-                var getS_Mappings = JiejiUI.GetMethod("getS_Mappings", new[] { typeof(JiejiAdvance.map_key_record_t) });
-                S_KeyMappings.KeyMappings = (List<S_Mappings>)getS_Mappings.Invoke(null, new object[] { JiejiAdvance.Instance.record_Jieji.map_key });
+                S_KeyMappings.KeyMappings = JiejiAdvanceUI.getS_Mappings(JiejiAdvance.Instance.record_Jieji.map_key);
                 Choose(KeyMap.KeyMap_Share, KeyMap.KeyMap_Swap);
 
-                JiejiUI.GetMethod("PrepareWrite").Invoke(JiejiUI.GetProperty("Instance").GetValue(null), null);
+                JiejiAdvanceUI.Instance.PrepareWrite();
 
                 var map_key = JiejiAdvance.Instance.record_Jieji.map_key;
                 Assert.Equal((uint)KeyMap.KeyMap_Swap, map_key.key[(int)JiejiAdvance.MAP_KEY.MAP_STAR]);
-                Assert.Equal(Pairs(S_KeyMappings.KeyMappings), Pairs((List<S_Mappings>)getS_Mappings.Invoke(null, new object[] { map_key })));
+                Assert.Equal(Pairs(S_KeyMappings.KeyMappings), Pairs(JiejiAdvanceUI.getS_Mappings(map_key)));
             }
             finally
             {

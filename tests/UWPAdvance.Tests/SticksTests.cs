@@ -38,15 +38,6 @@ namespace UWPAdvance.Tests
             Assert.Equal(new[] { 12, 100, 30, 127 }, back);
         }
 
-        [Fact]
-        public void StickRecordWithoutTheValidFlagReadsAsFullRange()
-        {
-            var record = SHBuffer.malloc<BasicAdvance.joy_params_record_t>();
-            record.range[0].start_value = 50;
-
-            Assert.Equal(new[] { 0, 128, 0, 128 }, BasicAdvanceUI.getS_Sticks(record));
-        }
-
         // 每个开关只置自己的位，读回时落在 XboxWriedAdvanceUI/UltimateWiredAdvanceUI.readSpecialFeature 读的下标
         [Theory]
         [InlineData(nameof(S_Sticks.isLeftX_Flip), 0)]

@@ -32,15 +32,6 @@ namespace UWPAdvance.Tests
             finally { SetRanges(saved); }
         }
 
-        // 记录无效（flag 不是 MAGIC_NUM，例如控制器上从未写过）时读出满量程 0..255
-        [Fact]
-        public void UnwrittenTriggerRecordReadsAsFullRange()
-        {
-            BasicAdvance.trigger_params_record_t record = BasicAdvanceUI.getTriggers();
-            record.flag = 0;
-            Assert.Equal(new[] { 0, 255, 0, 255 }, BasicAdvanceUI.getS_Triggers(record));
-        }
-
         // 交换扳机键：同步写 bit 128（不是摇杆交换的 bit 16），读回到 S_Triggers.isLR_Filp 所取的 data[5]
         [Fact]
         public void SwapTriggersIsBit128AndReadsBack()

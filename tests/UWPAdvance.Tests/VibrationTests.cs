@@ -63,7 +63,7 @@ namespace UWPAdvance.Tests
         }
 
         // 马达指令：e8 03 + 左、右、左扳机、右扳机 强度（VibrationController.setVibration 的打包顺序）
-        // vibrationData_Xbox 由启动流程（issue 3）分配，这里自行分配 6 字节；发送时的 ThreadPoolTimer 在 Linux 上抛出
+        // 换一个全零的 vibrationData_Xbox 看写入了什么；发送时的 ThreadPoolTimer 在 Linux 上抛出
         [Fact]
         public void SetVibrationPutsTheMotorLevelsInTheVibrationPacket()
         {
