@@ -111,6 +111,8 @@ namespace UWPAdvance
 
             initFont();
             statusBarFrame.Navigate(typeof(StatusBarView), this);
+            //默认打开配置页，等待读取配置（PlatformController 在导航时注册读取完成通知）
+            clickTabbar(MenuType.MenuType_Platform, false);
 
             KeyDown += MainPage_KeyDown;
             SystemNavigationManager.GetForCurrentView().BackRequested += MainPage_BackRequested;
