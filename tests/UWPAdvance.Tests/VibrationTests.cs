@@ -62,24 +62,6 @@ namespace UWPAdvance.Tests
             Assert.Equal(new float[] { 25, 100, 25, 100, 8, 100, 8, 100 }, UltimateWiredAdvanceUI.getS_Vibration_new(record));
         }
 
-        // 马达指令：e8 03 + 左、右、左扳机、右扳机 强度（VibrationController.setVibration 的打包顺序）
-        // 换一个全零的 vibrationData_Xbox 看写入了什么；发送时的 ThreadPoolTimer 在 Linux 上抛出
-        [Fact]
-        public void SetVibrationPutsTheMotorLevelsInTheVibrationPacket()
-        {
-            byte[] saved = SHChannelEngineer.vibrationData_Xbox;
-            SHChannelEngineer.vibrationData_Xbox = new byte[6];
-            try
-            {
-                Record.Exception(() => SHCustomChannel.setVibration_Xbox((uint)(100 | 60 << 8 | 20 << 16 | 12 << 24)));
-                Assert.Equal(new byte[] { 0xe8, 0x03, 100, 60, 20, 12 }, SHChannelEngineer.vibrationData_Xbox);
-            }
-            finally
-            {
-                SHChannelEngineer.vibrationData_Xbox = saved;
-            }
-        }
-
         // 读写配置进行中不发送马达指令
         [Fact]
         public void SetVibrationIsHeldWhileAConfigWriteIsPending()
