@@ -19,6 +19,9 @@ namespace UWPAdvance.Headset
         public MixVolume()
         {
             this.InitializeComponent();
+            // x:Bind 未编译，焦点链接在这里设
+            vibrationButton.XYFocusLeft = vibrationButton;
+            vibrationButton.XYFocusRight = vibrationButton;
             initFont();
             KeyDown += MixVolume_KeyDown;
             // Button 自己处理了按下和抬起，handledEventsToo 才能收到

@@ -30,6 +30,9 @@ namespace UWPAdvance.Vibration
         public VibrationSettingView()
         {
             this.InitializeComponent();
+            // x:Bind 未编译，焦点链接在这里设
+            vibrationButton.XYFocusLeft = vibrationButton;
+            vibrationButton.XYFocusRight = vibrationButton;
             vibrationButton.AddHandler(PointerPressedEvent, new PointerEventHandler(vibrationButton_OnPointerPressed), true);
             vibrationButton.AddHandler(PointerMovedEvent, new PointerEventHandler(vibrationButton_OnPointerMove), true);
             vibrationButton.AddHandler(PointerReleasedEvent, new PointerEventHandler(vibrationButton_OnPointerReleased), true);

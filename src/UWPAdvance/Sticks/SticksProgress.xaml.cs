@@ -39,6 +39,15 @@ namespace UWPAdvance.Sticks
         public SticksProgress()
         {
             this.InitializeComponent();
+            // x:Bind 未编译，焦点链接在这里设
+            RightButton.XYFocusUp = LeftButton;
+            RightButton.XYFocusLeft = RightButton;
+            RightButton.XYFocusRight = RightButton;
+            LeftButton.XYFocusLeft = LeftButton;
+            LeftButton.XYFocusRight = LeftButton;
+            LeftButton.XYFocusDown = RightButton;
+            //提示关闭计时：close 数 20 次即关闭，周期 100ms（推断为 2 秒）
+            Timer = new System.Threading.Timer(close, null, 0, 100);
 
             if (DeviceTypeHelper.IsXbox())
             {
@@ -439,9 +448,10 @@ namespace UWPAdvance.Sticks
             left += 1;
             if (leftGrid != null && left == 20)
             {
+                Grid grid = leftGrid;
                 base.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                 {
-                    canvas.Children.RemoveAt(0);
+                    canvas.Children.Remove(grid);
                 });
                 leftGrid = null;
                 lefttext = null;
@@ -454,9 +464,10 @@ namespace UWPAdvance.Sticks
             right += 1;
             if (rightGrid != null && right == 20)
             {
+                Grid grid = rightGrid;
                 base.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                 {
-                    canvas.Children.RemoveAt(0);
+                    canvas.Children.Remove(grid);
                 });
                 rightGrid = null;
                 righttext = null;
