@@ -68,6 +68,14 @@ namespace UWPAdvance.Sticks
                 setImagefourdirectional();
         }
 
+        /// <summary>
+        /// 重置/恢复出厂后重新显示当前的模式
+        /// </summary>
+        public void resetEvent(object parameter)
+        {
+            PadBox_SelectionChanged(null, null);
+        }
+
         private void SticksController_Loaded(object sender, RoutedEventArgs e)
         {
             if (isFirstFocus)
@@ -94,6 +102,8 @@ namespace UWPAdvance.Sticks
                 Dictionary<string, object> parameter = (Dictionary<string, object>)e.Parameter;
                 mainPage = (MainPage)parameter["MainPage"];
             }
+
+            Tools.NoticeTools.Instance.addNotice(HID.SHNotificationString.Notification_ResetEvent, this, nameof(resetEvent));
 
             leftRightStickXYFocus();
 
@@ -165,6 +175,8 @@ namespace UWPAdvance.Sticks
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
+
+            Tools.NoticeTools.Instance.removeNotice(HID.SHNotificationString.Notification_ResetEvent, this);
 
             setSyncButtonXYFocus(false);
 

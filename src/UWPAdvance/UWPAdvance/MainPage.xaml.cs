@@ -457,10 +457,6 @@ namespace UWPAdvance
             NoticeTools.Instance.removeNotice(
                 SHNotificationString.Notification_ReadCurindex,
                 this);
-
-            NoticeTools.Instance.removeNotice(
-                SHNotificationString.Notification_Read_CustomConfig_Onfinished,
-                this);
         }
 
         private async void readProfileFlag(ThreadPoolTimer timer)
@@ -673,9 +669,9 @@ namespace UWPAdvance
 
                 getCurrentMenu = MenuType.MenuType_Platform;
 
-                if (platformController is not null & isGamepadController)
+                if (Const.platformController is not null & isGamepadController)
                 {
-                    platformController.loadFirstFocus();
+                    Const.platformController.loadFirstFocus();
                 }
             }
 
@@ -971,7 +967,12 @@ namespace UWPAdvance
 
                 isKeyDownLB = true;
 
-                currentMenu = currentMenu - 1;
+                //街机没有震动选项卡：从耳机回到摇杆
+                if (currentMenu == MenuType.MenuType_Headset
+                    && (PIDVID.current_PID == PIDVID.jieJi_PID || PIDVID.current_PID == PIDVID.jieJi_PID1))
+                    currentMenu = MenuType.MenuType_Sticks;
+                else
+                    currentMenu = currentMenu - 1;
 
                 clickTabbar(currentMenu, true);
             }
@@ -998,7 +999,7 @@ namespace UWPAdvance
                     }
                 }
 
-                if (currentMenu == MenuType.MenuType_Vibration || isKeyDownRB)
+                if (currentMenu == MenuType.MenuType_Vibration || currentMenu == MenuType.MenuType_Headset || isKeyDownRB)
                 {
                     return;
                 }

@@ -153,7 +153,7 @@ namespace UWPAdvance.StatusBar
             StatusBarCancelText.FontFamily = Tools.Language.getFont();
             restoreFactoryText.FontFamily = Tools.Language.getFont();
             syncText.FontFamily = Tools.Language.getFont();
-            resetText.Text = Tools.Language.isCN() ? "重置" : "Reset";
+            resetText.Text = Strings.S_Strings.getReset();
             resetText.FontFamily = Tools.Language.getFont();
         }
 

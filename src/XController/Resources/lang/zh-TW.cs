@@ -197,6 +197,12 @@ namespace UWPAdvance.Strings
                 return "Headset";
             return "耳机";
         }
+        public static String getReset()
+        {
+            if (!UWPAdvance.Tools.Language.isCN())
+                return "Reset";
+            return "重置";
+        }
         public static String getSearchDevice()
         {
             if (!UWPAdvance.Tools.Language.isCN())
