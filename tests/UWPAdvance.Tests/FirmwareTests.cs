@@ -71,6 +71,32 @@ namespace UWPAdvance.Tests
             }
         }
 
+        [Fact]
+        public void BleSerialReplyIsWhatTheBleAppIdIsBuiltFrom()
+        {
+            // WriteENCRYPTAPPIDChannel_onfinished -> read_Serial_BLE：先读 BLE 序列号，再写 APP ID
+            Assert.Equal(new byte[] { 0, 0 }, SHChannelEngineer.getWriteENCRYPTAPPIDChannel_BLE().m_Cumstom_config.cumstom_config_data_src);
+            SHChannel channel = SHChannelEngineer.getReadDeviceSerial_BLE();
+            byte[] serial = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
+            int cmdPacket = SHHIDChannel.cmd_packet;
+            try
+            {
+                XControllerUpdate.isUpdate = true;
+                SHHIDChannel.cmd_packet = channel.cmd_packet;
+                SHHIDChannel.baseSendSHChannel(channel);
+                SHHIDChannel.readBleHidData(new byte[3].Concat(ReadConfigTests.Reply(0, channel.CMD, serial, 0, 16, 16)).ToArray());
+
+                // 8 个 16 位字异或：低字节 1^3^..^15 = 0，高字节 2^4^..^16 = 0x10
+                Assert.Equal(new byte[] { 0, 0x10 }, SHChannelEngineer.getWriteENCRYPTAPPIDChannel_BLE().m_Cumstom_config.cumstom_config_data_src);
+            }
+            finally
+            {
+                System.Array.Clear(channel.m_Cumstom_config.cumstom_config_data_src);
+                SHHIDChannel.cmd_packet = cmdPacket;
+                XControllerUpdate.isUpdate = false;
+            }
+        }
+
         static byte[] Block(uint pid, uint address, byte[] data)
         {
             var header = new SHBootChannel.FIRMWARE_HEADER_T { version = 0x0201, desAddress = address, desLen = (uint)data.Length, pid = pid };

@@ -324,7 +324,7 @@ namespace UWPAdvance.HID
         {
             if (XControllerUpdate.isUpdateBLE())
             {
-                SHBootChannel.EraseFlash_BLE();
+                SHBootChannel.read_Serial_BLE();
             }
             else
             {
