@@ -81,6 +81,7 @@ namespace UWPAdvance.Mapping.Controller
 
             int last_x = 0;
             int last_y = 0;
+            int last_width = btnWidth;
             int setIndex = 0;
             for (int i = 0; i < settingMappings.Length; i += 1)
             {
@@ -92,7 +93,7 @@ namespace UWPAdvance.Mapping.Controller
                     width = btnWidth * 2 + gap;
                 }
 
-                int x = last_x + gap + width;
+                int x = last_x + gap + last_width;
                 int y = last_y;
                 if (setIndex == 0)
                 {
@@ -138,6 +139,7 @@ namespace UWPAdvance.Mapping.Controller
 
                 last_x = x;
                 last_y = y;
+                last_width = width;
 
                 if (item == setTypeKeymap || ((setTypeKeymap == KeyMap.KeyMap_P2 || setTypeKeymap == KeyMap.KeyMap_P1) && item == KeyMap.KeyMap_N) || (setTypeKeymap == KeyMap.KeyMap_Share && item == KeyMap.KeyMap_Swap))
                 {

@@ -323,6 +323,9 @@ namespace UWPAdvance.Platform
             InitPlat();
             if (BasicAdvanceUI.isReadDone)
             {
+                Tools.Const.click1 = 0;
+                Tools.Const.click2 = 0;
+                Tools.Const.click3 = 0;
                 if (UltimateWiredAdvance.Instance.ultimatewired_record.cur_index == 0)
                 {
                     Debug.WriteLine("添加通知1");
@@ -464,7 +467,7 @@ namespace UWPAdvance.Platform
         private void setSyncButtonXYFocus(bool isEnable)
         {
             Debug.WriteLine("设置按键4");
-            if (mainPage != null &&  Tools.PIDVID.current_PID == Tools.PIDVID.UltimateWired_PID)
+            if (mainPage != null && mainPage.statusBarView != null && Tools.PIDVID.current_PID == Tools.PIDVID.UltimateWired_PID)
             {
                 Debug.WriteLine("设置按键5");
                 if (mainPage.statusBarView != null)
@@ -537,6 +540,9 @@ namespace UWPAdvance.Platform
                 mainPage.statusBarView.getFactorybutton.Width = 0;
             }
             InitPlat();
+            Tools.Const.click1 = 0;
+            Tools.Const.click2 = 0;
+            Tools.Const.click3 = 0;
             if (UltimateWiredAdvance.Instance.ultimatewired_record.cur_index == 0)
             {
                 Debug.WriteLine("添加通知1");

@@ -452,9 +452,9 @@ namespace UWPAdvance.Sticks
                 base.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                 {
                     canvas.Children.Remove(grid);
+                    leftGrid = null;
+                    lefttext = null;
                 });
-                leftGrid = null;
-                lefttext = null;
             }
 
             if (rightGrid == null)
@@ -468,9 +468,9 @@ namespace UWPAdvance.Sticks
                 base.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                 {
                     canvas.Children.Remove(grid);
+                    rightGrid = null;
+                    righttext = null;
                 });
-                rightGrid = null;
-                righttext = null;
 
             }
         }

@@ -704,21 +704,21 @@ namespace UWPAdvance.Sticks
                     this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? this.SwapDpad : null;
                 }
 
-                if (PIDVID.current_PID == PIDVID.xboxWired_PID && BasicAdvanceUI.version <= 1.5f)
+                if (PIDVID.current_PID == PIDVID.xboxWired_PID && BasicAdvanceUI.version > 1.5f)
                 {
                     this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? Calibration : null;
                 }
                 else if (PIDVID.current_PID == PIDVID.xboxWired_PID)
                 {
-                    this.mainPage.statusBarView.getSyncButton.XYFocusUp = isEnable == true ? Fourdire : null;
+                    this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? Fourdire : null;
                 }
                 else if (PIDVID.current_PID == PIDVID.xboxWired_PID && BasicAdvanceUI.version > 1.3f)
                 {
-                    this.mainPage.statusBarView.getSyncButton.XYFocusUp = isEnable == true ? this.deadzore : null;
+                    this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? this.deadzore : null;
                 }
                 else
                 {
-                    this.mainPage.statusBarView.getSyncButton.XYFocusUp = isEnable == true ? this.SwapDpad : null;
+                    this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? this.SwapDpad : null;
                 }
 
             }
@@ -994,6 +994,13 @@ namespace UWPAdvance.Sticks
                     this.upImage.Visibility = Visibility.Collapsed;
                 }
             }
+            else
+            {
+                this.rightImage.Visibility = Visibility.Collapsed;
+                this.leftImage.Visibility = Visibility.Collapsed;
+                this.downImage.Visibility = Visibility.Collapsed;
+                this.upImage.Visibility = Visibility.Collapsed;
+            }
 
             if (S_Sticks.isLeftX_Flip == true && S_Sticks.isDpad == false)
             {
@@ -1073,7 +1080,7 @@ namespace UWPAdvance.Sticks
 
         public String GetTimeStamp()
         {
-            TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
+            TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
             return Convert.ToInt64(ts.TotalMilliseconds).ToString();
         }
 

@@ -86,7 +86,7 @@ namespace UWPAdvance.Controller
                 mainPage.mappingController = this;
             }
 
-            if (e.Parameter.GetType().Equals(typeof(Mode.Mapping)))
+            if (e.Parameter.GetType().Equals(typeof(Mode.S_Mappings)))
             {
                 Mode.S_Mappings map = (S_Mappings)e.Parameter;
                 reloadMappings(map);
@@ -280,7 +280,7 @@ namespace UWPAdvance.Controller
                 mappings[13].button.XYFocusRight = isEnable ? mappings[6].button : null;
             }
 
-            if (PIDVID.current_PID == PIDVID.jieJi_PID || PIDVID.current_PID == PIDVID.jieJi_PID1)
+            if (mainPage != null && (PIDVID.current_PID == PIDVID.jieJi_PID || PIDVID.current_PID == PIDVID.jieJi_PID1))
             {
                 mainPage.getPlatformButton.XYFocusDown = isEnable ? mappings[2].button : null;
                 mainPage.getMappingButton.XYFocusDown = isEnable ? mappings[2].button : null;
