@@ -51,7 +51,8 @@ namespace UWPAdvance.Update
             statusTextBlock.Text = S_Strings.getDownloading();
             try
             {//下载固件到 LocalFolder，readFileAsync 按 fileName 读取
-                byte[] data = await new HttpClient().GetByteArrayAsync(firmware.fileURL);
+                using HttpClient client = new HttpClient();
+                byte[] data = await client.GetByteArrayAsync(firmware.fileURL);
                 StorageFile file = await ApplicationData.Current.LocalFolder.CreateFileAsync(firmware.fileName, CreationCollisionOption.ReplaceExisting);
                 await FileIO.WriteBytesAsync(file, data);
             }

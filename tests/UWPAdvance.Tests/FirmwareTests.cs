@@ -72,6 +72,22 @@ namespace UWPAdvance.Tests
         }
 
         [Fact]
+        public void VersionCheckIgnoresAReplyThatIsNotJson()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            using (var server = new UpdateServer.FirmwareServer(port))
+            {
+                // 服务器出错页之类的非 JSON 应答：loadNewVersion 在自己的线程上跑，不能抛出
+                server.add(new UpdateServer.Firmware { fileName = "firmware/loadNewVersion" }, System.Text.Encoding.UTF8.GetBytes("<html>502</html>"));
+                var param = new Dictionary<string, string> { ["type"] = "36", ["version"] = "1", ["beta"] = "0", ["isLoadBeta"] = "1" };
+                typeof(HttpTools).GetMethod("loadNewVersion", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new HttpTools(server.address + "/files"), new object[] { param });
+            }
+        }
+
+        [Fact]
         public void BleSerialReplyIsWhatTheBleAppIdIsBuiltFrom()
         {
             // WriteENCRYPTAPPIDChannel_onfinished -> read_Serial_BLE：先读 BLE 序列号，再写 APP ID

@@ -104,14 +104,18 @@ namespace UWPAdvance.Tests
             XboxWiredAdvance.Instance.record_xboxwired.reserve0 = 1;
             Assert.False(XboxWriedAdvanceUI.Instance.isSync());
 
-            // 扳机页改动，StatusBarView.TimerVoid
+            // 扳机页、震动页改动，StatusBarView.TimerVoid；这两页也可重置
             S_Triggers.leftEnd_value = 200;
+            S_Vibration.l_value = 5;
             GamepadManager.PrepareWrite();
             Assert.True(XboxWriedAdvanceUI.Instance.isSync());
+            Assert.True(XboxWriedAdvanceUI.Instance.isReset(MenuType.MenuType_Trigger));
+            Assert.True(XboxWriedAdvanceUI.Instance.isReset(MenuType.MenuType_Vibration));
 
             // StatusBarView.writeConfigDone
             GamepadManager.saveReset();
             Assert.False(XboxWriedAdvanceUI.Instance.isSync());
+            Assert.False(XboxWriedAdvanceUI.Instance.isReset(MenuType.MenuType_Trigger));
         }
 
         [Theory]

@@ -146,9 +146,9 @@ namespace UWPAdvance.Gamepad
 
         public void PrepareRefreshUI()
         {
+            readCRC();
             readMappings();
             readSticks();
-            readCRC();
         }
         public void readCRC()
         {

@@ -52,6 +52,7 @@ namespace UWPAdvance.Tools
         private static void OsrFx2Watcher_Removed(DeviceWatcher sender, DeviceInformationUpdate args)
         {
             System.Diagnostics.Debug.WriteLine("OsrFx2Watcher_Removed");
+            device?.Dispose();
             device = null;
             isUpdate = false;
             NoticeTools.Instance.postNotice(SHNotificationString.Notification_removeBootDevice, null);
@@ -75,11 +76,15 @@ namespace UWPAdvance.Tools
         {
             try
             {
-                StorageFile file = await ApplicationData.Current.LocalFolder.CreateFileAsync(fileName, CreationCollisionOption.OpenIfExists);
+                StorageFile file = await ApplicationData.Current.LocalFolder.GetFileAsync(fileName);
                 IBuffer buffer = await FileIO.
                     ReadBufferAsync(file);
                 firmwareBytes = buffer.ToArray();
                 getFirmwareHeader();
+                if (firmwareHeader.desLen == 0)
+                {
+                    throw new Exception("没有找到 升级程序");
+                }
                 NoticeTools.Instance.postNotice(SHNotificationString.Notification_readFileAsyncDone,fileName);
             }
             catch (Exception e)
@@ -113,6 +118,8 @@ namespace UWPAdvance.Tools
         }
         static void getFirmwareHeader()
         {//读取firmware 参数
+            firmwareHeader = default;
+            firmwareHeaderBLE = default;
             int offset = get_offsetForUpdatefile(SHBootChannel.gamepad_Info.pid | SHBootChannel.gamepad_Info.sub_pid << 16);
             if (offset == -1)
             {

@@ -22,6 +22,7 @@ namespace UWPAdvance.HID
 
         public event SHChannel.ChannelBlock overtime;
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void start()
         {
             bool flag = this.outTimer <= 0;
@@ -36,7 +37,8 @@ namespace UWPAdvance.HID
             }
         }
 
-        private async void SHChannelTimer(ThreadPoolTimer timer)
+        [MethodImpl(MethodImplOptions.Synchronized)]
+        private void SHChannelTimer(ThreadPoolTimer timer)
         {
             bool flag = this.Timer == null;
             if (!flag)
@@ -47,6 +49,7 @@ namespace UWPAdvance.HID
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void end()
         {
             bool flag = this.Timer == null;

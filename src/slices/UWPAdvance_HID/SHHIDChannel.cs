@@ -221,7 +221,7 @@ namespace UWPAdvance.HID
         private static void Send_CustomCmdPacket(byte[] src, int len)
         {
 
-            if(XControllerUpdate.isUpdate)
+            if(XControllerUpdate.isUpdate || HIDControllerTools.isUpdate)
             {
                 MAX_ATT_MTU = 65;
             }

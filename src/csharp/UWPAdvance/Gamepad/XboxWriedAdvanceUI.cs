@@ -5,6 +5,7 @@ using UWPAdvance.Triggers;
 using UWPAdvance.Sticks;
 using UWPAdvance.Vibration;
 using System.Runtime.CompilerServices;
+using System.Linq;
 using UWPAdvance.Advances;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml;
@@ -251,6 +252,21 @@ namespace UWPAdvance.Gamepad
                 uint src_specialfeature = (uint)((XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue & (~(1ul << 7))));
                 uint  dst_specialfeature = (uint)((XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.featrue & (~(1ul << 7))));
                 if (src_specialfeature != dst_specialfeature)
+                {
+                    return true;
+                }
+            }
+            if (menuType == MenuType.MenuType_Trigger)
+            {
+                if (!SHBuffer.StructToBytes(XboxWiredAdvance.Instance.record_xboxwired.trigger).SequenceEqual(SHBuffer.StructToBytes(XboxWiredAdvance.Instance.record_xboxwired_Reset.trigger))
+                    || (XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue & (1ul << 7)) != (XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.featrue & (1ul << 7)))
+                {
+                    return true;
+                }
+            }
+            if (menuType == MenuType.MenuType_Vibration)
+            {
+                if (!SHBuffer.StructToBytes(XboxWiredAdvance.Instance.record_xboxwired.rumble).SequenceEqual(SHBuffer.StructToBytes(XboxWiredAdvance.Instance.record_xboxwired_Reset.rumble)))
                 {
                     return true;
                 }

@@ -88,6 +88,7 @@ namespace UWPAdvance.HID
         }
         static bool WirteSave_overtime(SHChannel channel)
         {
+            Tools.Const.is_sync = 1;
             return true;
         }
         static void write_SaveCustomConfig()
@@ -418,6 +419,7 @@ namespace UWPAdvance.HID
         static bool JiejiChannel_overtime(SHChannel channel)
         {
             System.Diagnostics.Debug.WriteLine("read_JiejiCustomConfig超时");
+            Tools.Const.is_sync = 1;
             return true;
         }
         /// <summary>
@@ -452,6 +454,7 @@ namespace UWPAdvance.HID
         }
         static bool WriteJiejiChannel_overtime(SHChannel channel)
         {
+            Tools.Const.is_sync = 1;
             return true;
         }
         public static void write_CustomConfig_Jieji()

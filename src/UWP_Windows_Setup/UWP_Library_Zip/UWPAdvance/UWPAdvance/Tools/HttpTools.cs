@@ -68,10 +68,10 @@ namespace UWPAdvance.Tools
 
             if (result.Length == 0)
                 return;
-            FirmwareMessage firmwareMessage = HttpTools.JsonToObject<FirmwareMessage>(result);
 
             try
             {
+                FirmwareMessage firmwareMessage = HttpTools.JsonToObject<FirmwareMessage>(result);
                 System.Diagnostics.Debug.WriteLine("Message:  " + firmwareMessage.msgState.ToString());
                 if (firmwareMessage.msgState == 1)
                 {

@@ -10,7 +10,9 @@ namespace UWPAdvance.Tools
         public static bool isCN()
         {
             System.Globalization.CultureInfo cultureinfo = Language.GetCurrentCultureInfo();
-            if (cultureinfo.Name.Equals("zh-CN") || cultureinfo.Name.Equals("zh-SG") || cultureinfo.Name.Equals("zh-TW") || cultureinfo.Name.Equals("zh-HK"))
+            //Windows 报告的语言带文字子标记（zh-Hans-CN、zh-Hant-TW），去掉后再比较
+            string name = cultureinfo.Name.Replace("-Hans", "").Replace("-Hant", "");
+            if (name.Equals("zh-CN") || name.Equals("zh-SG") || name.Equals("zh-TW") || name.Equals("zh-HK"))
             {
                 return true;
             }

@@ -53,6 +53,7 @@ namespace UWPAdvance.Tools
             {
                 StatusBarView.isSync = false;
                 isUpdate = false;
+                device?.Dispose();
                 device = null;
                 PIDVID.current_PID = PIDVID.none_PID;
                 Const.mainPage.ResetView();
@@ -69,8 +70,14 @@ namespace UWPAdvance.Tools
         {
             System.Diagnostics.Debug.WriteLine("OsrFx2Watcher_Added");
             isUpdate = true;
-            EnumerateHidDevicesAsync();
+            lock (myLock)
+            {
+                //上一次枚举还没打开设备时不再重复枚举
+                if (enumerateTask == null || enumerateTask.IsCompleted)
+                    enumerateTask = EnumerateHidDevicesAsync();
+            }
         }
+        static Task enumerateTask;
 
         private static async Task EnumerateHidDevicesAsync()
         {

@@ -46,22 +46,30 @@ namespace UWPAdvance.Tools
             dit.Add("method", method);
             dit.Add("isRemove", false);
 
-            notices.Add(dit);
+            lock (myLock)
+            {
+                notices.Add(dit);
+            }
         }
 
         public void removeNotice(string noticeName, object obj)
         {
+            lock (myLock)
+            {
                 foreach (Dictionary<string, object> m in notices)
                 {
-                    if (((string)m["Name"]).Equals(noticeName) && m["obj"] == obj)
+                    if (((string)m["Name"]).Equals(noticeName) && m["obj"] == obj && !(bool)m["isRemove"])
                     {
                         m["isRemove"] = true;
                         return;
                     }
                 }
+            }
         }
         public void postNotice(string noticeName, object parameter)
         {
+            lock (myLock)
+            {
                 for (int i = notices.Count - 1; i >= 0; i--)
                 {
                     Dictionary<string, object> dit = (Dictionary<string, object>)(notices[i]);
@@ -112,7 +120,7 @@ namespace UWPAdvance.Tools
                 {
                     System.Diagnostics.Debug.WriteLine("notices_tmp 发送错误  : " + e.Message);
                 }
-
+            }
 
         }
 
