@@ -1,6 +1,6 @@
 using UWPAdvance.Gamepad;
 using UWPAdvance.HID;
-using UWPAdvance.Ohter;
+using UWPAdvance.Other;
 using UWPAdvance.StatusBar;
 using UWPAdvance.Tools;
 using Windows.UI.Xaml;

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Threading;
 using UWPAdvance.Gamepad;
 using UWPAdvance.HID;
-using UWPAdvance.Ohter;
+using UWPAdvance.Other;
 using UWPAdvance.Tools;
 using Xunit;
 

@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 
-namespace UWPAdvance.Ohter
+namespace UWPAdvance.Other
 {
     public sealed class FirmwareMessage
     {
         public int msgState { get; set; }
         public string error { get; set; }
-        public List<UWPAdvance.Ohter.Firmware> list { get; set; }
+        public List<Firmware> list { get; set; }
     }
     public sealed class Firmware
     {
