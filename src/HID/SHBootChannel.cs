@@ -76,7 +76,7 @@ namespace UWPAdvance.HID
             public ushort revision;
         }
 
-        //首次提交不含 InitDataBlob 的数据：只按代码使用的长度分配（boot 写 [0..3]，app 读 [w & 0xF]）
+        //只按代码使用的长度分配（boot 写 [0..3]，app 读 [w & 0xF]）
         public static uint[] boot_key_index = new uint[4];
 
         public static uint[] app_key_index = new uint[16];

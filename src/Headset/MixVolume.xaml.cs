@@ -19,7 +19,7 @@ namespace UWPAdvance.Headset
         public MixVolume()
         {
             this.InitializeComponent();
-            // x:Bind 未编译，焦点链接在这里设
+            // 焦点链接在这里设
             vibrationButton.XYFocusLeft = vibrationButton;
             vibrationButton.XYFocusRight = vibrationButton;
             initFont();

@@ -39,14 +39,14 @@ namespace UWPAdvance.Sticks
         public SticksProgress()
         {
             this.InitializeComponent();
-            // x:Bind 未编译，焦点链接在这里设
+            // 焦点链接在这里设
             RightButton.XYFocusUp = LeftButton;
             RightButton.XYFocusLeft = RightButton;
             RightButton.XYFocusRight = RightButton;
             LeftButton.XYFocusLeft = LeftButton;
             LeftButton.XYFocusRight = LeftButton;
             LeftButton.XYFocusDown = RightButton;
-            //提示关闭计时：close 数 20 次即关闭，周期 100ms（推断为 2 秒）
+            //提示关闭计时：close 数 20 次即关闭，周期 100ms（共 2 秒）
             Timer = new System.Threading.Timer(close, null, 0, 100);
 
             if (DeviceTypeHelper.IsXbox())

@@ -30,7 +30,7 @@ namespace UWPAdvance.Vibration
         public VibrationSettingView()
         {
             this.InitializeComponent();
-            // x:Bind 未编译，焦点链接在这里设
+            // 焦点链接在这里设
             vibrationButton.XYFocusLeft = vibrationButton;
             vibrationButton.XYFocusRight = vibrationButton;
             vibrationButton.AddHandler(PointerPressedEvent, new PointerEventHandler(vibrationButton_OnPointerPressed), true);
