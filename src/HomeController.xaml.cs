@@ -24,7 +24,7 @@ namespace UWPAdvance
             this.InitializeComponent();
             Loaded += HomeController_Loaded;
 
-            NoticeTools.Instance.addNotice(SHNotificationString.Notification_FindeDevice, this, nameof(findDevice));
+            NoticeTools.Instance.addNotice(SHNotificationString.Notification_FindDevice, this, nameof(findDevice));
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_RemoveDevice, this, nameof(removeDevice));
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_EnableReport, this, nameof(enableReportIDDone));
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_Read_CustomConfig_Onfinished, this, nameof(readCustomConfigDone));

@@ -498,7 +498,7 @@ namespace UWPAdvance
         {
             SHChannel shc = (SHChannel)parameter;
 
-            byte reserve = shc.m_Cumstom_config.cumstom_config_data_src[2];
+            byte reserve = shc.m_Custom_config.custom_config_data_src[2];
             Debug.WriteLine("reserve:" + reserve);
 
             int i = -1;
@@ -602,8 +602,8 @@ namespace UWPAdvance
             {
                 SHChannel shc = (SHChannel)parameter;
 
-                ushort reserve = (ushort)(shc.m_Cumstom_config.cumstom_config_data_src[6]
-                    + (shc.m_Cumstom_config.cumstom_config_data_src[7] << 8));
+                ushort reserve = (ushort)(shc.m_Custom_config.custom_config_data_src[6]
+                    + (shc.m_Custom_config.custom_config_data_src[7] << 8));
 
                 Debug.WriteLine("reserve:" + reserve);
 
@@ -621,8 +621,8 @@ namespace UWPAdvance
             {
                 SHChannel shc = (SHChannel)parameter;
 
-                ushort reserve = (ushort)(shc.m_Cumstom_config.cumstom_config_data_src[6]
-                    + (shc.m_Cumstom_config.cumstom_config_data_src[7] << 8));
+                ushort reserve = (ushort)(shc.m_Custom_config.custom_config_data_src[6]
+                    + (shc.m_Custom_config.custom_config_data_src[7] << 8));
 
                 Debug.WriteLine("bFunctionEnable:" + reserve);
 

@@ -96,7 +96,7 @@ namespace UWPAdvance.Advances
 
         public void writeCustomConfig()
         {
-            SHCustomChannel.write_CustomConfig_UltiamteWired();
+            SHCustomChannel.write_CustomConfig_UltimateWired();
         }
 
         public static int getCurslot()

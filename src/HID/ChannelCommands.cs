@@ -26,7 +26,7 @@ namespace UWPAdvance.HID
         CUSTOM_SET_RUMBLE_AMP_CMD = 0x8,
         CUSTOM_GET_LINKEY_CMD = 0x9,
 
-        CUSTOM_SET_GMAEPAD_MODE_CMD = 0x0A,
+        CUSTOM_SET_GAMEPAD_MODE_CMD = 0x0A,
 
         CUSTOM_READ_FLASH_CMD = 0x0B,
 
@@ -50,8 +50,8 @@ namespace UWPAdvance.HID
     //SHChannelEngineer 使用的指令名
     public enum SH_CHANNEL_CMD : int
     {
-        WRITE_CUSTUM_CONFIG = (int)CUSTOM_CMD_E.CUSTOM_WRITE_DATA_CMD,
-        READ_CUSTUM_CONFIG = (int)CUSTOM_CMD_E.CUSTOM_READ_DATA_CMD,
+        WRITE_CUSTOM_CONFIG = (int)CUSTOM_CMD_E.CUSTOM_WRITE_DATA_CMD,
+        READ_CUSTOM_CONFIG = (int)CUSTOM_CMD_E.CUSTOM_READ_DATA_CMD,
         SAVE_GAMEPAD_CONFIG = (int)CUSTOM_CMD_E.CUSTOM_SAVE_DATA_CMD,
         SET_REPORT_EN = (int)CUSTOM_CMD_E.CUSTOM_HID_REPORT_DATA_SWITCH_CMD,
         SET_GAMEPAD_VIBRATION = (int)CUSTOM_CMD_E.CUSTOM_SET_RUMBLE_AMP_CMD,
@@ -64,17 +64,17 @@ namespace UWPAdvance.HID
         JIEJI_DONGLE_VERSION = (int)CUSTOM_CMD_E.CUSTOM_GET_VERSION_CMD,
     }
 
-    public struct Cumstom_config
+    public struct Custom_config
     {
-        public uint cumstom_config_data_offset;
-        public uint cumstom_config_data_offset_address;
+        public uint custom_config_data_offset;
+        public uint custom_config_data_offset_address;
 
-        public uint cumstom_config_data_total_len;
-        public uint cumstom_config_data_len;
+        public uint custom_config_data_total_len;
+        public uint custom_config_data_len;
 
         public UInt16 cmd;
         public UInt16 cmd_params;
 
-        public byte[] cumstom_config_data_src;
+        public byte[] custom_config_data_src;
     }
 }

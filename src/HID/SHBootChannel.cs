@@ -28,7 +28,7 @@ namespace UWPAdvance.HID
         {
             WRITE_FLASH = BOOT_CMD_E.BOOT_WRITE_FLASH_CMD,
             WRITE_FIRMWARE = BOOT_CMD_E.BOOT_ENCRYPT_WRITE_FLASH_CMD,
-            ERASER_FLASH = BOOT_CMD_E.BOOT_ERASE_FLASH_CMD,
+            ERASE_FLASH = BOOT_CMD_E.BOOT_ERASE_FLASH_CMD,
             READ_FLASH = BOOT_CMD_E.BOOT_READ_DATA_CMD,
             GOTO_APP = BOOT_CMD_E.BOOT_JUMP_TO_CMD,
             PID = BOOT_CMD_E.BOOT_GET_DEVICE_PID,
@@ -51,7 +51,7 @@ namespace UWPAdvance.HID
             public uint[] reserved;
         }
 
-        public struct GAMEAPD_INFO_T
+        public struct GAMEPAD_INFO_T
         {
             public ushort pid;
 
@@ -85,7 +85,7 @@ namespace UWPAdvance.HID
 
         private static uint[] m_pAppKey;
 
-        public static SHBootChannel.GAMEAPD_INFO_T gamepad_Info;
+        public static SHBootChannel.GAMEPAD_INFO_T gamepad_Info;
 
         private static uint get_boot_key_0()
         {
@@ -151,7 +151,7 @@ namespace UWPAdvance.HID
 
         private static bool Gamepad_infoChannel_onfinished(SHChannel channel)
         {
-            SHBootChannel.gamepad_Info = SHBuffer.copy<SHBootChannel.GAMEAPD_INFO_T>(channel.m_Cumstom_config.cumstom_config_data_src, 0);
+            SHBootChannel.gamepad_Info = SHBuffer.copy<SHBootChannel.GAMEPAD_INFO_T>(channel.m_Custom_config.custom_config_data_src, 0);
             NoticeTools.Instance.postNotice(SHNotificationString.Notification_gamepadInfoDone, null);
             return true;
         }
@@ -261,21 +261,21 @@ namespace UWPAdvance.HID
             SHHIDChannel.baseSendSHChannel(eraseFlashChannel);
         }
 
-        private static bool WriteFimwarefileChannel_onfinished(SHChannel channel)
+        private static bool WriteFirmwarefileChannel_onfinished(SHChannel channel)
         {
             SHBootChannel.WriteFirmwareVersion();
             return true;
         }
 
-        private static bool WriteFimwarefileChannel_unfinished(SHChannel channel)
+        private static bool WriteFirmwarefileChannel_unfinished(SHChannel channel)
         {
             int count = (int)(XControllerUpdate.firmwareHeader.desLen + XControllerUpdate.firmwareHeaderBLE.desLen);
-            int obj = (int)((float)channel.m_Cumstom_config.cumstom_config_data_offset * 1f / (float)count * 100f);
-            NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareing, obj);
+            int progress = (int)((float)channel.m_Custom_config.custom_config_data_offset * 1f / (float)count * 100f);
+            NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareing, progress);
             return true;
         }
 
-        private static bool WriteFimwarefileChannel_overtime(SHChannel channel)
+        private static bool WriteFirmwarefileChannel_overtime(SHChannel channel)
         {
             return true;
         }
@@ -283,27 +283,27 @@ namespace UWPAdvance.HID
         private static void WriteFirmware()
         {
             Debug.WriteLine("WriteFirmware");
-            SHChannel writeFimwarefileChannel = SHChannelEngineer.getWriteFimwarefileChannel(XControllerUpdate.firmwareHeader);
-            writeFimwarefileChannel.outTimer = 2;
-            writeFimwarefileChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_onfinished);
-            writeFimwarefileChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_unfinished);
-            writeFimwarefileChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_overtime);
-            SHHIDChannel.cmd_packet = writeFimwarefileChannel.cmd_packet;
-            SHHIDChannel.baseSendSHChannel(writeFimwarefileChannel);
+            SHChannel writeFirmwarefileChannel = SHChannelEngineer.getWriteFirmwarefileChannel(XControllerUpdate.firmwareHeader);
+            writeFirmwarefileChannel.outTimer = 2;
+            writeFirmwarefileChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_onfinished);
+            writeFirmwarefileChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_unfinished);
+            writeFirmwarefileChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_overtime);
+            SHHIDChannel.cmd_packet = writeFirmwarefileChannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeFirmwarefileChannel);
         }
 
-        private static bool WriteFimwarefileChannel_onfinished1(SHChannel channel)
+        private static bool WriteFirmwareVersionChannel_onfinished(SHChannel channel)
         {
             SHBootChannel.WriteAPPID();
             return true;
         }
 
-        private static bool WriteFimwarefileChannel_unfinished1(SHChannel channel)
+        private static bool WriteFirmwareVersionChannel_unfinished(SHChannel channel)
         {
             return true;
         }
 
-        private static bool WriteFimwarefileChannel_overtime1(SHChannel channel)
+        private static bool WriteFirmwareVersionChannel_overtime(SHChannel channel)
         {
             return true;
         }
@@ -311,13 +311,13 @@ namespace UWPAdvance.HID
         private static void WriteFirmwareVersion()
         {
             Debug.WriteLine("WriteFirmwareVersion");
-            SHChannel writeFimwarefileVersionChannel = SHChannelEngineer.getWriteFimwarefileVersionChannel();
-            writeFimwarefileVersionChannel.outTimer = 2;
-            writeFimwarefileVersionChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_onfinished1);
-            writeFimwarefileVersionChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_unfinished1);
-            writeFimwarefileVersionChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_overtime1);
-            SHHIDChannel.cmd_packet = writeFimwarefileVersionChannel.cmd_packet;
-            SHHIDChannel.baseSendSHChannel(writeFimwarefileVersionChannel);
+            SHChannel writeFirmwarefileVersionChannel = SHChannelEngineer.getWriteFirmwarefileVersionChannel();
+            writeFirmwarefileVersionChannel.outTimer = 2;
+            writeFirmwarefileVersionChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_onfinished);
+            writeFirmwarefileVersionChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_unfinished);
+            writeFirmwarefileVersionChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_overtime);
+            SHHIDChannel.cmd_packet = writeFirmwarefileVersionChannel.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeFirmwarefileVersionChannel);
         }
 
         private static bool WriteENCRYPTAPPIDChannel_onfinished(SHChannel channel)
@@ -523,22 +523,22 @@ namespace UWPAdvance.HID
             SHHIDChannel.baseSendSHChannel(eraseFlashChannel_BLE);
         }
 
-        private static bool WriteFimwarefileChannel_BLE_onfinished(SHChannel channel)
+        private static bool WriteFirmwarefileChannel_BLE_onfinished(SHChannel channel)
         {
             SHBootChannel.WriteAPPID_BLE();
             return true;
         }
 
-        private static bool WriteFimwarefileChannel_BLE_unfinished(SHChannel channel)
+        private static bool WriteFirmwarefileChannel_BLE_unfinished(SHChannel channel)
         {
-            Debug.WriteLine("WriteFimwarefileChannel_BLE_unfinished:" + channel.m_Cumstom_config.cumstom_config_data_offset + "  " + channel.m_Cumstom_config.cumstom_config_data_total_len);
+            Debug.WriteLine("WriteFirmwarefileChannel_BLE_unfinished:" + channel.m_Custom_config.custom_config_data_offset + "  " + channel.m_Custom_config.custom_config_data_total_len);
             int count = (int)(XControllerUpdate.firmwareHeader.desLen + XControllerUpdate.firmwareHeaderBLE.desLen);
-            int obj = (int)((int)(channel.m_Cumstom_config.cumstom_config_data_offset + XControllerUpdate.firmwareHeader.desLen) * 1f / count * 100f);
-            NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareing, obj);
+            int progress = (int)((int)(channel.m_Custom_config.custom_config_data_offset + XControllerUpdate.firmwareHeader.desLen) * 1f / count * 100f);
+            NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareing, progress);
             return true;
         }
 
-        private static bool WriteFimwarefileChannel_BLE_overtime(SHChannel channel)
+        private static bool WriteFirmwarefileChannel_BLE_overtime(SHChannel channel)
         {
             return true;
         }
@@ -546,13 +546,13 @@ namespace UWPAdvance.HID
         private static void WriteFirmware_BLE()
         {
             Debug.WriteLine("WriteFirmware_BLE");
-            SHChannel writeFimwarefileChannel_BLE = SHChannelEngineer.getWriteFimwarefileChannel_BLE(XControllerUpdate.firmwareHeaderBLE);
-            writeFimwarefileChannel_BLE.outTimer = 2;
-            writeFimwarefileChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_onfinished);
-            writeFimwarefileChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_unfinished);
-            writeFimwarefileChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_overtime);
-            SHHIDChannel.cmd_packet = writeFimwarefileChannel_BLE.cmd_packet;
-            SHHIDChannel.baseSendSHChannel(writeFimwarefileChannel_BLE);
+            SHChannel writeFirmwarefileChannel_BLE = SHChannelEngineer.getWriteFirmwarefileChannel_BLE(XControllerUpdate.firmwareHeaderBLE);
+            writeFirmwarefileChannel_BLE.outTimer = 2;
+            writeFirmwarefileChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_BLE_onfinished);
+            writeFirmwarefileChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_BLE_unfinished);
+            writeFirmwarefileChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_BLE_overtime);
+            SHHIDChannel.cmd_packet = writeFirmwarefileChannel_BLE.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeFirmwarefileChannel_BLE);
         }
 
         private static bool WriteENCRYPTAPPIDChannel_BLE_onfinished(SHChannel channel)
@@ -583,18 +583,18 @@ namespace UWPAdvance.HID
             SHHIDChannel.baseSendSHChannel(writeENCRYPTAPPIDChannel_BLE);
         }
 
-        private static bool WriteFimwarefileChannel_BLE_onfinished1(SHChannel channel)
+        private static bool WriteFirmwareVersionChannel_BLE_onfinished(SHChannel channel)
         {
             NoticeTools.Instance.postNotice(SHNotificationString.Notification_UpdateFirmwareDone, null);
             return true;
         }
 
-        private static bool WriteFimwarefileChannel_BLE_unfinished1(SHChannel channel)
+        private static bool WriteFirmwareVersionChannel_BLE_unfinished(SHChannel channel)
         {
             return true;
         }
 
-        private static bool WriteFimwarefileChannel_BLE_overtime1(SHChannel channel)
+        private static bool WriteFirmwareVersionChannel_BLE_overtime(SHChannel channel)
         {
             return true;
         }
@@ -602,13 +602,13 @@ namespace UWPAdvance.HID
         private static void WriteFirmwareVersion_BLE()
         {
             Debug.WriteLine("WriteFirmwareVersion_BLE");
-            SHChannel writeFimwarefileVersionChannel_BLE = SHChannelEngineer.getWriteFimwarefileVersionChannel_BLE();
-            writeFimwarefileVersionChannel_BLE.outTimer = 2;
-            writeFimwarefileVersionChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_onfinished1);
-            writeFimwarefileVersionChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_unfinished1);
-            writeFimwarefileVersionChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFimwarefileChannel_BLE_overtime1);
-            SHHIDChannel.cmd_packet = writeFimwarefileVersionChannel_BLE.cmd_packet;
-            SHHIDChannel.baseSendSHChannel(writeFimwarefileVersionChannel_BLE);
+            SHChannel writeFirmwarefileVersionChannel_BLE = SHChannelEngineer.getWriteFirmwarefileVersionChannel_BLE();
+            writeFirmwarefileVersionChannel_BLE.outTimer = 2;
+            writeFirmwarefileVersionChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_BLE_onfinished);
+            writeFirmwarefileVersionChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_BLE_unfinished);
+            writeFirmwarefileVersionChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_BLE_overtime);
+            SHHIDChannel.cmd_packet = writeFirmwarefileVersionChannel_BLE.cmd_packet;
+            SHHIDChannel.baseSendSHChannel(writeFirmwarefileVersionChannel_BLE);
         }
     }
 }

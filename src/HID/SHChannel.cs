@@ -76,7 +76,7 @@ namespace UWPAdvance.HID
             {
                 SHHIDChannel.cmd_packet = this.cmd_packet;
                 this.start();
-                SHHIDChannel.Generate_CustomDataCmd(this.m_Cumstom_config);
+                SHHIDChannel.Generate_CustomDataCmd(this.m_Custom_config);
             }
         }
 
@@ -105,9 +105,9 @@ namespace UWPAdvance.HID
 
         public int cmd_packet;
 
-        public Cumstom_config m_Cumstom_config;
+        public Custom_config m_Custom_config;
 
-        public bool isSave_Cumstom_config_Pointer;
+        public bool isSave_Custom_config_Pointer;
 
         public int outTimer = 2;
 

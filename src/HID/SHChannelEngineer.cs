@@ -12,24 +12,24 @@ namespace UWPAdvance.HID
         private static byte[] profileFlag = new byte[8];
         public static byte[] vibrationData_Xbox = new byte[6];
 
-        public static SHChannel getXboxWiredReadCofigChannel()
+        public static SHChannel getXboxWiredReadConfigChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHBuffer.getLength<custom_XboxWiredAdvance>();
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = 
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<custom_XboxWiredAdvance>();
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = 
                SHBuffer.StructToBytes(XboxWiredAdvance.Instance.record_xboxwired);
           
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
+            ch.m_Custom_config.cmd_params = 0;
 
-            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
+            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
 
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -37,64 +37,64 @@ namespace UWPAdvance.HID
         public static SHChannel getXboxProfileFlagChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.profileFlag.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.profileFlag.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                SHChannelEngineer.profileFlag;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
+            ch.m_Custom_config.cmd_params = 0;
 
-            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
+            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
 
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 4;
             return ch;
         }
 
-        public static SHChannel setReportEnableChaneel(byte isEanble)
+        public static SHChannel setReportEnableChannel(byte isEnable)
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)0;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)0;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.SET_REPORT_EN;
-            ch.m_Cumstom_config.cmd_params = (byte)isEanble;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.SET_REPORT_EN;
+            ch.m_Custom_config.cmd_params = (byte)isEnable;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.SET_REPORT_EN;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
 
 
-        public static SHChannel getXboxWiredWriteCofigChannel()
+        public static SHChannel getXboxWiredWriteConfigChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHBuffer.getLength<custom_XboxWiredAdvance>();
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<custom_XboxWiredAdvance>();
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                SHBuffer.StructToBytes(XboxWiredAdvance.Instance.record_xboxwired);
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.WRITE_CUSTUM_CONFIG;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
+            ch.m_Custom_config.cmd_params = 0;
 
-            ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTUM_CONFIG;
+            ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -102,20 +102,20 @@ namespace UWPAdvance.HID
         public static SHChannel getSaveCustomConfigChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = 0;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = 0;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.SAVE_GAMEPAD_CONFIG;
-            ch.m_Cumstom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.SAVE_GAMEPAD_CONFIG;
+            ch.m_Custom_config.cmd_params = (byte)0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.SAVE_GAMEPAD_CONFIG;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -123,20 +123,20 @@ namespace UWPAdvance.HID
         public static SHChannel getXboxWiredSetVibration()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.vibrationData_Xbox.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = SHChannelEngineer.vibrationData_Xbox;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.vibrationData_Xbox.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = SHChannelEngineer.vibrationData_Xbox;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.SET_GAMEPAD_VIBRATION;
-            ch.m_Cumstom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.SET_GAMEPAD_VIBRATION;
+            ch.m_Custom_config.cmd_params = (byte)0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.SET_GAMEPAD_VIBRATION;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -144,19 +144,19 @@ namespace UWPAdvance.HID
         public static SHChannel getEnterBootChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = 0;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = 0;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.GOTO_BOOT;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.GOTO_BOOT;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.GOTO_BOOT;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -165,21 +165,21 @@ namespace UWPAdvance.HID
         public static SHChannel getVersionChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = APPLICATION_VERSION_ADDRESS;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = APPLICATION_VERSION_ADDRESS;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.firmwareFile_Version.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.firmwareFile_Version.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                 SHChannelEngineer.firmwareFile_Version;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.APPLICATION_VERSION;
-            ch.m_Cumstom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.APPLICATION_VERSION;
+            ch.m_Custom_config.cmd_params = (byte)0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.APPLICATION_VERSION;
 
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -187,20 +187,20 @@ namespace UWPAdvance.HID
         public static SHChannel getSYNCChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = 0;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = 0;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.UPDATE_SYNC_CMD;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.UPDATE_SYNC_CMD;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.UPDATE_SYNC_CMD;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -208,17 +208,17 @@ namespace UWPAdvance.HID
         public static SHChannel getUltimateCurindexChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.curindex.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = SHChannelEngineer.curindex;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.curindex.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = SHChannelEngineer.curindex;
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
-            ch.m_Cumstom_config.cmd_params = 0;
-            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
+            ch.m_Custom_config.cmd_params = 0;
+            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -247,21 +247,21 @@ namespace UWPAdvance.HID
         public static SHChannel getGamepadInfo()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHBuffer.getLength<GAMEAPD_INFO_T>();
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<GAMEPAD_INFO_T>();
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                SHBuffer.StructToBytes(SHBootChannel.gamepad_Info);
 
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GET_GAMEPAD_INFO;
-            ch.m_Cumstom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GET_GAMEPAD_INFO;
+            ch.m_Custom_config.cmd_params = (byte)0;
 
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GET_GAMEPAD_INFO;
 
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -269,17 +269,17 @@ namespace UWPAdvance.HID
         public static SHChannel getReadDeviceSerial()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.Get_BOOT_ENCODE_ID_ADDRESS();
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.Get_BOOT_ENCODE_ID_ADDRESS();
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.Device_Serial.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = SHChannelEngineer.Device_Serial;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.Device_Serial.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = SHChannelEngineer.Device_Serial;
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -287,63 +287,63 @@ namespace UWPAdvance.HID
         public static SHChannel getReadBootEncodeID()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.BOOT_ID_FLASH_ADDRESS;
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.Boot_Serial.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = SHChannelEngineer.Boot_Serial;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.BOOT_ID_FLASH_ADDRESS;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.Boot_Serial.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = SHChannelEngineer.Boot_Serial;
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
 
 
 
-        public static SHChannel getEraseFlashChannel(FIRMWARE_HEADER_T fIRMWARE)
+        public static SHChannel getEraseFlashChannel(FIRMWARE_HEADER_T firmwareHeader)
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = fIRMWARE.desAddress;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = firmwareHeader.desAddress;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = fIRMWARE.desLen;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = firmwareHeader.desLen;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASER_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
-            ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASER_FLASH;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASE_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
+            ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASE_FLASH;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
 
-        public static SHChannel getWriteFimwarefileChannel(FIRMWARE_HEADER_T fIRMWARE)
+        public static SHChannel getWriteFirmwarefileChannel(FIRMWARE_HEADER_T firmwareHeader)
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = fIRMWARE.desAddress;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = firmwareHeader.desAddress;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)XControllerUpdate.getFirmwareBytes().Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = XControllerUpdate.getFirmwareBytes();
+            ch.m_Custom_config.custom_config_data_total_len = (uint)XControllerUpdate.getFirmwareBytes().Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = XControllerUpdate.getFirmwareBytes();
 
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
 
-        public static SHChannel getWriteFimwarefileVersionChannel()
+        public static SHChannel getWriteFirmwarefileVersionChannel()
         {
             SHChannelEngineer.firmwareFile_Version[0] = (byte)(XControllerUpdate.firmwareHeader.version & 0xff);
             SHChannelEngineer.firmwareFile_Version[1] = (byte)((XControllerUpdate.firmwareHeader.version >> 8) & 0xff);
@@ -352,21 +352,21 @@ namespace UWPAdvance.HID
 
 
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.APPLICATION_VERSION_ADDRESS;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.APPLICATION_VERSION_ADDRESS;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.firmwareFile_Version.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.firmwareFile_Version.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                 SHChannelEngineer.firmwareFile_Version;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
-            ch.m_Cumstom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
+            ch.m_Custom_config.cmd_params = (byte)0;
 
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -378,27 +378,27 @@ namespace UWPAdvance.HID
 
         public static SHChannel getWriteENCRYPTAPPIDChannel()
         {
-            uint speed_serial_1 = (SHChannelEngineer.Device_Serial[0] |
+            uint device_serial_1 = (SHChannelEngineer.Device_Serial[0] |
                 (uint)SHChannelEngineer.Device_Serial[1] << 8 |
                 (uint)SHChannelEngineer.Device_Serial[2] << 16 |
                 (uint)SHChannelEngineer.Device_Serial[3] << 24);
 
-            uint serial_1 = speed_serial_1 ^ SHBootChannel.app_key_index[speed_serial_1 & 0xf];
+            uint serial_1 = device_serial_1 ^ SHBootChannel.app_key_index[device_serial_1 & 0xf];
 
-            uint speed_serial_2 = (SHChannelEngineer.Device_Serial[4] |
+            uint device_serial_2 = (SHChannelEngineer.Device_Serial[4] |
                (uint)SHChannelEngineer.Device_Serial[5] << 8 |
                (uint)SHChannelEngineer.Device_Serial[6] << 16 |
                (uint)SHChannelEngineer.Device_Serial[7] << 24);
 
-            uint serial_2 = speed_serial_2 ^ SHBootChannel.app_key_index[speed_serial_2 & 0xf];
+            uint serial_2 = device_serial_2 ^ SHBootChannel.app_key_index[device_serial_2 & 0xf];
 
 
-            uint speed_serial_3 = (SHChannelEngineer.Device_Serial[8] |
+            uint device_serial_3 = (SHChannelEngineer.Device_Serial[8] |
                (uint)SHChannelEngineer.Device_Serial[9] << 8 |
                (uint)SHChannelEngineer.Device_Serial[10] << 16 |
                (uint)SHChannelEngineer.Device_Serial[11] << 24);
 
-            uint serial_3 = speed_serial_3 ^ SHBootChannel.app_key_index[speed_serial_3 & 0xf];
+            uint serial_3 = device_serial_3 ^ SHBootChannel.app_key_index[device_serial_3 & 0xf];
 
 
             System.Diagnostics.Debug.WriteLine("App_Serial_1 :  " + serial_1.ToString() + "  "
@@ -422,18 +422,18 @@ namespace UWPAdvance.HID
             SHChannelEngineer.App_Serial[11] = (byte)((serial_3 >> 24) & 0xff);
 
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.APP_ID_FLASH_ADDRESS;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.APP_ID_FLASH_ADDRESS;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.App_Serial.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = SHChannelEngineer.App_Serial;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.App_Serial.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = SHChannelEngineer.App_Serial;
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -441,18 +441,18 @@ namespace UWPAdvance.HID
         public static SHChannel getChangeAppChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = 0;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = 0;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GOTO_APP;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GOTO_APP;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GOTO_APP;
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -463,17 +463,17 @@ namespace UWPAdvance.HID
         public static SHChannel getPIDChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.BootPID.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = SHChannelEngineer.BootPID;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.BootPID.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = SHChannelEngineer.BootPID;
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.PID;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.PID;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.PID;
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -481,21 +481,21 @@ namespace UWPAdvance.HID
         public static SHChannel getVersionInBootChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.APPLICATION_VERSION_ADDRESS;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.APPLICATION_VERSION_ADDRESS;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.firmwareFile_Version.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.firmwareFile_Version.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                 SHChannelEngineer.firmwareFile_Version;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.m_Cumstom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
+            ch.m_Custom_config.cmd_params = (byte)0;
 
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
 
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -503,21 +503,21 @@ namespace UWPAdvance.HID
         public static SHChannel getUltimateWiredChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHBuffer.getLength<ultimate_wired_adator_info_record_t>();
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<ultimate_wired_adator_info_record_t>();
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                SHBuffer.StructToBytes(UltimateWiredAdvance.Instance.ultimatewired_record);
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
+            ch.m_Custom_config.cmd_params = 0;
 
-            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
+            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
 
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -525,21 +525,21 @@ namespace UWPAdvance.HID
         public static SHChannel getUltimateWiredwriteChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHBuffer.getLength<ultimate_wired_adator_info_record_t>();
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<ultimate_wired_adator_info_record_t>();
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                SHBuffer.StructToBytes(UltimateWiredAdvance.Instance.ultimatewired_record);
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.WRITE_CUSTUM_CONFIG;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
+            ch.m_Custom_config.cmd_params = 0;
 
-            ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTUM_CONFIG;
+            ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -547,21 +547,21 @@ namespace UWPAdvance.HID
         public static SHChannel getJiejiChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHBuffer.getLength<user_custom_info_record_t>();
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<user_custom_info_record_t>();
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                SHBuffer.StructToBytes(JiejiAdvance.Instance.record_Jieji);
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
+            ch.m_Custom_config.cmd_params = 0;
 
-            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTUM_CONFIG;
+            ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
 
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -569,21 +569,21 @@ namespace UWPAdvance.HID
         public static SHChannel getJiejiwriteChannel()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHBuffer.getLength<user_custom_info_record_t>();
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<user_custom_info_record_t>();
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                SHBuffer.StructToBytes(JiejiAdvance.Instance.record_Jieji);
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.WRITE_CUSTUM_CONFIG;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
+            ch.m_Custom_config.cmd_params = 0;
 
-            ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTUM_CONFIG;
+            ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -602,16 +602,16 @@ namespace UWPAdvance.HID
         public static SHChannel getReadBootEncodeID_BLE()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.BOOT_ID_FLASH_ADDRESS_BLE;
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.Boot_Serial_BLE.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = SHChannelEngineer.Boot_Serial_BLE;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.BOOT_ID_FLASH_ADDRESS_BLE;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.Boot_Serial_BLE.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = SHChannelEngineer.Boot_Serial_BLE;
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -619,67 +619,67 @@ namespace UWPAdvance.HID
         public static SHChannel getReadDeviceSerial_BLE()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.Get_BOOT_ENCODE_ID_ADDRESS() | VIRTUAL_APPLICATION_ADDRESS_BLE;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.Get_BOOT_ENCODE_ID_ADDRESS() | VIRTUAL_APPLICATION_ADDRESS_BLE;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)SHChannelEngineer.Device_Serial_BLE.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = SHChannelEngineer.Device_Serial_BLE;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHChannelEngineer.Device_Serial_BLE.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = SHChannelEngineer.Device_Serial_BLE;
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 5;
             return ch;
         }
 
-        public static SHChannel getEraseFlashChannel_BLE(FIRMWARE_HEADER_T fIRMWARE)
+        public static SHChannel getEraseFlashChannel_BLE(FIRMWARE_HEADER_T firmwareHeader)
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = fIRMWARE.desAddress |
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = firmwareHeader.desAddress |
                 SHChannelEngineer.VIRTUAL_APPLICATION_ADDRESS_BLE;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = fIRMWARE.desLen;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = firmwareHeader.desLen;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASER_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
-            ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASER_FLASH;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASE_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
+            ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASE_FLASH;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
 
-        public static SHChannel getWriteFimwarefileChannel_BLE(FIRMWARE_HEADER_T fIRMWARE)
+        public static SHChannel getWriteFirmwarefileChannel_BLE(FIRMWARE_HEADER_T firmwareHeader)
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = fIRMWARE.desAddress |
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = firmwareHeader.desAddress |
                 SHChannelEngineer.VIRTUAL_APPLICATION_ADDRESS_BLE;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)XControllerUpdate.getFirmwareBLEBytes().Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src =
+            ch.m_Custom_config.custom_config_data_total_len = (uint)XControllerUpdate.getFirmwareBLEBytes().Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src =
                 XControllerUpdate.getFirmwareBLEBytes();
 
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
 
 
         static uint APP_ADDRESS;
-        static int APP_ENDOE_ID_KEY;
+        static int APP_ENCODE_ID_KEY;
         public static SHChannel getWriteENCRYPTAPPIDChannel_BLE()
         {
             ushort app_Serial = 0;
@@ -696,7 +696,7 @@ namespace UWPAdvance.HID
 
             for (int i = 0; i < 8; i++)
             {
-                app_Serial ^= (ushort)((device_serial_list[i]) ^ SHChannelEngineer.APP_ENDOE_ID_KEY);
+                app_Serial ^= (ushort)((device_serial_list[i]) ^ SHChannelEngineer.APP_ENCODE_ID_KEY);
             }
 
 
@@ -704,43 +704,43 @@ namespace UWPAdvance.HID
      
 
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.APP_ID_FLASH_ADDRESS_BLE;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.APP_ID_FLASH_ADDRESS_BLE;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)app_serial_buff.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = app_serial_buff;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)app_serial_buff.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = app_serial_buff;
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
 
 
         static uint APP_VERSION_FLASH_ADDRESS_BLE = SHChannelEngineer.APP_ADDRESS + 4 | VIRTUAL_APPLICATION_ADDRESS_BLE;
-        public static SHChannel getWriteFimwarefileVersionChannel_BLE()
+        public static SHChannel getWriteFirmwarefileVersionChannel_BLE()
         {
             byte[] app_version_buff =
                 new byte[2] { (byte)(XControllerUpdate.firmwareHeaderBLE.version & 0xff),
                     (byte)((XControllerUpdate.firmwareHeaderBLE.version >> 8) & 0xff) };
 
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = SHChannelEngineer.APP_VERSION_FLASH_ADDRESS_BLE;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = SHChannelEngineer.APP_VERSION_FLASH_ADDRESS_BLE;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)app_version_buff.Length;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = app_version_buff;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)app_version_buff.Length;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = app_version_buff;
 
-            ch.m_Cumstom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 5;
             return ch;
         }
@@ -751,20 +751,20 @@ namespace UWPAdvance.HID
         public static SHChannel getJiejiVersion()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = (uint)5;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = version;
+            ch.m_Custom_config.custom_config_data_total_len = (uint)5;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = version;
 
 
-            ch.m_Cumstom_config.cmd = (ushort)SH_CHANNEL_CMD.JIEJI_DONGLE_VERSION;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (ushort)SH_CHANNEL_CMD.JIEJI_DONGLE_VERSION;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (ushort)SH_CHANNEL_CMD.JIEJI_DONGLE_VERSION;
 
-            ch.isSave_Cumstom_config_Pointer = true;
+            ch.isSave_Custom_config_Pointer = true;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -772,18 +772,18 @@ namespace UWPAdvance.HID
         public static SHChannel getJiejiUpdate()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = 0;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = 0;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.UPDATE_DONGLE;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.UPDATE_DONGLE;
+            ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SH_CHANNEL_CMD.UPDATE_DONGLE;
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 4;
             return ch;
         }
@@ -791,20 +791,20 @@ namespace UWPAdvance.HID
         public static SHChannel getCalibrationstart()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = 0;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = 0;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
 
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.UPDATE_CALIBRATION;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.UPDATE_CALIBRATION;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.UPDATE_CALIBRATION;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 0;
             return ch;
         }
@@ -812,20 +812,20 @@ namespace UWPAdvance.HID
         public static SHChannel getCalibrationend()
         {
             SHChannel ch = new SHChannel();
-            ch.m_Cumstom_config.cumstom_config_data_offset = 0;
-            ch.m_Cumstom_config.cumstom_config_data_offset_address = 0;
+            ch.m_Custom_config.custom_config_data_offset = 0;
+            ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Cumstom_config.cumstom_config_data_total_len = 0;
-            ch.m_Cumstom_config.cumstom_config_data_len = ch.m_Cumstom_config.cumstom_config_data_total_len - ch.m_Cumstom_config.cumstom_config_data_offset;
-            ch.m_Cumstom_config.cumstom_config_data_src = null;
+            ch.m_Custom_config.custom_config_data_total_len = 0;
+            ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
+            ch.m_Custom_config.custom_config_data_src = null;
 
             
-            ch.m_Cumstom_config.cmd = (byte)SH_CHANNEL_CMD.UPDATE_CALIBRATION_END;
-            ch.m_Cumstom_config.cmd_params = 0;
+            ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.UPDATE_CALIBRATION_END;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.UPDATE_CALIBRATION_END;
 
-            ch.isSave_Cumstom_config_Pointer = false;
+            ch.isSave_Custom_config_Pointer = false;
             ch.cmd_packet = 0;
             return ch;
         }

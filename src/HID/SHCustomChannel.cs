@@ -5,7 +5,7 @@ namespace UWPAdvance.HID
         static bool Channel_onfinished(SHChannel channel)
         {
             //拷贝自定义配置
-            Advances.XboxWiredAdvance.Instance.record_xboxwired = Tools.SHBuffer.copy<Advances.XboxWiredAdvance.custom_XboxWiredAdvance>(channel.m_Cumstom_config.cumstom_config_data_src, 0);
+            Advances.XboxWiredAdvance.Instance.record_xboxwired = Tools.SHBuffer.copy<Advances.XboxWiredAdvance.custom_XboxWiredAdvance>(channel.m_Custom_config.custom_config_data_src, 0);
 
             //发送读取完成通知
             UWPAdvance.Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_Read_CustomConfig_Onfinished, channel);
@@ -28,11 +28,11 @@ namespace UWPAdvance.HID
         /// </summary>
         public static void read_XboxWiredCustomConfig()
         {
-            if (!HID.SHHIDChannel.isSendCoustom(2))
+            if (!HID.SHHIDChannel.isSendCustom(2))
             {
                 return;
             }
-            SHChannel channel = SHChannelEngineer.getXboxWiredReadCofigChannel();
+            SHChannel channel = SHChannelEngineer.getXboxWiredReadConfigChannel();
             channel.outTimer = 3;
             channel.overtimeTotal = 4;
             channel.onfinished += Channel_onfinished;
@@ -44,64 +44,64 @@ namespace UWPAdvance.HID
         /// <summary>
         /// 写入XBOX wired配置
         /// </summary>
-        static bool WriteCofig_onfinished(SHChannel channel)
+        static bool WriteConfig_onfinished(SHChannel channel)
         {
             System.Diagnostics.Debug.WriteLine("发送存储指令");
             write_SaveCustomConfig();
             return true;
         }
-        static bool WriteCofig_unfinished(SHChannel channel)
+        static bool WriteConfig_unfinished(SHChannel channel)
         {
             return true;
         }
-        static bool WriteCofig_overtime(SHChannel channel)
+        static bool WriteConfig_overtime(SHChannel channel)
         {
             return true;
         }
         public static void write_CustomConfig_XboxWired()
         {
-            if (!HID.SHHIDChannel.isSendCoustom(1))
+            if (!HID.SHHIDChannel.isSendCustom(1))
             {
                 return;
             }
-            SHChannel channel = SHChannelEngineer.getXboxWiredWriteCofigChannel();
+            SHChannel channel = SHChannelEngineer.getXboxWiredWriteConfigChannel();
             channel.outTimer = 2;
-            channel.onfinished += WriteCofig_onfinished;
-            channel.unfinished += WriteCofig_unfinished;
-            channel.overtime += WriteCofig_overtime;
+            channel.onfinished += WriteConfig_onfinished;
+            channel.unfinished += WriteConfig_unfinished;
+            channel.overtime += WriteConfig_overtime;
             HID.SHHIDChannel.cmd_packet = channel.cmd_packet;
             HID.SHHIDChannel.baseSendSHChannel(channel);
         }
         /// <summary>
         /// 保存自定义配置文件
         /// </summary>
-        static bool WirteSave_onfinished(SHChannel channel)
+        static bool WriteSave_onfinished(SHChannel channel)
         {
             Tools.Const.is_sync = 1;
             UWPAdvance.Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_Write_SaveCustomConfig_Onfinished, channel);
             return true;
         }
-        static bool WirteSave_unfinished(SHChannel channel)
+        static bool WriteSave_unfinished(SHChannel channel)
         {
 
             return true;
         }
-        static bool WirteSave_overtime(SHChannel channel)
+        static bool WriteSave_overtime(SHChannel channel)
         {
             Tools.Const.is_sync = 1;
             return true;
         }
         static void write_SaveCustomConfig()
         {
-            if (!HID.SHHIDChannel.isSendCoustom(6))
+            if (!HID.SHHIDChannel.isSendCustom(6))
             {
                 return;
             }
             SHChannel channel = SHChannelEngineer.getSaveCustomConfigChannel();
             channel.outTimer = 2;
-            channel.onfinished += WirteSave_onfinished;
-            channel.unfinished += WirteSave_unfinished;
-            channel.overtime += WirteSave_overtime;
+            channel.onfinished += WriteSave_onfinished;
+            channel.unfinished += WriteSave_unfinished;
+            channel.overtime += WriteSave_overtime;
             HID.SHHIDChannel.cmd_packet = channel.cmd_packet;
             HID.SHHIDChannel.baseSendSHChannel(channel);
         }
@@ -125,17 +125,17 @@ namespace UWPAdvance.HID
             return true;
         }
         //执行发送ReportID
-        public static void enableReportID(byte isEanble)
+        public static void enableReportID(byte isEnable)
         {
-            if (!HID.SHHIDChannel.isSendCoustom(7))
+            if (!HID.SHHIDChannel.isSendCustom(7))
             {
                 return;
             }
             System.Diagnostics.Debug.WriteLine("执行发送ReportID");
-            SHChannel channel = SHChannelEngineer.setReportEnableChaneel(isEanble);
+            SHChannel channel = SHChannelEngineer.setReportEnableChannel(isEnable);
             channel.outTimer = 2;
             channel.overtimeTotal = 4;
-            if (isEanble == 0)
+            if (isEnable == 0)
             {
                 channel.onfinished += enableReport_onfinished;
             }
@@ -159,7 +159,7 @@ namespace UWPAdvance.HID
         }
         public static void setVibration_Xbox(uint data)
         {
-            if (!HID.SHHIDChannel.isSendCoustom(8))
+            if (!HID.SHHIDChannel.isSendCustom(8))
             {
                 return;
             }
@@ -281,7 +281,7 @@ namespace UWPAdvance.HID
         static bool UltimateWiredChannel_onfinished(SHChannel channel)
         {
             System.Diagnostics.Debug.WriteLine("read_UltimateWiredCustomConfig发送完成");
-            Advances.UltimateWiredAdvance.Instance.ultimatewired_record = Tools.SHBuffer.copy<Advances.UltimateWiredAdvance.ultimate_wired_adator_info_record_t>(channel.m_Cumstom_config.cumstom_config_data_src, 0);
+            Advances.UltimateWiredAdvance.Instance.ultimatewired_record = Tools.SHBuffer.copy<Advances.UltimateWiredAdvance.ultimate_wired_adator_info_record_t>(channel.m_Custom_config.custom_config_data_src, 0);
             for (int i = 0; i < Advances.UltimateWiredAdvance.Instance.ultimatewired_record.record1.rumble.range.Length; i++)
             {
                 if (float.IsNaN(Advances.UltimateWiredAdvance.Instance.ultimatewired_record.record1.rumble.range[i])){
@@ -355,7 +355,7 @@ namespace UWPAdvance.HID
         {
             return true;
         }
-        public static void write_CustomConfig_UltiamteWired()
+        public static void write_CustomConfig_UltimateWired()
         {
             SHChannel channel = SHChannelEngineer.getUltimateWiredwriteChannel();
             channel.outTimer = 2;
@@ -399,7 +399,7 @@ namespace UWPAdvance.HID
 
             System.Diagnostics.Debug.WriteLine("read_JiejiCustomConfig发送完成");
             System.Diagnostics.Debug.WriteLine(Advances.JiejiAdvance.Instance.record_Jieji);
-            Advances.JiejiAdvance.Instance.record_Jieji = Tools.SHBuffer.copy<Advances.JiejiAdvance.user_custom_info_record_t>(channel.m_Cumstom_config.cumstom_config_data_src, 0);
+            Advances.JiejiAdvance.Instance.record_Jieji = Tools.SHBuffer.copy<Advances.JiejiAdvance.user_custom_info_record_t>(channel.m_Custom_config.custom_config_data_src, 0);
             System.Diagnostics.Debug.WriteLine(Advances.JiejiAdvance.Instance.record_Jieji.flag);
             System.Diagnostics.Debug.WriteLine(Advances.JiejiAdvance.Instance.record_Jieji.bFunctionEnable);
             for (int i = 0; i < Advances.JiejiAdvance.Instance.record_Jieji.map_key.key.Length; i++)

@@ -10,7 +10,7 @@ namespace UWPAdvance.HID
         private static int MAX_ATT_MTU;
         public static int cmd_packet;
 
-        public struct cumstom_header_t
+        public struct custom_header_t
         {
             public ushort cmd;
             public ushort cmd_params;
@@ -26,7 +26,7 @@ namespace UWPAdvance.HID
         public static void readBleHidData(byte[] data)
         {
 
-            cumstom_header_t custom_header = SHBuffer.copy<cumstom_header_t>(data, 0);
+            custom_header_t custom_header = SHBuffer.copy<custom_header_t>(data, 0);
             byte[] readData;
             if (XControllerUpdate.isUpdate)
             {
@@ -36,20 +36,20 @@ namespace UWPAdvance.HID
                     temp[i] = data[i + 1];
                 }
                 data = temp;
-                custom_header = SHBuffer.copy<cumstom_header_t>(data, 2);
+                custom_header = SHBuffer.copy<custom_header_t>(data, 2);
             }
-            readData = new byte[data.Length - SHBuffer.getLength<cumstom_header_t>()];
+            readData = new byte[data.Length - SHBuffer.getLength<custom_header_t>()];
             
-            SHBuffer.memcpy(readData, 0, data, (int)SHBuffer.getLength<cumstom_header_t>(), data.Length - (int)SHBuffer.getLength<cumstom_header_t>());
+            SHBuffer.memcpy(readData, 0, data, (int)SHBuffer.getLength<custom_header_t>(), data.Length - (int)SHBuffer.getLength<custom_header_t>());
             if (XControllerUpdate.isUpdate)
             {
-                SHBuffer.memcpy(readData, 0, data, (int)SHBuffer.getLength<cumstom_header_t>() + 2, data.Length - (int)SHBuffer.getLength<cumstom_header_t>() - 2);
+                SHBuffer.memcpy(readData, 0, data, (int)SHBuffer.getLength<custom_header_t>() + 2, data.Length - (int)SHBuffer.getLength<custom_header_t>() - 2);
             }
             SHChannel channel = null;
             //根据任务的cmd查找任务
 
             if (custom_header.cmd == 4)
-                channel = getCumstomChannelsWithCMD(custom_header.cmd_params);
+                channel = getCustomChannelsWithCMD(custom_header.cmd_params);
 
             if (custom_header.cmd == 0)
                 channel = getBootChannelsWithCMD(custom_header.cmd_params);
@@ -64,7 +64,7 @@ namespace UWPAdvance.HID
             {
                 if ((custom_header.cmd & 0xff00) == 0x100)
                 {
-                    channel = getCumstomChannelsWithCMD1(custom_header.cmd);
+                    channel = getCalibrationChannelsWithCMD(custom_header.cmd);
                 }
                 else
                 {
@@ -77,7 +77,7 @@ namespace UWPAdvance.HID
                 if ((custom_header.cmd & 0xff00) == 0x100)
                 {
 
-                    channel = getCumstomChannelsWithCMD1(custom_header.cmd);
+                    channel = getCalibrationChannelsWithCMD(custom_header.cmd);
 
                 }
                 else
@@ -97,37 +97,37 @@ namespace UWPAdvance.HID
             handleChannel(channel, custom_header, readData);
         }
 
-        static void handleChannel(SHChannel channel, cumstom_header_t header, byte[] readData)
+        static void handleChannel(SHChannel channel, custom_header_t header, byte[] readData)
         { //开始处理数据
-            if (channel.isSave_Cumstom_config_Pointer)
+            if (channel.isSave_Custom_config_Pointer)
             {
-                Cumstom_config target_config = channel.m_Cumstom_config;
-                if (target_config.cumstom_config_data_src == null
+                Custom_config target_config = channel.m_Custom_config;
+                if (target_config.custom_config_data_src == null
                     || header.len > (uint)readData.Length
-                    || (long)target_config.cumstom_config_data_offset + header.len > target_config.cumstom_config_data_src.Length)
+                    || (long)target_config.custom_config_data_offset + header.len > target_config.custom_config_data_src.Length)
                 {
                     System.Diagnostics.Debug.WriteLine("读到的数据长度不正确：len:" + header.len + "---offset:" + header.offset);
                     return;
                 }
             }
             channel.end();
-            Cumstom_config cumstom_config = channel.m_Cumstom_config;
-            if (channel.isSave_Cumstom_config_Pointer)
+            Custom_config custom_config = channel.m_Custom_config;
+            if (channel.isSave_Custom_config_Pointer)
             {   //如果需要保存 则将 从ble读到的数据保存到定义好的指针地址
-                SHBuffer.memcpy(cumstom_config.cumstom_config_data_src, (int)cumstom_config.cumstom_config_data_offset, readData, 0, (int)header.len);
+                SHBuffer.memcpy(custom_config.custom_config_data_src, (int)custom_config.custom_config_data_offset, readData, 0, (int)header.len);
 
             }
 
             ushort cmd = header.cmd;
-            cumstom_config.cumstom_config_data_offset_address = header.len + header.offset;
-            cumstom_config.cumstom_config_data_offset = header.len + header.offset;
+            custom_config.custom_config_data_offset_address = header.len + header.offset;
+            custom_config.custom_config_data_offset = header.len + header.offset;
 
             //查询profile  返回CMD=0 可是返回的偏移是0
             if (cmd == 0 && header.cmd_params == 4)
-                cumstom_config.cumstom_config_data_offset = cumstom_config.cumstom_config_data_total_len;
+                custom_config.custom_config_data_offset = custom_config.custom_config_data_total_len;
 
-            System.Diagnostics.Debug.WriteLine("offest:" + cumstom_config.cumstom_config_data_offset + "---len:" + cumstom_config.cumstom_config_data_total_len + "---header:" + header.len);
-            if (cumstom_config.cumstom_config_data_offset >= cumstom_config.cumstom_config_data_total_len)
+            System.Diagnostics.Debug.WriteLine("offest:" + custom_config.custom_config_data_offset + "---len:" + custom_config.custom_config_data_total_len + "---header:" + header.len);
+            if (custom_config.custom_config_data_offset >= custom_config.custom_config_data_total_len)
             {
                 if (cmd == 4)
                     channels_Custom.Remove(channel);
@@ -140,8 +140,8 @@ namespace UWPAdvance.HID
             }
 
             //这个包文还不够则    checkout_next_packet
-            cumstom_config.cumstom_config_data_len = cumstom_config.cumstom_config_data_total_len - cumstom_config.cumstom_config_data_offset;
-            channel.m_Cumstom_config = cumstom_config;
+            custom_config.custom_config_data_len = custom_config.custom_config_data_total_len - custom_config.custom_config_data_offset;
+            channel.m_Custom_config = custom_config;
             channel.runUnfinished();
         }
 
@@ -151,9 +151,9 @@ namespace UWPAdvance.HID
             if (channel.cmd_packet == 5)
                 baseBootChannel(channel);
             if (channel.cmd_packet == 4)
-                baseCumstomChannel(channel);
+                baseCustomChannel(channel);
             if (channel.cmd_packet == 0)
-                baseCumstomChannel(channel);
+                baseCustomChannel(channel);
         }
         private static void baseBootChannel(SHChannel channel)
         {
@@ -163,7 +163,7 @@ namespace UWPAdvance.HID
             }
             baseChannel(channel);
         }
-        private static void baseCumstomChannel(SHChannel channel)
+        private static void baseCustomChannel(SHChannel channel)
         {
             if (!channels_Custom.Contains(channel) && channel.CMD != 8)
             {
@@ -174,10 +174,10 @@ namespace UWPAdvance.HID
         public static void baseChannel(SHChannel channel)
         {
             channel.start();
-            Generate_CustomDataCmd(channel.m_Cumstom_config);
+            Generate_CustomDataCmd(channel.m_Custom_config);
         }
 
-        public static void Generate_CustomDataCmd(Cumstom_config cofig)
+        public static void Generate_CustomDataCmd(Custom_config cofig)
         {
             if(XControllerUpdate.isUpdate ||HIDControllerTools.isUpdate)
             {
@@ -189,29 +189,29 @@ namespace UWPAdvance.HID
             }
  
             byte[] buf = new byte[MAX_ATT_MTU - 1];
-            cumstom_header_t header = default(cumstom_header_t);
-            if (cofig.cumstom_config_data_len > buf.Length - 2 - SHBuffer.getLength<cumstom_header_t>())
+            custom_header_t header = default(custom_header_t);
+            if (cofig.custom_config_data_len > buf.Length - 2 - SHBuffer.getLength<custom_header_t>())
             {//分包的地方了（带后续包）
-                cofig.cumstom_config_data_len = (uint)(buf.Length - 2 - SHBuffer.getLength<cumstom_header_t>());
+                cofig.custom_config_data_len = (uint)(buf.Length - 2 - SHBuffer.getLength<custom_header_t>());
             }
             header.cmd = cofig.cmd;
             header.cmd_params = cofig.cmd_params;
-            header.len = cofig.cumstom_config_data_len;
-            header.offset = cofig.cumstom_config_data_offset_address;
-            header.total_len = cofig.cumstom_config_data_total_len;
+            header.len = cofig.custom_config_data_len;
+            header.offset = cofig.custom_config_data_offset_address;
+            header.total_len = cofig.custom_config_data_total_len;
 
             System.Diagnostics.Debug.WriteLine("header_ptr:cmd:" + header.cmd + "---cmd_params:" + header.cmd_params + "---len:" + header.len + "---total_len:" + header.total_len + "---offset:" + header.offset);
             byte[] tempHeader = SHBuffer.StructToBytes(header);
             SHBuffer.memcpy(buf, 0, tempHeader, 0, tempHeader.Length);
 
 
-            if (cofig.cumstom_config_data_src != null && cofig.cumstom_config_data_len > 0)
+            if (cofig.custom_config_data_src != null && cofig.custom_config_data_len > 0)
             {
-                SHBuffer.memcpy(buf, (int)SHBuffer.getLength<cumstom_header_t>(), cofig.cumstom_config_data_src, (int)cofig.cumstom_config_data_offset, (int)cofig.cumstom_config_data_len);
+                SHBuffer.memcpy(buf, (int)SHBuffer.getLength<custom_header_t>(), cofig.custom_config_data_src, (int)cofig.custom_config_data_offset, (int)cofig.custom_config_data_len);
             }
             else
             {
-                cofig.cumstom_config_data_len = 0;
+                cofig.custom_config_data_len = 0;
             }
 
             Send_CustomCmdPacket(buf, buf.Length);
@@ -282,7 +282,7 @@ namespace UWPAdvance.HID
         }
         //查找制定cmd参数的任务
 
-        private static SHChannel getCumstomChannelsWithCMD(int cmd)
+        private static SHChannel getCustomChannelsWithCMD(int cmd)
         {
             SHChannel channel = null;
             foreach (var i in channels_Custom)
@@ -296,7 +296,7 @@ namespace UWPAdvance.HID
             return channel;
         }
 
-        private static SHChannel getCumstomChannelsWithCMD1(int cmd)
+        private static SHChannel getCalibrationChannelsWithCMD(int cmd)
         {
             SHChannel channel = null;
             foreach (var i in channels_Custom)
@@ -326,10 +326,10 @@ namespace UWPAdvance.HID
 
         }
         //当前发送的cmd是否重复发送
-        public static bool isSendCoustom(int cmd)
+        public static bool isSendCustom(int cmd)
         {
             // 3.8：写入用户配置补偿，防止出错；另外用户按键查询的时候(cmd == 8)，直接允许不用判断
-            if (3 != cmd && 8 != cmd && getCumstomChannelsWithCMD(cmd) != null)
+            if (3 != cmd && 8 != cmd && getCustomChannelsWithCMD(cmd) != null)
             {
                 System.Diagnostics.Debug.WriteLine("管道有此指令不可重发 : " + cmd);
                 return false;
@@ -338,7 +338,7 @@ namespace UWPAdvance.HID
             //读写按键互斥
             if (1 == cmd)
             {
-                if (getCumstomChannelsWithCMD(2) != null)
+                if (getCustomChannelsWithCMD(2) != null)
                 {
                     System.Diagnostics.Debug.WriteLine("当前有读起配置指令，不可以继续操作 : " + cmd);
                     return false;
@@ -348,7 +348,7 @@ namespace UWPAdvance.HID
             }
             else if (2 == cmd)
             {
-                if (getCumstomChannelsWithCMD(1) != null)
+                if (getCustomChannelsWithCMD(1) != null)
                 {
                     System.Diagnostics.Debug.WriteLine("当前有写入配置指令，不可以继续操作 : " + cmd);
                     return false;
@@ -357,12 +357,12 @@ namespace UWPAdvance.HID
             }
             else
             {
-                if (getCumstomChannelsWithCMD(2) != null)
+                if (getCustomChannelsWithCMD(2) != null)
                 {
                     System.Diagnostics.Debug.WriteLine("当前有读起配置指令，不可以继续操作 : " + cmd);
                     return false;
                 }
-                if (getCumstomChannelsWithCMD(1) != null)
+                if (getCustomChannelsWithCMD(1) != null)
                 {
                     System.Diagnostics.Debug.WriteLine("当前有写入配置指令，不可以继续操作 : " + cmd);
                     return false;

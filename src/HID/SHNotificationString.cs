@@ -4,7 +4,7 @@ namespace UWPAdvance.HID
     //设备插入 ...
     public static class SHNotificationString
     {
-        public static string Notification_FindeDevice = "Notification_FindeDevice";
+        public static string Notification_FindDevice = "Notification_FindDevice";
         public static string Notification_RemoveDevice = "Notification_RemoveDevice";
         public static string Notification_EnableReport = "Notification_EnableReport";//HID模式已经启动成功
         public static string Notification_Read_CustomConfig_Onfinished = "Notification_Read_CustomConfig_Onfinished";//读取AG配置  返回读数据完成

@@ -131,7 +131,7 @@ namespace UWPAdvance.StatusBar
             {
                 Debug.WriteLine("刷新 flag ");
                 SHChannel shchannel =(SHChannel) parameter;
-                UInt16 flag =(UInt16) (shchannel.m_Cumstom_config.cumstom_config_data_src[6] | shchannel.m_Cumstom_config.cumstom_config_data_src[7] << 8);
+                UInt16 flag =(UInt16) (shchannel.m_Custom_config.custom_config_data_src[6] | shchannel.m_Custom_config.custom_config_data_src[7] << 8);
                 XboxWiredAdvance.Instance.record_xboxwired.reserve0 = flag;
                 GamepadManager.writeAdvance();
             }

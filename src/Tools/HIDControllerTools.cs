@@ -112,7 +112,7 @@ namespace UWPAdvance.Tools
                             SHHIDChannel.readBleHidData(args.Report.Data.ToArray());
 
                         };
-                    NoticeTools.Instance.postNotice(SHNotificationString.Notification_FindeDevice, null);
+                    NoticeTools.Instance.postNotice(SHNotificationString.Notification_FindDevice, null);
                     initStartTimer();
 
                 }

@@ -68,7 +68,7 @@ namespace UWPAdvance.Tools
                 }
                 if (!isContain)
                 {
-                    NoticeTools.Instance.postNotice(SHNotificationString.Notification_FindeDevice, null);
+                    NoticeTools.Instance.postNotice(SHNotificationString.Notification_FindDevice, null);
 
                     Debug.WriteLine("[" + DateTime.Now.ToString("HH:mm:ss.fff") + "] D4XDevice(" + device.InstanceId.ToString() + ") Added");
                     Debug.WriteLine("[" + DateTime.Now.ToString("HH:mm:ss.fff") + "] D4XDevice.D4XDevices.Count = " + D4XDevice.D4XDevices.Count.ToString());

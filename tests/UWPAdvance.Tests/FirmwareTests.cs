@@ -91,7 +91,7 @@ namespace UWPAdvance.Tests
         public void BleSerialReplyIsWhatTheBleAppIdIsBuiltFrom()
         {
             // WriteENCRYPTAPPIDChannel_onfinished -> read_Serial_BLE：先读 BLE 序列号，再写 APP ID
-            Assert.Equal(new byte[] { 0, 0 }, SHChannelEngineer.getWriteENCRYPTAPPIDChannel_BLE().m_Cumstom_config.cumstom_config_data_src);
+            Assert.Equal(new byte[] { 0, 0 }, SHChannelEngineer.getWriteENCRYPTAPPIDChannel_BLE().m_Custom_config.custom_config_data_src);
             SHChannel channel = SHChannelEngineer.getReadDeviceSerial_BLE();
             byte[] serial = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
             int cmdPacket = SHHIDChannel.cmd_packet;
@@ -103,11 +103,11 @@ namespace UWPAdvance.Tests
                 SHHIDChannel.readBleHidData(new byte[3].Concat(ReadConfigTests.Reply(0, channel.CMD, serial, 0, 16, 16)).ToArray());
 
                 // 8 个 16 位字异或：低字节 1^3^..^15 = 0，高字节 2^4^..^16 = 0x10
-                Assert.Equal(new byte[] { 0, 0x10 }, SHChannelEngineer.getWriteENCRYPTAPPIDChannel_BLE().m_Cumstom_config.cumstom_config_data_src);
+                Assert.Equal(new byte[] { 0, 0x10 }, SHChannelEngineer.getWriteENCRYPTAPPIDChannel_BLE().m_Custom_config.custom_config_data_src);
             }
             finally
             {
-                System.Array.Clear(channel.m_Cumstom_config.cumstom_config_data_src);
+                System.Array.Clear(channel.m_Custom_config.custom_config_data_src);
                 SHHIDChannel.cmd_packet = cmdPacket;
                 XControllerUpdate.isUpdate = false;
             }
@@ -132,15 +132,15 @@ namespace UWPAdvance.Tests
             int cmdPacket = SHHIDChannel.cmd_packet;
             try
             {
-                SHBootChannel.gamepad_Info = new SHBootChannel.GAMEAPD_INFO_T { pid = 0x2005, sub_pid = 1 };
+                SHBootChannel.gamepad_Info = new SHBootChannel.GAMEPAD_INFO_T { pid = 0x2005, sub_pid = 1 };
                 XControllerUpdate.firmwareBytes = file;
                 XControllerUpdate.isUpdate = true;
                 // readFileAsync 读完文件后的一步（文件读取本身需 WinRT）
                 typeof(XControllerUpdate).GetMethod("getFirmwareHeader", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 
-                SHChannel channel = SHChannelEngineer.getWriteFimwarefileChannel(XControllerUpdate.firmwareHeader);
-                Assert.Equal(main, channel.m_Cumstom_config.cumstom_config_data_src);
-                Assert.Equal(0x4000u, channel.m_Cumstom_config.cumstom_config_data_offset_address);
+                SHChannel channel = SHChannelEngineer.getWriteFirmwarefileChannel(XControllerUpdate.firmwareHeader);
+                Assert.Equal(main, channel.m_Custom_config.custom_config_data_src);
+                Assert.Equal(0x4000u, channel.m_Custom_config.custom_config_data_offset_address);
                 Assert.Equal((int)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE, channel.CMD);
                 Assert.True(XControllerUpdate.isUpdateBLE());
                 Assert.Equal(ble, XControllerUpdate.getFirmwareBLEBytes());
@@ -148,7 +148,7 @@ namespace UWPAdvance.Tests
                 // 设备逐包应答：每次从上次结束处继续，最后一包后结束
                 var offsets = new List<uint>();
                 int finished = 0;
-                channel.unfinished += c => { offsets.Add(c.m_Cumstom_config.cumstom_config_data_offset); return true; };
+                channel.unfinished += c => { offsets.Add(c.m_Custom_config.custom_config_data_offset); return true; };
                 channel.onfinished += c => { finished++; return true; };
                 SHHIDChannel.cmd_packet = channel.cmd_packet;
                 SHHIDChannel.baseSendSHChannel(channel);

@@ -68,7 +68,7 @@ namespace UWPAdvance.Tests
         {
             byte[] saved = SHChannelEngineer.vibrationData_Xbox;
             SHChannelEngineer.vibrationData_Xbox = new byte[6];
-            var writing = new SHChannel { CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTUM_CONFIG };
+            var writing = new SHChannel { CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG };
             SHHIDChannel.channels_Custom.Add(writing);
             try
             {
