@@ -50,7 +50,7 @@ namespace UWPAdvance
         public static MenuType getCurrentMenu = MenuType.MenuType_Platform;
         
 
-        private Button testButton;
+        private Button headsetButton;
 
         private ViewTip viewTip;
 
@@ -96,7 +96,7 @@ namespace UWPAdvance
 
         public Image getvibrationImage { get { return vibrationImage; } }
 
-        public Button getHeasButton { get { return testButton; } }
+        public Button getHeadsetButton { get { return headsetButton; } }
 
         public MainPage()
         {
@@ -104,10 +104,10 @@ namespace UWPAdvance
             Const.mainPage = this;
 
             //耳机选项卡
-            testButton = new Button() { Width = 120, Height = 80, Background = new SolidColorBrush(Const.Transparent), BorderThickness = new Thickness(0) };
-            testButton.Content = new TextBlock() { Text = S_Strings.getHeadset(), Foreground = new SolidColorBrush(Windows.UI.Colors.White) };
-            testButton.Click += headsetButton_Click;
-            stackPanel.Children.Add(testButton);
+            headsetButton = new Button() { Width = 120, Height = 80, Background = new SolidColorBrush(Const.Transparent), BorderThickness = new Thickness(0) };
+            headsetButton.Content = new TextBlock() { Text = S_Strings.getHeadset(), Foreground = new SolidColorBrush(Windows.UI.Colors.White) };
+            headsetButton.Click += headsetButton_Click;
+            stackPanel.Children.Add(headsetButton);
 
             initFont();
             statusBarFrame.Navigate(typeof(StatusBarView), this);
@@ -288,7 +288,7 @@ namespace UWPAdvance
 
         }
 
-        public void setDeadZore(int i)
+        public void showViewTip(int i)
         {
             Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
             {
@@ -346,11 +346,11 @@ namespace UWPAdvance
                 }
                 if ((i == 1))
                 {
-                    setDeadZore(3);
+                    showViewTip(3);
                 }
                 if ((i == 0))
                 {
-                    setDeadZore(2);
+                    showViewTip(2);
                 }
 
 
@@ -498,8 +498,8 @@ namespace UWPAdvance
         {
             SHChannel shc = (SHChannel)parameter;
 
-            byte reserve = shc.m_Custom_config.custom_config_data_src[2];
-            Debug.WriteLine("reserve:" + reserve);
+            byte curIndex = shc.m_Custom_config.custom_config_data_src[2];
+            Debug.WriteLine("reserve:" + curIndex);
 
             int i = -1;
 
@@ -518,7 +518,7 @@ namespace UWPAdvance
 
             Debug.WriteLine("i:" + i);
 
-            if (reserve == i)
+            if (curIndex == i)
             {
                 isShowTisp(false);
             }
@@ -529,7 +529,7 @@ namespace UWPAdvance
                     if (Tools.Language.isCN())
                     {
                         tispImage.Margin = new Thickness(50, 0, 0, 0);
-                        Debug.WriteLine("i:" + i + "----reserve:" + reserve + "isshow:" + isShow);
+                        Debug.WriteLine("i:" + i + "----reserve:" + curIndex + "isshow:" + isShow);
                         if (i == 0)
                         {
                             var uri = "/Assets/XboxWired/statusBar/Ultimate_Tisp1_cn.png";

@@ -29,7 +29,7 @@ namespace UWPAdvance.Advances
         };
         public struct joy_trigger_special_feature_t {
             public uint flag;
-            public uint featrue;
+            public uint feature;
         };
 
         public enum MAP_KEY_E

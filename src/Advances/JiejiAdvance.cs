@@ -52,7 +52,7 @@ namespace UWPAdvance.Advances
            public uint[] key;
         };
         public struct joy_feature_t {
-            public uint featrue;
+            public uint feature;
         };
         public struct user_custom_info_record_t{            
             public uint flag;
@@ -90,7 +90,7 @@ namespace UWPAdvance.Advances
         {
 
         }
-        public void wirteCustomConfig()
+        public void writeCustomConfig()
         {
             SHCustomChannel.write_CustomConfig_Jieji();
         }

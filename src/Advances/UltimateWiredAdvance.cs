@@ -10,8 +10,8 @@ namespace UWPAdvance.Advances
 {
     public sealed class UltimateWiredAdvance : BasicAdvance
     {
-        public ultimate_wired_adator_info_record_t ultimatewired_record;
-        public ultimate_wired_adator_info_record_t ultimatewired_record_reset;
+        public ultimate_wired_adapter_info_record_t ultimatewired_record;
+        public ultimate_wired_adapter_info_record_t ultimatewired_record_reset;
 
         public ultimate_wired_new_user_custom_info_record_t current_slot_ultimate;
 
@@ -83,7 +83,7 @@ namespace UWPAdvance.Advances
         }
 
 
-        public struct ultimate_wired_adator_info_record_t
+        public struct ultimate_wired_adapter_info_record_t
         {
             public UInt16 crc;
             public byte cur_index;
@@ -204,7 +204,7 @@ namespace UWPAdvance.Advances
             special |= 0;
             special |= 0;
             special |= 0;
-            temp.featrue = special;
+            temp.feature = special;
 
             return temp;
         }
@@ -246,29 +246,29 @@ namespace UWPAdvance.Advances
 
         public static uint[] initMappings()
         {
-            uint[] migrations = new uint[S_KeyMappings.KeyMappings.Count];
-            migrations[0] = (uint)KeyMap.KeyMap_A;
-            migrations[1] = (uint)KeyMap.KeyMap_B;
-            migrations[2] = (uint)KeyMap.KeyMap_X;
-            migrations[3] = (uint)KeyMap.KeyMap_Y;
-            migrations[4] = (uint)KeyMap.KeyMap_L1;
-            migrations[5] = (uint)KeyMap.KeyMap_R1;
-            migrations[6] = (uint)KeyMap.KeyMap_L2;
-            migrations[7] = (uint)KeyMap.KeyMap_R2;
-            migrations[8] = (uint)KeyMap.KeyMap_L3;
-            migrations[9] = (uint)KeyMap.KeyMap_R3;
-            migrations[10] = (uint)KeyMap.KeyMap_Select;
-            migrations[11] = (uint)KeyMap.KeyMap_Start;
-            migrations[12] = (uint)KeyMap.KeyMap_Swap;
-            migrations[13] = (uint)KeyMap.KeyMap_Logo;
-            migrations[14] = (uint)KeyMap.KeyMap_Up;
-            migrations[15] = (uint)KeyMap.KeyMap_Down;
-            migrations[16] = (uint)KeyMap.KeyMap_Left;
-            migrations[17] = (uint)KeyMap.KeyMap_Right;
-            migrations[18] = (uint)KeyMap.KeyMap_P1;
-            migrations[19] = (uint)KeyMap.KeyMap_P2;
+            uint[] mappings = new uint[S_KeyMappings.KeyMappings.Count];
+            mappings[0] = (uint)KeyMap.KeyMap_A;
+            mappings[1] = (uint)KeyMap.KeyMap_B;
+            mappings[2] = (uint)KeyMap.KeyMap_X;
+            mappings[3] = (uint)KeyMap.KeyMap_Y;
+            mappings[4] = (uint)KeyMap.KeyMap_L1;
+            mappings[5] = (uint)KeyMap.KeyMap_R1;
+            mappings[6] = (uint)KeyMap.KeyMap_L2;
+            mappings[7] = (uint)KeyMap.KeyMap_R2;
+            mappings[8] = (uint)KeyMap.KeyMap_L3;
+            mappings[9] = (uint)KeyMap.KeyMap_R3;
+            mappings[10] = (uint)KeyMap.KeyMap_Select;
+            mappings[11] = (uint)KeyMap.KeyMap_Start;
+            mappings[12] = (uint)KeyMap.KeyMap_Swap;
+            mappings[13] = (uint)KeyMap.KeyMap_Logo;
+            mappings[14] = (uint)KeyMap.KeyMap_Up;
+            mappings[15] = (uint)KeyMap.KeyMap_Down;
+            mappings[16] = (uint)KeyMap.KeyMap_Left;
+            mappings[17] = (uint)KeyMap.KeyMap_Right;
+            mappings[18] = (uint)KeyMap.KeyMap_P1;
+            mappings[19] = (uint)KeyMap.KeyMap_P2;
 
-            return migrations;
+            return mappings;
         }
     }
 }

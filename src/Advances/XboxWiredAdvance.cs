@@ -37,7 +37,7 @@ namespace UWPAdvance.Advances
             SHCustomChannel.read_XboxWiredCustomConfig();
         }
 
-        public void wirteCustomConfig()
+        public void writeCustomConfig()
         {
             SHCustomChannel.write_CustomConfig_XboxWired();
         }

@@ -267,7 +267,7 @@ namespace UWPAdvance.Controller
                 mainPage.getSticksButton.XYFocusDown = isEnable ? getFirstButton() : null;
                 mainPage.getTriggerButton.XYFocusDown = isEnable ? getFirstButton() : null;
                 mainPage.getVibrationButton.XYFocusDown = isEnable ? getFirstButton() : null;
-                mainPage.getHeasButton.XYFocusDown = isEnable ? getFirstButton() : null;
+                mainPage.getHeadsetButton.XYFocusDown = isEnable ? getFirstButton() : null;
             }
 
             //映射区域循环按键区 左右按钮设置
@@ -287,7 +287,7 @@ namespace UWPAdvance.Controller
                 mainPage.getSticksButton.XYFocusDown = isEnable ? mappings[2].button : null;
                 mainPage.getTriggerButton.XYFocusDown = isEnable ? mappings[2].button : null;
                 mainPage.getVibrationButton.XYFocusDown = isEnable ? mappings[2].button : null;
-                mainPage.getHeasButton.XYFocusDown = isEnable ? mappings[2].button : null;
+                mainPage.getHeadsetButton.XYFocusDown = isEnable ? mappings[2].button : null;
 
                 mappings[2].button.XYFocusUp = isEnable ? mainPage.getMappingButton : null;
                 mappings[4].button.XYFocusUp = isEnable ? mainPage.getMappingButton : null;

@@ -155,64 +155,64 @@ namespace UWPAdvance.Gamepad
         {
             bool[] data = new bool[11];
 
-            long featrue = 0;
+            long feature = 0;
             if (joyTriggerSpecialRecord.flag != flag_enable)
             {
-                featrue = 0;
+                feature = 0;
             }
             else
             {
-                featrue = joyTriggerSpecialRecord.featrue;
+                feature = joyTriggerSpecialRecord.feature;
             }
 
-            if ((featrue & 1L) > 0)
+            if ((feature & 1L) > 0)
             {
                 data[0] = true;
             }
 
-            if ((featrue & 2L) > 0)
+            if ((feature & 2L) > 0)
             {
                 data[1] = true;
             }
 
-            if ((featrue & 4L) > 0)
+            if ((feature & 4L) > 0)
             {
                 data[2] = true;
             }
 
-            if ((featrue & 8L) > 0)
+            if ((feature & 8L) > 0)
             {
                 data[3] = true;
             }
 
-            if ((featrue & 16L) > 0)
+            if ((feature & 16L) > 0)
             {
                 data[4] = true;
             }
 
-            if ((featrue & 128L) > 0)
+            if ((feature & 128L) > 0)
             {
                 data[5] = true;
             }
 
-            if ((featrue & 256L) > 0)
+            if ((feature & 256L) > 0)
             {
                 data[6] = true;
             }
 
-            if ((featrue & 1024L) > 0)
+            if ((feature & 1024L) > 0)
             {
                 data[7] = true;
             }
-            if ((featrue & 2048L) > 0)
+            if ((feature & 2048L) > 0)
             {
                 data[8] = true;
             }
-            if ((featrue & 4096L) > 0)
+            if ((feature & 4096L) > 0)
             {
                 data[9] = true;
             }
-            if ((featrue & 8192L) > 0)
+            if ((feature & 8192L) > 0)
             {
                 data[10] = true;
             }
@@ -307,51 +307,51 @@ namespace UWPAdvance.Gamepad
         {
             BasicAdvance.joy_trigger_special_feature_t joyTriggerSpecialRecord = SHBuffer.malloc<BasicAdvance.joy_trigger_special_feature_t>();
             joyTriggerSpecialRecord.flag = (uint)flag_enable;
-            uint featrue = 0;
+            uint feature = 0;
 
             if (S_Sticks.isLeftX_Flip)
             {
-                featrue |= 1u;
+                feature |= 1u;
             }
 
             if (S_Sticks.isLeftY_Flip)
             {
-                featrue |= 2u;
+                feature |= 2u;
             }
 
             if (S_Sticks.isRightX_Flip)
             {
-                featrue |= 4u;
+                feature |= 4u;
             }
 
             if (S_Sticks.isRightY_Flip)
             {
-                featrue |= 8u;
+                feature |= 8u;
             }
 
-            if (S_Sticks.isLR_Filp)
+            if (S_Sticks.isLR_Flip)
             {
-                featrue |= 16u;
+                feature |= 16u;
             }
 
-            if (S_Triggers.isLR_Filp)
+            if (S_Triggers.isLR_Flip)
             {
-                featrue |= 128u;
+                feature |= 128u;
             }
 
             if (S_Sticks.isDpad)
             {
-                featrue |= 256u;
+                feature |= 256u;
             }
-            if (S_Sticks.DeadZore)
+            if (S_Sticks.DeadZone)
             {
-                featrue |= 4096u;
+                feature |= 4096u;
             }
             if (S_Sticks.fourdire)
             {
-                featrue |= 8192u;
+                feature |= 8192u;
             }
-            joyTriggerSpecialRecord.featrue = featrue;
+            joyTriggerSpecialRecord.feature = feature;
             return joyTriggerSpecialRecord;
         }
         public static void RefreshGamepadVersion()

@@ -20,7 +20,7 @@ namespace UWPAdvance.Gamepad
         {
             if(PIDVID.current_PID == PIDVID.xboxWired_PID)
             {
-                Advances.XboxWiredAdvance.Instance.wirteCustomConfig();
+                Advances.XboxWiredAdvance.Instance.writeCustomConfig();
                 return;
             }
 
@@ -32,7 +32,7 @@ namespace UWPAdvance.Gamepad
 
             if (PIDVID.current_PID == PIDVID.jieJi_PID || PIDVID.current_PID == PIDVID.jieJi_PID1)
             {
-                Advances.JiejiAdvance.Instance.wirteCustomConfig();
+                Advances.JiejiAdvance.Instance.writeCustomConfig();
                 return;
             }
         }
@@ -42,7 +42,7 @@ namespace UWPAdvance.Gamepad
             if (PIDVID.current_PID == PIDVID.xboxWired_PID)
             {
                 BasicAdvanceUI.isReadDone = true;
-                XboxWriedAdvanceUI.Instance.PrepareRefreshUI();
+                XboxWiredAdvanceUI.Instance.PrepareRefreshUI();
                 return;
             }
             if (PIDVID.current_PID == PIDVID.UltimateWired_PID)
@@ -61,7 +61,7 @@ namespace UWPAdvance.Gamepad
         {
             if (PIDVID.current_PID == PIDVID.xboxWired_PID)
             {
-                XboxWriedAdvanceUI.Instance.PrepareWrite();
+                XboxWiredAdvanceUI.Instance.PrepareWrite();
                 return;
             }
             if(PIDVID.current_PID == PIDVID.UltimateWired_PID)
@@ -86,7 +86,7 @@ namespace UWPAdvance.Gamepad
             }
             if (PIDVID.current_PID == PIDVID.UltimateWired_PID)
             {
-                Advances.UltimateWiredAdvance.Instance.ultimatewired_record_reset = SHBuffer.DeepCopyByXml<Advances.UltimateWiredAdvance.ultimate_wired_adator_info_record_t>
+                Advances.UltimateWiredAdvance.Instance.ultimatewired_record_reset = SHBuffer.DeepCopyByXml<Advances.UltimateWiredAdvance.ultimate_wired_adapter_info_record_t>
                                                                                             (Advances.UltimateWiredAdvance.Instance.ultimatewired_record);
                 return;
             }
@@ -102,7 +102,7 @@ namespace UWPAdvance.Gamepad
         {
             if (PIDVID.current_PID == PIDVID.xboxWired_PID)
             {
-                XboxWriedAdvanceUI.Instance.reset(menuType);
+                XboxWiredAdvanceUI.Instance.reset(menuType);
                 return;
             }
             if (PIDVID.current_PID == PIDVID.UltimateWired_PID)
@@ -227,7 +227,7 @@ namespace UWPAdvance.Gamepad
 
         private void readSticks()
         {
-            UInt32 value = Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue;
+            UInt32 value = Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature;
 
             if (Advances.JiejiAdvance.Instance.record_Jieji.flag != flag_enable)
             {
@@ -347,7 +347,7 @@ namespace UWPAdvance.Gamepad
             new_value |= ((byte)((Sticks.S_JiejiSticks.RS & 3) << 2));
             new_value |= ((byte)((Sticks.S_JiejiSticks.DP & 3) << 4));
 
-            new_joy_feature.featrue = new_value;
+            new_joy_feature.feature = new_value;
             return new_joy_feature;
         }
         public static Int64 flag_enable = 0xAA55;
@@ -371,7 +371,7 @@ namespace UWPAdvance.Gamepad
             {
                 return true;
             }
-            Debug.WriteLine("joy_feature:LS:" + (Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue & 3));
+            Debug.WriteLine("joy_feature:LS:" + (Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature & 3));
             for (int i =0;i< record.Length;i++)
             {
                 if(i<=8)        //跳过flag和Idle
@@ -434,7 +434,7 @@ namespace UWPAdvance.Gamepad
             }
         }
 
-        uint[] emtypKeys = new uint[]{
+        uint[] emptyKeys = new uint[]{
             8192,
             4096,
             16,
@@ -472,27 +472,27 @@ namespace UWPAdvance.Gamepad
         public bool isnotEmptyConfig()
         {
             var cur_KeyMap = Advances.JiejiAdvance.Instance.record_Jieji.map_key.key;
-                if (cur_KeyMap.Length != emtypKeys.Length)
+                if (cur_KeyMap.Length != emptyKeys.Length)
                 {
-                    Debug.WriteLine("isnotEmptyConfig:keylength:" + cur_KeyMap.Length + "---emtyplength:" + emtypKeys.Length);
+                    Debug.WriteLine("isnotEmptyConfig:keylength:" + cur_KeyMap.Length + "---emtyplength:" + emptyKeys.Length);
                     return true;
                 }
 
                 for (int i = 0; i < 14; i++)
                 {
-                    Debug.WriteLine("isnotEmptyConfig:key:" + cur_KeyMap[i] + "---emtyp:" + emtypKeys[i]);
-                    if (cur_KeyMap[i] != (emtypKeys[i]))
+                    Debug.WriteLine("isnotEmptyConfig:key:" + cur_KeyMap[i] + "---emtyp:" + emptyKeys[i]);
+                    if (cur_KeyMap[i] != (emptyKeys[i]))
                     {
                         return true;
                     }
                 }
-            if((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue & 3) != 0
-                || ((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue>>2) & 3) != 0
-                || ((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue >> 4) & 3) != 0)
+            if((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature & 3) != 0
+                || ((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature>>2) & 3) != 0
+                || ((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature >> 4) & 3) != 0)
             {
-                Debug.WriteLine("isnotEmptyConfig:joy0:" + (Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue & 3)
-                    + "---joy1:" + ((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue>>2) & 3)
-                    + "---joy2:" + ((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue >>4) & 3));
+                Debug.WriteLine("isnotEmptyConfig:joy0:" + (Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature & 3)
+                    + "---joy1:" + ((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature>>2) & 3)
+                    + "---joy2:" + ((Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature >>4) & 3));
                 return true;
             }
             return false;
@@ -533,11 +533,11 @@ namespace UWPAdvance.Gamepad
                 for (j = 0; j < 8; j++)
                 {
                     // 取得将被移出的最低位
-                    UInt16 highBit = (UInt16)(crc & 1);
+                    UInt16 lowBit = (UInt16)(crc & 1);
                     // 右移一位
                     crc >>= 1;
                     // 如果移出的位为1
-                    if (highBit == 1)
+                    if (lowBit == 1)
                     {
                         // 异或多项式 0x8408，即0x1021颠倒次序后的结果。
                         crc = (UInt16)(crc ^ 0x8408);

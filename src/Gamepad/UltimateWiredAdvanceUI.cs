@@ -339,10 +339,10 @@ namespace UWPAdvance.Gamepad
             S_Sticks.isLeftY_Flip = bools[1];
             S_Sticks.isRightX_Flip = bools[2];
             S_Sticks.isRightY_Flip = bools[3];
-            S_Sticks.isLR_Filp = bools[4];
-            S_Triggers.isLR_Filp = bools[5];
+            S_Sticks.isLR_Flip = bools[4];
+            S_Triggers.isLR_Flip = bools[5];
             S_Sticks.isDpad = bools[6];
-            S_Sticks.DeadZore = bools[9];
+            S_Sticks.DeadZone = bools[9];
             S_Sticks.fourdire = bools[10];
         }
 
@@ -559,20 +559,20 @@ namespace UWPAdvance.Gamepad
                 if (UltimateWiredAdvance.getCurslot() == 0)
                 {
                     UltimateWiredAdvance.Instance.ultimatewired_record.record1.joystick = SHBuffer.DeepCopyByXml<BasicAdvance.joy_params_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record1.joystick);
-                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record1.special_feature.featrue & ~(1ul << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record1.special_feature.featrue & (1u << 7));
-                    UltimateWiredAdvance.Instance.ultimatewired_record.record1.special_feature.featrue = feature;
+                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record1.special_feature.feature & ~(1ul << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record1.special_feature.feature & (1u << 7));
+                    UltimateWiredAdvance.Instance.ultimatewired_record.record1.special_feature.feature = feature;
                 }
                 if (UltimateWiredAdvance.getCurslot() == 1)
                 {
                     UltimateWiredAdvance.Instance.ultimatewired_record.record2.joystick = SHBuffer.DeepCopyByXml<BasicAdvance.joy_params_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record2.joystick);
-                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record2.special_feature.featrue & ~(1ul << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record2.special_feature.featrue & (1u << 7));
-                    UltimateWiredAdvance.Instance.ultimatewired_record.record2.special_feature.featrue = feature;
+                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record2.special_feature.feature & ~(1ul << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record2.special_feature.feature & (1u << 7));
+                    UltimateWiredAdvance.Instance.ultimatewired_record.record2.special_feature.feature = feature;
                 }
                 if (UltimateWiredAdvance.getCurslot() == 2)
                 {
                     UltimateWiredAdvance.Instance.ultimatewired_record.record3.joystick = SHBuffer.DeepCopyByXml<BasicAdvance.joy_params_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record3.joystick);
-                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record3.special_feature.featrue & ~(1ul << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record3.special_feature.featrue & (1u << 7));
-                    UltimateWiredAdvance.Instance.ultimatewired_record.record3.special_feature.featrue = feature;
+                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record3.special_feature.feature & ~(1ul << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record3.special_feature.feature & (1u << 7));
+                    UltimateWiredAdvance.Instance.ultimatewired_record.record3.special_feature.feature = feature;
                 }
             }
             if (menuType == MenuType.MenuType_Trigger)
@@ -580,20 +580,20 @@ namespace UWPAdvance.Gamepad
                 if (UltimateWiredAdvance.getCurslot() == 0)
                 {
                     UltimateWiredAdvance.Instance.ultimatewired_record.record1.trigger = SHBuffer.DeepCopyByXml<BasicAdvance.trigger_params_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record1.trigger);
-                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record1.special_feature.featrue & ( 1u << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record1.special_feature.featrue & ~(1ul << 7));
-                    UltimateWiredAdvance.Instance.ultimatewired_record.record1.special_feature.featrue = feature;
+                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record1.special_feature.feature & ( 1u << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record1.special_feature.feature & ~(1ul << 7));
+                    UltimateWiredAdvance.Instance.ultimatewired_record.record1.special_feature.feature = feature;
                 }
                 if (UltimateWiredAdvance.getCurslot() == 1)
                 {
                     UltimateWiredAdvance.Instance.ultimatewired_record.record2.trigger = SHBuffer.DeepCopyByXml<BasicAdvance.trigger_params_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record2.trigger);
-                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record2.special_feature.featrue & (1u << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record2.special_feature.featrue & ~(1ul << 7));
-                    UltimateWiredAdvance.Instance.ultimatewired_record.record2.special_feature.featrue = feature;
+                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record2.special_feature.feature & (1u << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record2.special_feature.feature & ~(1ul << 7));
+                    UltimateWiredAdvance.Instance.ultimatewired_record.record2.special_feature.feature = feature;
                 }
                 if (UltimateWiredAdvance.getCurslot() == 2)
                 {
                     UltimateWiredAdvance.Instance.ultimatewired_record.record3.trigger = SHBuffer.DeepCopyByXml<BasicAdvance.trigger_params_record_t>(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record3.trigger);
-                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record3.special_feature.featrue & (1u << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record3.special_feature.featrue & ~(1ul << 7));
-                    UltimateWiredAdvance.Instance.ultimatewired_record.record3.special_feature.featrue = feature;
+                    uint feature = (uint)(UltimateWiredAdvance.Instance.ultimatewired_record_reset.record3.special_feature.feature & (1u << 7) | UltimateWiredAdvance.Instance.ultimatewired_record.record3.special_feature.feature & ~(1ul << 7));
+                    UltimateWiredAdvance.Instance.ultimatewired_record.record3.special_feature.feature = feature;
                 }
             }
             if (menuType == MenuType.MenuType_Vibration)

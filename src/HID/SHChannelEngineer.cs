@@ -506,7 +506,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.custom_config_data_offset = 0;
             ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<ultimate_wired_adator_info_record_t>();
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<ultimate_wired_adapter_info_record_t>();
             ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
             ch.m_Custom_config.custom_config_data_src =
                SHBuffer.StructToBytes(UltimateWiredAdvance.Instance.ultimatewired_record);
@@ -528,7 +528,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.custom_config_data_offset = 0;
             ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<ultimate_wired_adator_info_record_t>();
+            ch.m_Custom_config.custom_config_data_total_len = (uint)SHBuffer.getLength<ultimate_wired_adapter_info_record_t>();
             ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
             ch.m_Custom_config.custom_config_data_src =
                SHBuffer.StructToBytes(UltimateWiredAdvance.Instance.ultimatewired_record);

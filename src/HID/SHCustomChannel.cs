@@ -281,7 +281,7 @@ namespace UWPAdvance.HID
         static bool UltimateWiredChannel_onfinished(SHChannel channel)
         {
             System.Diagnostics.Debug.WriteLine("read_UltimateWiredCustomConfig发送完成");
-            Advances.UltimateWiredAdvance.Instance.ultimatewired_record = Tools.SHBuffer.copy<Advances.UltimateWiredAdvance.ultimate_wired_adator_info_record_t>(channel.m_Custom_config.custom_config_data_src, 0);
+            Advances.UltimateWiredAdvance.Instance.ultimatewired_record = Tools.SHBuffer.copy<Advances.UltimateWiredAdvance.ultimate_wired_adapter_info_record_t>(channel.m_Custom_config.custom_config_data_src, 0);
             for (int i = 0; i < Advances.UltimateWiredAdvance.Instance.ultimatewired_record.record1.rumble.range.Length; i++)
             {
                 if (float.IsNaN(Advances.UltimateWiredAdvance.Instance.ultimatewired_record.record1.rumble.range[i])){
@@ -406,7 +406,7 @@ namespace UWPAdvance.HID
             {
                 System.Diagnostics.Debug.WriteLine("按键:" + i + ":" + Advances.JiejiAdvance.Instance.record_Jieji.map_key.key[i]);
             }
-            System.Diagnostics.Debug.WriteLine("摇杆:" + Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.featrue);
+            System.Diagnostics.Debug.WriteLine("摇杆:" + Advances.JiejiAdvance.Instance.record_Jieji.joy_feature.feature);
             Tools.Const.is_sync = 1;
             UWPAdvance.Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_Read_CustomConfig_Onfinished, channel);
             return true;

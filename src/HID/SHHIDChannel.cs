@@ -56,7 +56,7 @@ namespace UWPAdvance.HID
 
             if (custom_header.cmd == 5)
             {
-                Const.mainPage.setDeadZore(1);
+                Const.mainPage.showViewTip(1);
                 System.Diagnostics.Debug.WriteLine("回应出现错误了");
                 return;
             }
@@ -177,7 +177,7 @@ namespace UWPAdvance.HID
             Generate_CustomDataCmd(channel.m_Custom_config);
         }
 
-        public static void Generate_CustomDataCmd(Custom_config cofig)
+        public static void Generate_CustomDataCmd(Custom_config config)
         {
             if(XControllerUpdate.isUpdate ||HIDControllerTools.isUpdate)
             {
@@ -190,28 +190,28 @@ namespace UWPAdvance.HID
  
             byte[] buf = new byte[MAX_ATT_MTU - 1];
             custom_header_t header = default(custom_header_t);
-            if (cofig.custom_config_data_len > buf.Length - 2 - SHBuffer.getLength<custom_header_t>())
+            if (config.custom_config_data_len > buf.Length - 2 - SHBuffer.getLength<custom_header_t>())
             {//分包的地方了（带后续包）
-                cofig.custom_config_data_len = (uint)(buf.Length - 2 - SHBuffer.getLength<custom_header_t>());
+                config.custom_config_data_len = (uint)(buf.Length - 2 - SHBuffer.getLength<custom_header_t>());
             }
-            header.cmd = cofig.cmd;
-            header.cmd_params = cofig.cmd_params;
-            header.len = cofig.custom_config_data_len;
-            header.offset = cofig.custom_config_data_offset_address;
-            header.total_len = cofig.custom_config_data_total_len;
+            header.cmd = config.cmd;
+            header.cmd_params = config.cmd_params;
+            header.len = config.custom_config_data_len;
+            header.offset = config.custom_config_data_offset_address;
+            header.total_len = config.custom_config_data_total_len;
 
             System.Diagnostics.Debug.WriteLine("header_ptr:cmd:" + header.cmd + "---cmd_params:" + header.cmd_params + "---len:" + header.len + "---total_len:" + header.total_len + "---offset:" + header.offset);
             byte[] tempHeader = SHBuffer.StructToBytes(header);
             SHBuffer.memcpy(buf, 0, tempHeader, 0, tempHeader.Length);
 
 
-            if (cofig.custom_config_data_src != null && cofig.custom_config_data_len > 0)
+            if (config.custom_config_data_src != null && config.custom_config_data_len > 0)
             {
-                SHBuffer.memcpy(buf, (int)SHBuffer.getLength<custom_header_t>(), cofig.custom_config_data_src, (int)cofig.custom_config_data_offset, (int)cofig.custom_config_data_len);
+                SHBuffer.memcpy(buf, (int)SHBuffer.getLength<custom_header_t>(), config.custom_config_data_src, (int)config.custom_config_data_offset, (int)config.custom_config_data_len);
             }
             else
             {
-                cofig.custom_config_data_len = 0;
+                config.custom_config_data_len = 0;
             }
 
             Send_CustomCmdPacket(buf, buf.Length);

@@ -32,7 +32,7 @@ namespace UWPAdvance.Headset
 
         private void initXYFocus()
         {
-            mixVolumeView.getVibrationButton.XYFocusUp = volumeView.getRightButton;
+            mixVolumeView.getMixButton.XYFocusUp = volumeView.getRightButton;
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
@@ -60,12 +60,12 @@ namespace UWPAdvance.Headset
                 mainPage.getSticksButton.XYFocusDown = isEnable ? volumeView.getRightButton : null;
                 mainPage.getTriggerButton.XYFocusDown = isEnable ? volumeView.getRightButton : null;
                 mainPage.getVibrationButton.XYFocusDown = isEnable ? volumeView.getRightButton : null;
-                mainPage.getHeasButton.XYFocusDown = isEnable ? volumeView.getRightButton : null;
+                mainPage.getHeadsetButton.XYFocusDown = isEnable ? volumeView.getRightButton : null;
             }
         }
         private void volumeViewDelegate_Escape()
         {
-            volumeView.getRightButton.XYFocusDown = mixVolumeView.getVibrationButton;
+            volumeView.getRightButton.XYFocusDown = mixVolumeView.getMixButton;
         }
     }
 

@@ -20,21 +20,21 @@ namespace UWPAdvance.Headset
         {
             this.InitializeComponent();
             // 焦点链接在这里设
-            vibrationButton.XYFocusLeft = vibrationButton;
-            vibrationButton.XYFocusRight = vibrationButton;
+            mixButton.XYFocusLeft = mixButton;
+            mixButton.XYFocusRight = mixButton;
             initFont();
             KeyDown += MixVolume_KeyDown;
             // Button 自己处理了按下和抬起，handledEventsToo 才能收到
-            vibrationButton.AddHandler(PointerPressedEvent, new PointerEventHandler(vibrationButton_OnPointerPressed), true);
-            vibrationButton.AddHandler(PointerMovedEvent, new PointerEventHandler(vibrationButton_OnPointerMove), true);
-            vibrationButton.AddHandler(PointerReleasedEvent, new PointerEventHandler(vibrationButton_OnPointerReleased), true);
+            mixButton.AddHandler(PointerPressedEvent, new PointerEventHandler(mixButton_OnPointerPressed), true);
+            mixButton.AddHandler(PointerMovedEvent, new PointerEventHandler(mixButton_OnPointerMove), true);
+            mixButton.AddHandler(PointerReleasedEvent, new PointerEventHandler(mixButton_OnPointerReleased), true);
         }
 
-        public Button getVibrationButton
+        public Button getMixButton
         {
             get
             {
-                return vibrationButton;
+                return mixButton;
             }
         }
 
@@ -278,7 +278,7 @@ namespace UWPAdvance.Headset
             return (int)((value / div) + 0.5);
         }
 
-        void vibrationButton_OnPointerPressed(object sender, PointerRoutedEventArgs e)
+        void mixButton_OnPointerPressed(object sender, PointerRoutedEventArgs e)
         {
             var point = e.GetCurrentPoint(this);
             var value = point.RawPosition.X;//获取上视图的X坐标
@@ -287,7 +287,7 @@ namespace UWPAdvance.Headset
             isPressed = true;
         }
 
-        void vibrationButton_OnPointerMove(object sender, PointerRoutedEventArgs e)
+        void mixButton_OnPointerMove(object sender, PointerRoutedEventArgs e)
         {
             if (!isPressed)
             {
@@ -298,17 +298,17 @@ namespace UWPAdvance.Headset
             setLvUI(getMixVolumeLv(value), true);
         }
 
-        void vibrationButton_OnPointerReleased(object sender, PointerRoutedEventArgs e)
+        void mixButton_OnPointerReleased(object sender, PointerRoutedEventArgs e)
         {
             isPressed = false;
         }
 
-        void vibrationButton_GettingFocus(UIElement sender, GettingFocusEventArgs args)
+        void mixButton_GettingFocus(UIElement sender, GettingFocusEventArgs args)
         {
             setLvUI(currentLv,true);
         }
 
-        void vibrationButton_LosingFocus(UIElement sender, LosingFocusEventArgs args)
+        void mixButton_LosingFocus(UIElement sender, LosingFocusEventArgs args)
         {
             setLvUI(currentLv, false);
         }

@@ -143,13 +143,13 @@ namespace UWPAdvance.Headset
         /// </summary>
         private void updateEffectiveBG()
         {
-            effectiveBG.Margin = new Thickness(0, 0, mainPage.Width - rightTispX, 0);
+            effectiveBG.Margin = new Thickness(0, 0, rootPage.Width - rightTispX, 0);
             calculationVolume();
         }
 
         private void calculationVolume()
         {
-            int result = (int)((rightTispX * 1 / mainPage.Width) * 100);
+            int result = (int)((rightTispX * 1 / rootPage.Width) * 100);
             volumeData.Text = result.ToString();
         }
 
@@ -161,9 +161,9 @@ namespace UWPAdvance.Headset
         private double geteffectiverange(double x)
         {
             if (x < 0) return 0;
-            if (x > mainPage.Width)
+            if (x > rootPage.Width)
             {
-                return mainPage.Width;
+                return rootPage.Width;
             }
             return x;
         }

@@ -46,7 +46,7 @@ namespace UWPAdvance.Platform
                     button3.Focus(FocusState.Programmatic);
                     delete3.IsEnabled = true;
                 }
-                leftRightStickXYFocus();
+                setProfileButtonXYFocus();
             }
 
             initFont();
@@ -172,7 +172,7 @@ namespace UWPAdvance.Platform
             }
         }
 
-        private void button1_PointerPressed(object sender, RoutedEventArgs e)
+        private void button1_Click(object sender, RoutedEventArgs e)
         {
             Tools.Const.click1 = 1;
             Tools.Const.click2 = 0;
@@ -206,10 +206,10 @@ namespace UWPAdvance.Platform
             {
                 GamepadManager.PrepareRefreshUI();
             }
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
         }
 
-        private void button2_PointerPressed(object sender, RoutedEventArgs e)
+        private void button2_Click(object sender, RoutedEventArgs e)
         {
             Tools.Const.click1 = 0;
             Tools.Const.click2 = 1;
@@ -244,10 +244,10 @@ namespace UWPAdvance.Platform
             {
                 GamepadManager.PrepareRefreshUI();
             }
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
         }
 
-        private void button3_PointerPressed(object sender, RoutedEventArgs e)
+        private void button3_Click(object sender, RoutedEventArgs e)
         {
             Tools.Const.click1 = 0;
             Tools.Const.click2 = 0;
@@ -284,7 +284,7 @@ namespace UWPAdvance.Platform
             {
                 GamepadManager.PrepareRefreshUI();
             }
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
         }
 
         private void clearfocus()
@@ -382,7 +382,7 @@ namespace UWPAdvance.Platform
                     profile3.Foreground = new SolidColorBrush(Tools.Const.PlatUnclickColor);
                 }
             }
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
 
             if (Tools.Const.cur_index == 0)
             {
@@ -409,12 +409,12 @@ namespace UWPAdvance.Platform
             base.OnNavigatedFrom(e);
             Tools.NoticeTools.Instance.removeNotice(SHNotificationString.Notification_Read_CustomConfig_Onfinished, this);
             setSyncButtonXYFocus(false);
-            setFactorysettingsXYFoucs(false);
+            setFactorySettingsXYFocus(false);
             setMenuButtonXYFocus(false);
         }
 
 
-        private void leftRightStickXYFocus()
+        private void setProfileButtonXYFocus()
         {
             if (Tools.PIDVID.current_PID != Tools.PIDVID.UltimateWired_PID) return;
                
@@ -492,7 +492,7 @@ namespace UWPAdvance.Platform
             }
 
         }
-        private void setFactorysettingsXYFoucs(bool isEnable)
+        private void setFactorySettingsXYFocus(bool isEnable)
         {
             if (mainPage != null && mainPage.statusBarView != null && Tools.PIDVID.current_PID == Tools.PIDVID.UltimateWired_PID)
             {
@@ -519,7 +519,7 @@ namespace UWPAdvance.Platform
                 mainPage.getSticksButton.XYFocusDown = (isEnable ? button1 : null);
                 mainPage.getTriggerButton.XYFocusDown = (isEnable ? button1 : null);
                 mainPage.getVibrationButton.XYFocusDown = (isEnable ? button1 : null);
-                mainPage.getHeasButton.XYFocusDown = (isEnable ? button1 : null);
+                mainPage.getHeadsetButton.XYFocusDown = (isEnable ? button1 : null);
                 button1.XYFocusUp = (isEnable ? mainPage.getPlatformButton : null);
                 button2.XYFocusUp = (isEnable ? mainPage.getPlatformButton : null);
                 button3.XYFocusUp = (isEnable ? mainPage.getPlatformButton : null);
@@ -598,7 +598,7 @@ namespace UWPAdvance.Platform
                 profile2.Foreground = new SolidColorBrush(Tools.Const.PlatUnclickColor);
                 profile3.Foreground = new SolidColorBrush(Tools.Const.PlatUnclickColor);
             }
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
 
             if (Tools.Const.cur_index == 0)
             {
@@ -640,7 +640,7 @@ namespace UWPAdvance.Platform
             this.delete1.Opacity = 1;
             this.InitPlat();
             this.profile1.Text = Strings.S_Strings.getPlat1();
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
             showmain();
             Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_setPlat, null);
         }
@@ -666,7 +666,7 @@ namespace UWPAdvance.Platform
             });
             hidemain();
             clearfocus();
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
             Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_setPlat, null);
         }
 
@@ -688,7 +688,7 @@ namespace UWPAdvance.Platform
             this.delete2.Opacity = 1;
             this.InitPlat();
             this.profile2.Text = Strings.S_Strings.getPlat2();
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
             showmain();
             Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_setPlat, null);
         }
@@ -718,7 +718,7 @@ namespace UWPAdvance.Platform
             });
             hidemain();
             clearfocus();
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
             Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_setPlat, null);
         }
 
@@ -740,7 +740,7 @@ namespace UWPAdvance.Platform
             this.delete3.Opacity = 1;
             this.InitPlat();
             this.profile3.Text = Strings.S_Strings.getPlat3();
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
             showmain();
             Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_setPlat, null);
         }
@@ -771,7 +771,7 @@ namespace UWPAdvance.Platform
             });
             hidemain();
             clearfocus();
-            leftRightStickXYFocus();
+            setProfileButtonXYFocus();
             Tools.NoticeTools.Instance.postNotice(SHNotificationString.Notification_setPlat, null);
         }
 

@@ -56,9 +56,9 @@ namespace UWPAdvance.StatusBar
         {
             if (PIDVID.current_PID == PIDVID.xboxWired_PID)
             {
-                Gamepad.XboxWriedAdvanceUI.Instance.clearALL();
-                Gamepad.XboxWriedAdvanceUI.Instance.PrepareRefreshUI();
-                Gamepad.XboxWriedAdvanceUI.Instance.PrepareWrite();
+                Gamepad.XboxWiredAdvanceUI.Instance.clearALL();
+                Gamepad.XboxWiredAdvanceUI.Instance.PrepareRefreshUI();
+                Gamepad.XboxWiredAdvanceUI.Instance.PrepareWrite();
                 UWPAdvance.Advances.XboxWiredAdvance.Instance.record_xboxwired_Reset = SHBuffer.DeepCopyByXml<Advances.XboxWiredAdvance.custom_XboxWiredAdvance>(UWPAdvance.Advances.XboxWiredAdvance.Instance.record_xboxwired);
             }
             else if (PIDVID.current_PID == PIDVID.UltimateWired_PID)
@@ -66,7 +66,7 @@ namespace UWPAdvance.StatusBar
                 Gamepad.UltimateWiredAdvanceUI.Instance.clearALL();
                 Gamepad.UltimateWiredAdvanceUI.Instance.PrepareRefreshUI();
                 Gamepad.UltimateWiredAdvanceUI.Instance.PrepareWrite();
-                UWPAdvance.Advances.UltimateWiredAdvance.Instance.ultimatewired_record_reset = SHBuffer.DeepCopyByXml<Advances.UltimateWiredAdvance.ultimate_wired_adator_info_record_t>(UWPAdvance.Advances.UltimateWiredAdvance.Instance.ultimatewired_record);
+                UWPAdvance.Advances.UltimateWiredAdvance.Instance.ultimatewired_record_reset = SHBuffer.DeepCopyByXml<Advances.UltimateWiredAdvance.ultimate_wired_adapter_info_record_t>(UWPAdvance.Advances.UltimateWiredAdvance.Instance.ultimatewired_record);
             }
             else if (PIDVID.current_PID == PIDVID.jieJi_PID || PIDVID.current_PID == PIDVID.jieJi_PID1)
             {

@@ -35,14 +35,14 @@ namespace UWPAdvance.StatusBar
             initFont();
             //创建计时器
             TimeSpan timerInterval = TimeSpan.FromSeconds(outTimer);
-            Timer = ThreadPoolTimer.CreatePeriodicTimer(new TimerElapsedHandler(TimerVoid), timerInterval);
+            Timer = ThreadPoolTimer.CreatePeriodicTimer(new TimerElapsedHandler(Timer_Tick), timerInterval);
             Debug.WriteLine("添加存储通知");
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_Write_SaveCustomConfig_Onfinished, this, "writeConfigDone");
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_EnableReport, this, "enableReportIDDone");
             if (Tools.Language.isCN())
             {
-                StatusBarDirectionlImage.Margin = new Thickness(0, 0, 0, 0);
-                StatusBarDirectionlText.Margin = new Thickness(8, 1, 0, 0);
+                StatusBarDirectionImage.Margin = new Thickness(0, 0, 0, 0);
+                StatusBarDirectionText.Margin = new Thickness(8, 1, 0, 0);
             }
 
         }
@@ -141,13 +141,13 @@ namespace UWPAdvance.StatusBar
         {
             ((TextBlock)restoreFactorybutton.Content).FontFamily = Tools.Language.getFont();
             ((TextBlock)syncButton.Content).FontFamily = Tools.Language.getFont();
-            StatusBarDirectionlText.Text = S_Strings.getDirectionControl();
-            TabSwitch.Text = S_Strings.getTapMenu();
+            StatusBarDirectionText.Text = S_Strings.getDirectionControl();
+            TabSwitch.Text = S_Strings.getTabMenu();
             StatusBarOKText.Text = S_Strings.getOK();
             StatusBarCancelText.Text = S_Strings.getCancel();
             restoreFactoryText.Text = S_Strings.getRestoreFactory();
             syncText.Text = S_Strings.getSync();
-            StatusBarDirectionlText.FontFamily = Tools.Language.getFont();
+            StatusBarDirectionText.FontFamily = Tools.Language.getFont();
             TabSwitch.FontFamily = Tools.Language.getFont();
             StatusBarOKText.FontFamily = Tools.Language.getFont();
             StatusBarCancelText.FontFamily = Tools.Language.getFont();
@@ -157,15 +157,15 @@ namespace UWPAdvance.StatusBar
             resetText.FontFamily = Tools.Language.getFont();
         }
 
-        void resetButtonWith(bool isEnable)
+        void setResetButtonEnabled(bool isEnable)
         {
         }
-        void restoreFactorybuttonWith(bool isEnable)
+        void setRestoreFactoryButtonEnabled(bool isEnable)
         {
             restoreFactorybutton.IsEnabled = isEnable;
             ((TextBlock)restoreFactorybutton.Content).Foreground = new SolidColorBrush(isEnable ? Colors.White : Const.mappingLineColor);
         }
-        void syncButtonWith(bool isEnable)
+        void setSyncButtonEnabled(bool isEnable)
         {
             syncButton.IsEnabled = isEnable;
             ((TextBlock)syncButton.Content).Foreground =new SolidColorBrush( isEnable ? Colors.White : Const.mappingLineColor);
@@ -174,13 +174,13 @@ namespace UWPAdvance.StatusBar
                 syncText.Text = S_Strings.getSync();
             }
         }
-        private async void TimerVoid(ThreadPoolTimer timer)
+        private async void Timer_Tick(ThreadPoolTimer timer)
         {
             MainThread.Instance.Invoke(() =>
             {
                 
                 if (!BasicAdvanceUI.isReadDone
-                && !XboxWriedAdvanceUI.isReadDone &&
+                && !XboxWiredAdvanceUI.isReadDone &&
                 !JiejiAdvanceUI.isReadDone)
                 {
                     return;
@@ -199,27 +199,27 @@ namespace UWPAdvance.StatusBar
                 }
                 
                 GamepadManager.PrepareWrite();
-                bool isSync = false;
+                bool canSync = false;
                 bool isNotEmpty = false;
                 if (PIDVID.current_PID == PIDVID.xboxWired_PID)
                 {
-                    isSync = XboxWriedAdvanceUI.Instance.isSync();
-                    isNotEmpty = XboxWriedAdvanceUI.Instance.isnotEmptyConfig();
+                    canSync = XboxWiredAdvanceUI.Instance.isSync();
+                    isNotEmpty = XboxWiredAdvanceUI.Instance.isnotEmptyConfig();
                 }
                 else if (PIDVID.current_PID == PIDVID.UltimateWired_PID)
                 {
-                    isSync = UltimateWiredAdvanceUI.Instance.isSync();
+                    canSync = UltimateWiredAdvanceUI.Instance.isSync();
                     isNotEmpty = UltimateWiredAdvanceUI.Instance.isReset();
                 }
                 else if (PIDVID.current_PID == PIDVID.jieJi_PID || PIDVID.current_PID == PIDVID.jieJi_PID1)
                 {
-                    isSync = JiejiAdvanceUI.Instance.isSync();
+                    canSync = JiejiAdvanceUI.Instance.isSync();
                     isNotEmpty = JiejiAdvanceUI.Instance.isnotEmptyConfig();
-                    Debug.WriteLine("街机:是否可以同步:" + isSync + "---是否是空配置:" + isNotEmpty);
+                    Debug.WriteLine("街机:是否可以同步:" + canSync + "---是否是空配置:" + isNotEmpty);
 
                 }
-                syncButtonWith(isSync);
-                restoreFactorybuttonWith( isNotEmpty);
+                setSyncButtonEnabled(canSync);
+                setRestoreFactoryButtonEnabled( isNotEmpty);
 
             }, CoreDispatcherPriority.Normal);
 

@@ -24,9 +24,9 @@ namespace UWPAdvance.Sticks
         public static bool isLeftY_Flip = false;
         public static bool isRightX_Flip = false;
         public static bool isRightY_Flip = false;
-        public static bool isLR_Filp = false;
+        public static bool isLR_Flip = false;
         public static bool isDpad = false;
-        public static bool DeadZore = false;
+        public static bool DeadZone = false;
         public static bool fourdire = false;
        
     }

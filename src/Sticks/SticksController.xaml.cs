@@ -39,7 +39,7 @@ namespace UWPAdvance.Sticks
 
         readonly BitmapImage bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_Target_Img.png"));
         readonly BitmapImage check_Normal_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_check_Normal_Img.png"));
-        readonly BitmapImage check_check_Selection_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_check_Selection_Img.png"));
+        readonly BitmapImage check_Selection_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_check_Selection_Img.png"));
 
         Ellipse ellipse_Left_Bg;
         Ellipse ellipse_Right_Bg;
@@ -123,7 +123,7 @@ namespace UWPAdvance.Sticks
             NoticeTools.Instance.removeNotice(SHNotificationString.Notification_ResetEvent, this);
 
             setSyncButtonXYFocus(false);
-            setFactorysettingsXYFoucs(false);
+            setFactorySettingsXYFocus(false);
             setMenuButtonXYFocus(false);
 
             base.OnNavigatedFrom(e);
@@ -135,11 +135,11 @@ namespace UWPAdvance.Sticks
         private void RefreshUI()
         {
 
-            int leftStart_value_pixel = (int)((float)S_Sticks.leftStart_value * 1.0f / 128.0f * LeftStick.getMainPageWidth);
-            int leftEnd_value_pixel = (int)((float)S_Sticks.leftEnd_value * 1.0f / 128.0f * LeftStick.getMainPageWidth);
+            int leftStart_value_pixel = (int)((float)S_Sticks.leftStart_value * 1.0f / 128.0f * LeftStick.getPageWidth);
+            int leftEnd_value_pixel = (int)((float)S_Sticks.leftEnd_value * 1.0f / 128.0f * LeftStick.getPageWidth);
 
-            int rightStart_value_pixel = (int)((float)S_Sticks.rightStart_value * 1.0f / 128.0f * RightStick.getMainPageWidth);
-            int rightEnd_value_pixel = (int)((float)S_Sticks.rightEnd_value * 1.0f / 128.0f * RightStick.getMainPageWidth);
+            int rightStart_value_pixel = (int)((float)S_Sticks.rightStart_value * 1.0f / 128.0f * RightStick.getPageWidth);
+            int rightEnd_value_pixel = (int)((float)S_Sticks.rightEnd_value * 1.0f / 128.0f * RightStick.getPageWidth);
 
             this.LeftStick.setProgress(leftStart_value_pixel, leftEnd_value_pixel);
             this.RightStick.setProgress(rightStart_value_pixel, rightEnd_value_pixel);
@@ -164,7 +164,7 @@ namespace UWPAdvance.Sticks
             InvertYTextBlock.FontFamily = Tools.Language.getFont();
             SwapSticksTextBlock.FontFamily = Tools.Language.getFont();
             SwapDpadTextBlock.FontFamily = Tools.Language.getFont();
-            DeadZoreTextBlock.FontFamily = Tools.Language.getFont();
+            DeadZoneTextBlock.FontFamily = Tools.Language.getFont();
             FourDireTextBlock.FontFamily = Tools.Language.getFont();
 
             if (Tools.Language.isCN() == true)
@@ -173,7 +173,7 @@ namespace UWPAdvance.Sticks
                 InvertYTextBlock.Text = "反转 Y 轴";
                 SwapSticksTextBlock.Text = "左摇杆与右摇杆交换";
                 SwapDpadTextBlock.Text = "方向键与左摇杆交换";
-                DeadZoreTextBlock.Text = "关闭摇杆中心死区";
+                DeadZoneTextBlock.Text = "关闭摇杆中心死区";
                 FourDireTextBlock.Text = "方向键仅四方向输出";
             }
         }
@@ -323,32 +323,32 @@ namespace UWPAdvance.Sticks
          */
         private float getPercentage(Point targetPoint, float effective, float noEffective)
         {
-            double angle = Math.Sqrt(targetPoint.X * targetPoint.X + targetPoint.Y * targetPoint.Y);
+            double distance = Math.Sqrt(targetPoint.X * targetPoint.X + targetPoint.Y * targetPoint.Y);
 
-            double cat = noEffective * 0.5;
+            double noEffectiveRadius = noEffective * 0.5;
 
-            double e = angle - cat;
+            double e = distance - noEffectiveRadius;
 
-            float lila = 0;
+            float percentage = 0;
 
             if (e > 0)
             {
-                lila = (float)(e / (effective * 0.5 - cat) * 100.0);
+                percentage = (float)(e / (effective * 0.5 - noEffectiveRadius) * 100.0);
 
-                lila += 0.5f;
+                percentage += 0.5f;
 
-                if (lila < 0)
+                if (percentage < 0)
                 {
-                    lila = 0;
+                    percentage = 0;
                 }
 
-                if (lila > 100)
+                if (percentage > 100)
                 {
-                    lila = 100;
+                    percentage = 100;
                 }
             }
 
-            return lila;
+            return percentage;
         }
 
         private void drawEllipse_Bg(Point origin, int distance, ref Ellipse ellipse)
@@ -497,9 +497,9 @@ namespace UWPAdvance.Sticks
         }
 
 
-        private void draw_String(Point origin, Point targetPoint, float stringF, SticksDirection dircetion, ref TextBlock textBlock)
+        private void draw_String(Point origin, Point targetPoint, float percentage, SticksDirection direction, ref TextBlock textBlock)
         {
-            int number = (int)stringF;
+            int number = (int)percentage;
 
             if (number <= 0)
             {
@@ -515,7 +515,7 @@ namespace UWPAdvance.Sticks
             double left = origin.X + targetPoint.X;
             double top = origin.Y + targetPoint.Y;
 
-            string haha = number.ToString();
+            string numberText = number.ToString();
 
             int width = 10;
 
@@ -548,28 +548,28 @@ namespace UWPAdvance.Sticks
 
             textBlock.Visibility = Visibility.Visible;
 
-            textBlock.Text = haha;
+            textBlock.Text = numberText;
 
-            if (dircetion == SticksDirection.SticksDirection_Down || dircetion == SticksDirection.SticksDirection_Down_Right)
+            if (direction == SticksDirection.SticksDirection_Down || direction == SticksDirection.SticksDirection_Down_Right)
             {
                 left = left + width;
                 top = top + width;
             }
 
-            if (dircetion == SticksDirection.SticksDirection_Right || dircetion == SticksDirection.SticksDirection_Up_Right
-                || dircetion == SticksDirection.SticksDirection_Up)
+            if (direction == SticksDirection.SticksDirection_Right || direction == SticksDirection.SticksDirection_Up_Right
+                || direction == SticksDirection.SticksDirection_Up)
             {
                 left = left + width;
                 top = top - width - textBlock_height;
             }
 
-            if (dircetion == SticksDirection.SticksDirection_Up_Left || dircetion == SticksDirection.SticksDirection_Left)
+            if (direction == SticksDirection.SticksDirection_Up_Left || direction == SticksDirection.SticksDirection_Left)
             {
                 left = left - width - textBlock_width;
                 top = top - width - textBlock_height;
             }
 
-            if (dircetion == SticksDirection.SticksDirection_Down_Left)
+            if (direction == SticksDirection.SticksDirection_Down_Left)
             {
                 left = left - width - textBlock_width;
                 top = top + width;
@@ -652,7 +652,7 @@ namespace UWPAdvance.Sticks
             this.InvertY_Right.XYFocusDown = this.SwapSticks;
 
             this.setSyncButtonXYFocus(true);
-            this.setFactorysettingsXYFoucs(true);
+            this.setFactorySettingsXYFocus(true);
             this.setMenuButtonXYFocus(true);
         }
 
@@ -677,7 +677,7 @@ namespace UWPAdvance.Sticks
                 else if ((PIDVID.current_PID == PIDVID.xboxWired_PID && BasicAdvanceUI.version > 1.3f)
                     || PIDVID.current_PID == PIDVID.UltimateWired_PID)
                 {
-                    this.mainPage.statusBarView.getSyncButton.XYFocusUp = isEnable == true ? deadzore : null;
+                    this.mainPage.statusBarView.getSyncButton.XYFocusUp = isEnable == true ? deadZone : null;
                 }
                 else
                 {
@@ -686,7 +686,7 @@ namespace UWPAdvance.Sticks
             }
         }
 
-        private void setFactorysettingsXYFoucs(bool isEnable)
+        private void setFactorySettingsXYFocus(bool isEnable)
         {
             if(PIDVID.current_PID == PIDVID.UltimateWired_PID)
             {
@@ -697,7 +697,7 @@ namespace UWPAdvance.Sticks
             {
                 if (PIDVID.current_PID == PIDVID.UltimateWired_PID && BasicAdvanceUI.version <= 1.1f)
                 {
-                    this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? this.deadzore : null;
+                    this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? this.deadZone : null;
                 }
                 else
                 {
@@ -714,7 +714,7 @@ namespace UWPAdvance.Sticks
                 }
                 else if (PIDVID.current_PID == PIDVID.xboxWired_PID && BasicAdvanceUI.version > 1.3f)
                 {
-                    this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? this.deadzore : null;
+                    this.mainPage.statusBarView.getFactorybutton.XYFocusUp = isEnable == true ? this.deadZone : null;
                 }
                 else
                 {
@@ -738,7 +738,7 @@ namespace UWPAdvance.Sticks
 
                 this.mainPage.getVibrationButton.XYFocusDown = isEnable == true ? this.LeftStick.getLeftButton : null;
 
-                this.mainPage.getHeasButton.XYFocusDown = isEnable == true ? this.LeftStick.getLeftButton : null;
+                this.mainPage.getHeadsetButton.XYFocusDown = isEnable == true ? this.LeftStick.getLeftButton : null;
             }
         }
 
@@ -756,7 +756,7 @@ namespace UWPAdvance.Sticks
             int noEffective = (int)((leftValue / width) * sticks_distance_MAX);
             int effectiveDistance = (int)((rightValue / width) * sticks_distance_MAX);
 
-            if (S_Sticks.isLR_Filp == true)
+            if (S_Sticks.isLR_Flip == true)
             {
                 right_NoEffective_distance = noEffective;
                 right_effective_distance = effectiveDistance;
@@ -783,7 +783,7 @@ namespace UWPAdvance.Sticks
             int noEffective = (int)((leftValue / width) * sticks_distance_MAX);
             int effectiveDistance = (int)((rightValue / width) * sticks_distance_MAX);
 
-            if (S_Sticks.isLR_Filp == true)
+            if (S_Sticks.isLR_Flip == true)
             {
                 left_NoEffective_distance = noEffective;
                 left_effective_distance = effectiveDistance;
@@ -808,15 +808,15 @@ namespace UWPAdvance.Sticks
             setImage(this.InvertX_Right, S_Sticks.isRightX_Flip);
             setImage(this.InvertY_Left, S_Sticks.isLeftY_Flip);
             setImage(this.InvertY_Right, S_Sticks.isRightY_Flip);
-            setImage(this.SwapSticks, S_Sticks.isLR_Filp);
+            setImage(this.SwapSticks, S_Sticks.isLR_Flip);
             setImage(this.SwapDpad, S_Sticks.isDpad);
-            setImage(this.deadzore, S_Sticks.DeadZore);
+            setImage(this.deadZone, S_Sticks.DeadZone);
             setImage(this.Fourdire, S_Sticks.fourdire);
         }
 
         private void changeLR()
         {
-            if (S_Sticks.isLR_Filp == true)
+            if (S_Sticks.isLR_Flip == true)
             {
                 int temp1 = left_NoEffective_distance;
                 int temp2 = left_effective_distance;
@@ -835,7 +835,7 @@ namespace UWPAdvance.Sticks
 
             if (status == true)
             {
-                image.Source = check_check_Selection_bitmapImage;
+                image.Source = check_Selection_bitmapImage;
             }
             else
             {
@@ -869,8 +869,8 @@ namespace UWPAdvance.Sticks
 
         private void SwapSticks_Click(object sender, RoutedEventArgs e)
         {
-            S_Sticks.isLR_Filp = !S_Sticks.isLR_Filp;
-            setImage((Button)sender, S_Sticks.isLR_Filp);
+            S_Sticks.isLR_Flip = !S_Sticks.isLR_Flip;
+            setImage((Button)sender, S_Sticks.isLR_Flip);
 
             S_Sticks.isDpad = false;
             setImage(SwapDpad, S_Sticks.isDpad);
@@ -894,18 +894,18 @@ namespace UWPAdvance.Sticks
             S_Sticks.isDpad = !S_Sticks.isDpad;
             setImage((Button)sender, S_Sticks.isDpad);
 
-            S_Sticks.isLR_Filp = false;
-            setImage(SwapSticks, S_Sticks.isLR_Filp);
+            S_Sticks.isLR_Flip = false;
+            setImage(SwapSticks, S_Sticks.isLR_Flip);
         }
 
-        private void DeadZore_Click(object sender, RoutedEventArgs e)
+        private void DeadZone_Click(object sender, RoutedEventArgs e)
         {
-            S_Sticks.DeadZore = !S_Sticks.DeadZore;
-            setImage(deadzore, S_Sticks.DeadZore);
+            S_Sticks.DeadZone = !S_Sticks.DeadZone;
+            setImage(deadZone, S_Sticks.DeadZone);
 
-            if (S_Sticks.DeadZore == true)
+            if (S_Sticks.DeadZone == true)
             {
-                Const.mainPage.setDeadZore(0);
+                Const.mainPage.showViewTip(0);
             }
         }
 
@@ -1044,7 +1044,7 @@ namespace UWPAdvance.Sticks
             }
 
             // 判断数值交换
-            if (S_Sticks.isLR_Filp == true)
+            if (S_Sticks.isLR_Flip == true)
             {
                 int a = leftx_128_127;
                 int b = lefty_128_127;

@@ -118,7 +118,7 @@ namespace UWPAdvance.Sticks
         {
             setSyncButtonXYFocus(true);
 
-            setFactorysettingsXYFoucs(true);
+            setFactorySettingsXYFocus(true);
 
             setMenuButtonXYFocus(true);
         }
@@ -140,7 +140,7 @@ namespace UWPAdvance.Sticks
         /// 设置恢复出厂栏到RT摇杆设置栏XY焦点连贯性
         /// </summary>
         /// <param name="isEnable"></param>
-        private void setFactorysettingsXYFoucs(bool isEnable)
+        private void setFactorySettingsXYFocus(bool isEnable)
         {
             if (UWPAdvance.Tools.PIDVID.current_PID == UWPAdvance.Tools.PIDVID.UltimateWired_PID)
             {
@@ -180,7 +180,7 @@ namespace UWPAdvance.Sticks
 
             setSyncButtonXYFocus(false);
 
-            setFactorysettingsXYFoucs(false);
+            setFactorySettingsXYFocus(false);
 
             setMenuButtonXYFocus(false);
         }
@@ -198,14 +198,14 @@ namespace UWPAdvance.Sticks
         }
         void setImageallaround()
         {
-            setImage(cricleDownImage, "/Assets/XboxWired/sticks/circle/stick_cricle_down_highlight.png");
-            setImage(cricleUpImage, "/Assets/XboxWired/sticks/circle/stick_cricle_up_highlight.png");
-            setImage(cricleLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_left_highlight.png");
-            setImage(cricleRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_right_highlight.png");
-            setImage(criclelowerLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_lower left_highlight.png");
-            setImage(cricleupperLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_upper left_highlight.png");
-            setImage(criclelowerRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_lower right_highlight.png");
-            setImage(cricleupperRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_upper right_highlight.png");
+            setImage(circleDownImage, "/Assets/XboxWired/sticks/circle/stick_cricle_down_highlight.png");
+            setImage(circleUpImage, "/Assets/XboxWired/sticks/circle/stick_cricle_up_highlight.png");
+            setImage(circleLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_left_highlight.png");
+            setImage(circleRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_right_highlight.png");
+            setImage(circlelowerLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_lower left_highlight.png");
+            setImage(circleupperLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_upper left_highlight.png");
+            setImage(circlelowerRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_lower right_highlight.png");
+            setImage(circleupperRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_upper right_highlight.png");
 
             setImage(upImage, "/Assets/XboxWired/sticks/arrow/stick_arrow_up_normal.png");
             setImage(downImage, "/Assets/XboxWired/sticks/arrow/stick_arrow_down_normal.png");
@@ -215,14 +215,14 @@ namespace UWPAdvance.Sticks
 
         void setImagefourdirectional()
         {
-            setImage(cricleDownImage, "/Assets/XboxWired/sticks/circle/stick_cricle_down_highlight.png");
-            setImage(cricleUpImage, "/Assets/XboxWired/sticks/circle/stick_cricle_up_highlight.png");
-            setImage(cricleLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_left_highlight.png");
-            setImage(cricleRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_right_highlight.png");
-            setImage(criclelowerLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_lower left_normal.png");
-            setImage(cricleupperLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_upper left_normal.png");
-            setImage(criclelowerRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_lower right_normal.png");
-            setImage(cricleupperRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_upper right_normal.png");
+            setImage(circleDownImage, "/Assets/XboxWired/sticks/circle/stick_cricle_down_highlight.png");
+            setImage(circleUpImage, "/Assets/XboxWired/sticks/circle/stick_cricle_up_highlight.png");
+            setImage(circleLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_left_highlight.png");
+            setImage(circleRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_right_highlight.png");
+            setImage(circlelowerLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_lower left_normal.png");
+            setImage(circleupperLeftImage, "/Assets/XboxWired/sticks/circle/stick_cricle_upper left_normal.png");
+            setImage(circlelowerRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_lower right_normal.png");
+            setImage(circleupperRightImage, "/Assets/XboxWired/sticks/circle/stick_cricle_upper right_normal.png");
 
             setImage(upImage, "/Assets/XboxWired/sticks/arrow/stick_arrow_up_normal.png");
             setImage(downImage, "/Assets/XboxWired/sticks/arrow/stick_arrow_down_normal.png");

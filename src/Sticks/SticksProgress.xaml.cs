@@ -51,7 +51,7 @@ namespace UWPAdvance.Sticks
 
             if (DeviceTypeHelper.IsXbox())
             {
-                mainPage.Width = 271;
+                rootPage.Width = 271;
             }
 
             //秤砣的拖动（秤砣里的按钮会吃掉按下和抬起，所以 handledEventsToo）
@@ -113,7 +113,7 @@ namespace UWPAdvance.Sticks
         #region three 获取数据
 
         //获取Width
-        public int getMainPageWidth { get { return (int)mainPage.Width;} }
+        public int getPageWidth { get { return (int)rootPage.Width;} }
         //获取左按钮
         public Button getLeftButton { get { return LeftButton; } }
         //获取右按钮
@@ -196,7 +196,7 @@ namespace UWPAdvance.Sticks
        
                 }
   
-                m_delegate?.Invoke(leftTispX, rightTispX, (int)this.mainPage.Width);
+                m_delegate?.Invoke(leftTispX, rightTispX, (int)this.rootPage.Width);
             }
 
             if (i == Windows.System.VirtualKey.GamepadDPadRight)
@@ -230,7 +230,7 @@ namespace UWPAdvance.Sticks
                     updateEffectiveBG();
                     createright();
                 }
-                m_delegate?.Invoke(leftTispX, rightTispX, (int)this.mainPage.Width);
+                m_delegate?.Invoke(leftTispX, rightTispX, (int)this.rootPage.Width);
 
             }
          
@@ -270,9 +270,9 @@ namespace UWPAdvance.Sticks
                 return 0;
             }
 
-            if (x > this.mainPage.Width)
+            if (x > this.rootPage.Width)
             {
-                x = this.mainPage.Width;
+                x = this.rootPage.Width;
             }
 
             return x;
@@ -281,7 +281,7 @@ namespace UWPAdvance.Sticks
         //更新有效背景
         private void updateEffectiveBG()
         {
-            effectiveBG.Margin = new Thickness(leftTispX, 0, this.mainPage.Width - rightTispX, 0);
+            effectiveBG.Margin = new Thickness(leftTispX, 0, this.rootPage.Width - rightTispX, 0);
         }
 
         //按下TispLeft
@@ -305,7 +305,7 @@ namespace UWPAdvance.Sticks
 
                 updateEffectiveBG();
                 //作用进度条的左右秤砣
-                m_delegate?.Invoke(leftTispX, rightTispX, (int)this.mainPage.Width);
+                m_delegate?.Invoke(leftTispX, rightTispX, (int)this.rootPage.Width);
 
                 createleft();
             }
@@ -340,7 +340,7 @@ namespace UWPAdvance.Sticks
 
                 updateEffectiveBG();
                 //作用进度条的左右秤砣
-                m_delegate?.Invoke(leftTispX, rightTispX, (int)this.mainPage.Width);
+                m_delegate?.Invoke(leftTispX, rightTispX, (int)this.rootPage.Width);
                 createright();
             }
         }
@@ -362,7 +362,7 @@ namespace UWPAdvance.Sticks
                 leftGrid = new Grid();
                 leftGrid.Style = Application.Current.Resources["BGColor_Grid1"] as Style;
                 canvas.Children.Add(leftGrid);
-                GeneralTransform gt = relative.TransformToVisual(mainPage);
+                GeneralTransform gt = relative.TransformToVisual(rootPage);
                 Point p = gt.TransformPoint(new Point(0, 0));
 
                 Canvas.SetLeft(leftGrid, leftTispX - leftGrid.Width * 0.5);
@@ -381,7 +381,7 @@ namespace UWPAdvance.Sticks
             }
             else 
             {
-                GeneralTransform gt = relative.TransformToVisual(mainPage);
+                GeneralTransform gt = relative.TransformToVisual(rootPage);
                 Point p = gt.TransformPoint(new Point(0, 0));
 
                 Canvas.SetLeft(leftGrid, leftTispX - leftGrid.Width * 0.5);
@@ -405,7 +405,7 @@ namespace UWPAdvance.Sticks
                 rightGrid = new Grid();
                 rightGrid.Style = Application.Current.Resources["BGColor_Grid1"] as Style;
                 canvas.Children.Add(rightGrid);
-                GeneralTransform gt = relative.TransformToVisual(mainPage);
+                GeneralTransform gt = relative.TransformToVisual(rootPage);
                 Point p = gt.TransformPoint(new Point(0, 0));
                 Canvas.SetLeft(rightGrid, rightTispX - rightGrid.Width * 0.5);
                 Canvas.SetTop(rightGrid, p.Y - rightGrid.Height * 0.5);
@@ -424,7 +424,7 @@ namespace UWPAdvance.Sticks
             }
             else
             {
-                GeneralTransform gt = relative.TransformToVisual(mainPage);
+                GeneralTransform gt = relative.TransformToVisual(rootPage);
                 Point p = gt.TransformPoint(new Point(0, 0));
                 Canvas.SetLeft(rightGrid, rightTispX - rightGrid.Width * 0.5);
                 Canvas.SetTop(rightGrid, p.Y - rightGrid.Height * 0.5);

@@ -71,7 +71,7 @@ namespace UWPAdvance.Strings
                 return "Direction Control";
             return "方向控制";
         }
-        public static String getTapMenu()
+        public static String getTabMenu()
         {
             if (!UWPAdvance.Tools.Language.isCN())
                 return "Switch Tabs";
@@ -113,13 +113,13 @@ namespace UWPAdvance.Strings
                 return "Right Stick";
             return "右摇杆";
         }
-        public static String getDeadZoreTip()
+        public static String getDeadZoneTip()
         {
             if (!UWPAdvance.Tools.Language.isCN())
                 return "ATTENTION: Disable Deadzone may cause drift. Use at your own risk. ";
             return "关闭摇杆中心死区可能会导致漂移，请谨慎操作。";
         }
-        public static String getDeadZorefailTip()
+        public static String getDeadZoneFailTip()
         {
             if (!UWPAdvance.Tools.Language.isCN())
                 return "Write failed, please try again!";

@@ -102,7 +102,7 @@ namespace UWPAdvance.Tools
                         {
                             object obj = m["obj"];
                             string strmethod = (string)m["method"];
-                                System.Reflection.MethodInfo methodInfo = getmethodformobj(obj, strmethod);
+                                System.Reflection.MethodInfo methodInfo = getMethodFromObj(obj, strmethod);
 
                             System.Diagnostics.Debug.WriteLine("通知：obj:" + obj + "---method:" + strmethod);
 
@@ -124,7 +124,7 @@ namespace UWPAdvance.Tools
 
         }
 
-        public System.Reflection.MethodInfo getmethodformobj(object obj, string strmethod)
+        public System.Reflection.MethodInfo getMethodFromObj(object obj, string strmethod)
         {
             System.Reflection.MethodInfo methodInfo = obj.GetType().GetMethod(strmethod, new Type[] { typeof(object) });
 

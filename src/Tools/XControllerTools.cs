@@ -13,7 +13,7 @@ namespace UWPAdvance.Tools
     {
         static private uint OUT_REPORT_ID = 0x00000005;
         static private uint IN_REPORT_ID = 0x00000005;
-        static private uint IN_KEYREPORT_IN = 0x00000005;
+        static private uint IN_KEYREPORT_ID = 0x00000005;
 
         static private D4XGaming.Devices.D4XDevice m_device;
         static private float timerSeconds = 0.02f;
@@ -83,18 +83,18 @@ namespace UWPAdvance.Tools
         // 数据回调
         private static void OnMessageBReceived(D4XGaming.Devices.D4XDevice device, byte messageId, byte[] payloadB)
         {
-            string aaa = "";
+            string hex = "";
             for(int i=0;i<payloadB.Length;++i)
             {
-                aaa += (payloadB[i].ToString("x")) + " ";
+                hex += (payloadB[i].ToString("x")) + " ";
             }
-            Debug.WriteLine("readMessageId : " + messageId.ToString() + "  " + aaa);
+            Debug.WriteLine("readMessageId : " + messageId.ToString() + "  " + hex);
 
             if (messageId == IN_REPORT_ID)
             {
                 SHHIDChannel.readBleHidData(payloadB);
             }
-            if(messageId == IN_KEYREPORT_IN)
+            if(messageId == IN_KEYREPORT_ID)
             {
                 NoticeTools.Instance.postNotice(SHNotificationString.Notification_ReadKey, payloadB);
             }
@@ -142,12 +142,12 @@ namespace UWPAdvance.Tools
         {
             if( m_device == null)
                 return;
-            string aaa = "";
+            string hex = "";
             for (int i = 0; i < data.Length; ++i)
             {
-                aaa += (data[i].ToString("x")) + " ";
+                hex += (data[i].ToString("x")) + " ";
             }
-            Debug.WriteLine("Send :   " + aaa);
+            Debug.WriteLine("Send :   " + hex);
             try
             {
                 m_device.SendMessageId(data, OUT_REPORT_ID);

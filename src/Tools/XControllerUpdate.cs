@@ -237,20 +237,20 @@ namespace UWPAdvance.Tools
             if (device == null) return;
             try
             {
-                byte[] startSynReport = new byte[65];
-                startSynReport[0] = 0;// 报告ID始终为0x0，因此需要在缓冲区前加一个0
+                byte[] reportBytes = new byte[65];
+                reportBytes[0] = 0;// 报告ID始终为0x0，因此需要在缓冲区前加一个0
                 int length = bytes.Length;
-                if (length > startSynReport.Length - 1)
-                    length = startSynReport.Length - 1;
+                if (length > reportBytes.Length - 1)
+                    length = reportBytes.Length - 1;
                 SHBuffer.memcpy(
-                    startSynReport, 1,
+                    reportBytes, 1,
                     bytes, 0,
                     length
                     );
                 HidOutputReport report = device.CreateOutputReport();
 
                 DataWriter writer = new DataWriter();
-                writer.WriteBytes(startSynReport);
+                writer.WriteBytes(reportBytes);
                 var buffer = writer.DetachBuffer();
 
                 report.Data = buffer;

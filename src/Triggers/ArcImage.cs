@@ -39,7 +39,7 @@ namespace UWPAdvance.Triggers
         DependencyProperty.Register("Radius",
  typeof(double),
  typeof(ArcImage),
- new PropertyMetadata(50.0, OnPercentValuePropertyChanged));
+ new PropertyMetadata(50.0, OnDrawPropertyChanged));
 
         public double Radius
         {
@@ -51,7 +51,7 @@ namespace UWPAdvance.Triggers
         DependencyProperty.Register("Thickness",
  typeof(double),
  typeof(ArcImage),
- new PropertyMetadata(2.0, OnPercentValuePropertyChanged));
+ new PropertyMetadata(2.0, OnDrawPropertyChanged));
 
         public double Thickness
         {
@@ -63,7 +63,7 @@ namespace UWPAdvance.Triggers
         DependencyProperty.Register("StartAngle",
  typeof(double),
  typeof(ArcImage),
- new PropertyMetadata(0.0, OnPercentValuePropertyChanged));
+ new PropertyMetadata(0.0, OnDrawPropertyChanged));
 
         public double StartAngle
         {
@@ -75,7 +75,7 @@ namespace UWPAdvance.Triggers
         DependencyProperty.Register("rangeString",
      typeof(String),
      typeof(ArcImage),
-     new PropertyMetadata("0", OnPercentValuePropertyChanged));
+     new PropertyMetadata("0", OnDrawPropertyChanged));
 
         public string rangeString
         {
@@ -87,7 +87,7 @@ namespace UWPAdvance.Triggers
      DependencyProperty.Register("isLeft",
   typeof(bool),
   typeof(ArcImage),
-  new PropertyMetadata(true, OnPercentValuePropertyChanged));
+  new PropertyMetadata(true, OnDrawPropertyChanged));
 
         public bool isLeft
         {
@@ -95,7 +95,7 @@ namespace UWPAdvance.Triggers
             set { SetValue(isLeftProperty, value); }
         }
 
-        private static void OnPercentValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnDrawPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ArcImage i = d as ArcImage;
 

@@ -8,6 +8,6 @@ namespace UWPAdvance.Triggers
         public static int leftEnd_value;
         public static int rightStart_value;
         public static int rightEnd_value;
-        public static bool isLR_Filp = false;
+        public static bool isLR_Flip = false;
     }
 }

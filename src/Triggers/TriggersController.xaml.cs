@@ -20,7 +20,7 @@ namespace UWPAdvance.Triggers
         public TriggersController()
         {
             InitializeComponent();
-            LeftTrigger.m_delegate = lefeTriggerDelegate;
+            LeftTrigger.m_delegate = leftTriggerDelegate;
             LeftTrigger.m_Escapedelegate = leftTriggerEscapeDelegate;
             RightTrigger.m_delegate = rightTriggerDelegate;
             RightTrigger.m_Escapedelegate = rightTriggerEscapeDelegate;
@@ -40,7 +40,7 @@ namespace UWPAdvance.Triggers
         }
 
         readonly BitmapImage check_Normal_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/OPTpage/xiaoge.png"));
-        readonly BitmapImage check_check_Selection_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/OPTpage/xiaogecheck.png"));
+        readonly BitmapImage check_Selection_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/OPTpage/xiaogecheck.png"));
 
         protected sealed override void OnNavigatedTo(NavigationEventArgs e)
         {
@@ -53,7 +53,7 @@ namespace UWPAdvance.Triggers
             Debug.WriteLine("添加通知");
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_ReadKey, this, "readKey");
             NoticeTools.Instance.addNotice(SHNotificationString.Notification_ResetEvent, this, "resetEvent");
-            leftRightStickXYFocus();
+            leftRightTriggerXYFocus();
             base.OnNavigatedTo(e);
         }
 
@@ -64,7 +64,7 @@ namespace UWPAdvance.Triggers
             NoticeTools.Instance.removeNotice(SHNotificationString.Notification_ResetEvent, this);
 
             setSyncButtonXYFocus(false);
-            setFactorysettingsXYFoucs(false);
+            setFactorySettingsXYFocus(false);
             setMenuButtonXYFocus(false);
         }
 
@@ -87,7 +87,7 @@ namespace UWPAdvance.Triggers
 
         private void updateCheck()
         {
-            setImage(SwapTrigger, S_Triggers.isLR_Filp);
+            setImage(SwapTrigger, S_Triggers.isLR_Flip);
         }
 
         /// <summary>
@@ -95,16 +95,16 @@ namespace UWPAdvance.Triggers
         /// </summary>
         private void RefreshUI()
         {
-            int leftStart = (int)(S_Triggers.leftStart_value * 1.0f / 255 * LeftTrigger.getMainPageWidth);
-            int leftEnd = (int)(S_Triggers.leftEnd_value * 1.0f / 255 * LeftTrigger.getMainPageWidth);
-            int rightStart = (int)(S_Triggers.rightStart_value * 1.0f / 255 * RightTrigger.getMainPageWidth);
-            int rightEnd = (int)(S_Triggers.rightEnd_value * 1.0f / 255 * RightTrigger.getMainPageWidth);
+            int leftStart = (int)(S_Triggers.leftStart_value * 1.0f / 255 * LeftTrigger.getPageWidth);
+            int leftEnd = (int)(S_Triggers.leftEnd_value * 1.0f / 255 * LeftTrigger.getPageWidth);
+            int rightStart = (int)(S_Triggers.rightStart_value * 1.0f / 255 * RightTrigger.getPageWidth);
+            int rightEnd = (int)(S_Triggers.rightEnd_value * 1.0f / 255 * RightTrigger.getPageWidth);
             
             LeftTrigger.setProgress(leftStart, leftEnd);
             RightTrigger.setProgress(rightStart, rightEnd);
 
-            //交换扳机键时左扳机的范围画在右边的圆弧上（同 lefeTriggerDelegate / rightTriggerDelegate）
-            bool flip = S_Triggers.isLR_Filp;
+            //交换扳机键时左扳机的范围画在右边的圆弧上（同 leftTriggerDelegate / rightTriggerDelegate）
+            bool flip = S_Triggers.isLR_Flip;
             LeftTriggerBg.StartAngle = (int)((flip ? S_Triggers.rightStart_value : S_Triggers.leftStart_value) * 1.0f / 255 * 90) + 90;
             LeftTriggerBg.EndAngle = (int)((flip ? S_Triggers.rightEnd_value : S_Triggers.leftEnd_value) * 1.0f / 255 * 90) + 90;
             RightTriggerBg.StartAngle = 270 - (int)((flip ? S_Triggers.leftStart_value : S_Triggers.rightStart_value) * 1.0f / 255 * 90);
@@ -118,14 +118,14 @@ namespace UWPAdvance.Triggers
         }
 
 
-        private void leftRightStickXYFocus()
+        private void leftRightTriggerXYFocus()
         {
             LeftTrigger.getRightButton.XYFocusDown = RightTrigger.getLeftButton;
             RightTrigger.getLeftButton.XYFocusUp = LeftTrigger.getRightButton;
             RightTrigger.getRightButton.XYFocusDown = SwapTrigger;
             SwapTrigger.XYFocusUp = RightTrigger.getRightButton;
             setSyncButtonXYFocus(true);
-            setFactorysettingsXYFoucs(true);
+            setFactorySettingsXYFocus(true);
             setMenuButtonXYFocus(true);
         }
 
@@ -138,7 +138,7 @@ namespace UWPAdvance.Triggers
             }
         }
 
-        private void setFactorysettingsXYFoucs(bool isEnable)
+        private void setFactorySettingsXYFocus(bool isEnable)
         {
             if(PIDVID.current_PID == PIDVID.UltimateWired_PID)
             {
@@ -161,19 +161,19 @@ namespace UWPAdvance.Triggers
                 mainPage.getSticksButton.XYFocusDown = isEnable ? LeftTrigger.getLeftButton : null;
                 mainPage.getTriggerButton.XYFocusDown = isEnable ? LeftTrigger.getLeftButton : null;
                 mainPage.getVibrationButton.XYFocusDown = isEnable ? LeftTrigger.getLeftButton : null;
-                mainPage.getHeasButton.XYFocusDown = isEnable ? LeftTrigger.getLeftButton : null;
+                mainPage.getHeadsetButton.XYFocusDown = isEnable ? LeftTrigger.getLeftButton : null;
             }
         }
 
         #region 左扳机键
 
-        private void lefeTriggerDelegate(double leftValue, double rightValue, int width)
+        private void leftTriggerDelegate(double leftValue, double rightValue, int width)
         {
             S_Triggers.leftStart_value = proportion(leftValue, 255, width);
             S_Triggers.leftEnd_value = proportion(rightValue, 255, width);
             int a1 = (int)((leftValue / width) * 90D) + 90;
             int a2 = (int)((rightValue / width) * 90D) + 90;
-            if (S_Triggers.isLR_Filp)
+            if (S_Triggers.isLR_Flip)
             {
                 a1 = 270 - (int)((leftValue / width) * 90D);
                 a2 = 270 - (int)((rightValue / width) * 90D);
@@ -189,7 +189,7 @@ namespace UWPAdvance.Triggers
 
         private void leftTriggerEscapeDelegate()
         {
-            leftRightStickXYFocus();
+            leftRightTriggerXYFocus();
         }
 
         #endregion
@@ -201,7 +201,7 @@ namespace UWPAdvance.Triggers
             S_Triggers.rightEnd_value = proportion(rightValue, 255, width);
             int a1 = 270 - (int)((leftValue / width) * 90D);
             int a2 = 270 - (int)((rightValue / width) * 90D);
-            if (S_Triggers.isLR_Filp)
+            if (S_Triggers.isLR_Flip)
             {
                 a1 = (int)((leftValue / width) * 90D) + 90;
                 a2 = (int)((rightValue / width) * 90D) + 90;
@@ -216,7 +216,7 @@ namespace UWPAdvance.Triggers
         }
         private void rightTriggerEscapeDelegate()
         {
-            leftRightStickXYFocus();
+            leftRightTriggerXYFocus();
         }
         #endregion
 
@@ -226,7 +226,7 @@ namespace UWPAdvance.Triggers
             Image img = (Image)button.Content;
             if (status)
             {
-                img.Source = check_check_Selection_bitmapImage;
+                img.Source = check_Selection_bitmapImage;
             }
             else
             {
@@ -236,8 +236,8 @@ namespace UWPAdvance.Triggers
 
         private void SwapTrigger_Click(object sender, RoutedEventArgs e)
         {
-            S_Triggers.isLR_Filp = !S_Triggers.isLR_Filp;
-            setImage(sender as Button, S_Triggers.isLR_Filp);
+            S_Triggers.isLR_Flip = !S_Triggers.isLR_Flip;
+            setImage(sender as Button, S_Triggers.isLR_Flip);
 
             double lStart = LeftTriggerBg.StartAngle;
             double lEnd = LeftTriggerBg.EndAngle;
@@ -252,12 +252,12 @@ namespace UWPAdvance.Triggers
             Debug.WriteLine("TriggersController - readKey");
             byte[] dataBuf = (byte[])parameter;
 
-            var LeftTrigger = (int)dataBuf[2] | (int)dataBuf[3] << 8;
-            var RightTrigger = (int)dataBuf[4] | (int)dataBuf[5] << 8;
+            var leftTriggerValue = dataBuf[2] | dataBuf[3] << 8;
+            var rightTriggerValue = dataBuf[4] | dataBuf[5] << 8;
 
-            var leftPoint = (int)(LeftTrigger * 1.0f / 1023 * 255);
-            var rightPoint = (int)(RightTrigger * 1.0f / 1023 * 255);
-            if (S_Triggers.isLR_Filp)
+            var leftPoint = (int)(leftTriggerValue * 1.0f / 1023 * 255);
+            var rightPoint = (int)(rightTriggerValue * 1.0f / 1023 * 255);
+            if (S_Triggers.isLR_Flip)
             {
                 int temp = leftPoint;
                 leftPoint = rightPoint;

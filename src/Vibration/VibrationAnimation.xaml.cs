@@ -18,7 +18,7 @@ namespace UWPAdvance.Vibration
 {
     public sealed partial class VibrationAnimation : Page
     {
-        private int animaionCount = 0;
+        private int animationCount = 0;
         public float outTimer = 0.25f;
 
 
@@ -68,7 +68,7 @@ namespace UWPAdvance.Vibration
             if (Timer != null)
             {
                 Timer.Cancel();
-                animaionCount = 0;
+                animationCount = 0;
                 Timer = null;
             }
             setLv = lv;
@@ -83,7 +83,7 @@ namespace UWPAdvance.Vibration
                     );
         }
 
-        public void startAnimation1(int lv)
+        public void startAnimationIfIdle(int lv)
         {
             if (Timer != null)
             {
@@ -136,15 +136,15 @@ namespace UWPAdvance.Vibration
                     image.Source = highlight5;
                 }
 
-                animaionCount++;
+                animationCount++;
 
-                if (animaionCount > animationTotalCount)
+                if (animationCount > animationTotalCount)
                 {
                     if (Timer != null)
                     {
                         Timer.Cancel();
                         Timer = null;
-                        animaionCount = 0;
+                        animationCount = 0;
                         image.Source = normal;
                     }
 

@@ -73,9 +73,9 @@ namespace UWPAdvance.Vibration
         {
             if (e.Parameter.GetType().Equals(typeof(Dictionary<string, Object>)))
             {
-                Dictionary<String, Object> paramter = (Dictionary<String, Object>)e.Parameter;
-                isFirstFocus = (bool)paramter["iGamepadController"];
-                mainPage = (MainPage)paramter["MainPage"];
+                Dictionary<String, Object> parameter = (Dictionary<String, Object>)e.Parameter;
+                isFirstFocus = (bool)parameter["iGamepadController"];
+                mainPage = (MainPage)parameter["MainPage"];
             }
 
             Tools.NoticeTools.Instance.addNotice(SHNotificationString.Notification_ReadKey, this, "readKey");
@@ -134,7 +134,7 @@ namespace UWPAdvance.Vibration
                 mainPage.getSticksButton.XYFocusDown = isEnable ? leftVibration : null;
                 mainPage.getTriggerButton.XYFocusDown = isEnable ? leftVibration : null;
                 mainPage.getVibrationButton.XYFocusDown = isEnable ? leftVibration : null;
-                mainPage.getHeasButton.XYFocusDown = isEnable ? leftVibration : null;
+                mainPage.getHeadsetButton.XYFocusDown = isEnable ? leftVibration : null;
             }
         }
 

@@ -98,7 +98,7 @@ namespace UWPAdvance.Vibration
                 mainPage.getSticksButton.XYFocusDown = isEnable ? leftVibration : null;
                 mainPage.getTriggerButton.XYFocusDown = isEnable ? leftVibration : null;
                 mainPage.getVibrationButton.XYFocusDown = isEnable ? leftVibration : null;
-                mainPage.getHeasButton.XYFocusDown = isEnable ? leftVibration : null;
+                mainPage.getHeadsetButton.XYFocusDown = isEnable ? leftVibration : null;
             }
         }
 
@@ -124,14 +124,14 @@ namespace UWPAdvance.Vibration
         private void initView()
         {
             
-            leftvibration_min = S_Vibration_new.l_value_min * leftVibration.getMainPageWidth / 100;
-            leftvibration_max = S_Vibration_new.l_value_max * leftVibration.getMainPageWidth / 100;
-            rightvibration_min = S_Vibration_new.r_value_min * rightVibration.getMainPageWidth / 100;
-            rightvibration_max = S_Vibration_new.r_value_max * rightVibration.getMainPageWidth / 100;
-            l2vibration_min = S_Vibration_new.l2_value_min * l2Vibration.getMainPageWidth / 100;
-            l2vibration_max = S_Vibration_new.l2_value_max * l2Vibration.getMainPageWidth / 100;
-            r2vibration_min = S_Vibration_new.r2_value_min * r2Vibration.getMainPageWidth / 100;
-            r2vibration_max = S_Vibration_new.r2_value_max * r2Vibration.getMainPageWidth / 100;
+            leftvibration_min = S_Vibration_new.l_value_min * leftVibration.getPageWidth / 100;
+            leftvibration_max = S_Vibration_new.l_value_max * leftVibration.getPageWidth / 100;
+            rightvibration_min = S_Vibration_new.r_value_min * rightVibration.getPageWidth / 100;
+            rightvibration_max = S_Vibration_new.r_value_max * rightVibration.getPageWidth / 100;
+            l2vibration_min = S_Vibration_new.l2_value_min * l2Vibration.getPageWidth / 100;
+            l2vibration_max = S_Vibration_new.l2_value_max * l2Vibration.getPageWidth / 100;
+            r2vibration_min = S_Vibration_new.r2_value_min * r2Vibration.getPageWidth / 100;
+            r2vibration_max = S_Vibration_new.r2_value_max * r2Vibration.getPageWidth / 100;
             
             leftVibration.setProgress(leftvibration_min, leftvibration_max);
             rightVibration.setProgress(rightvibration_min, rightvibration_max);
@@ -204,15 +204,15 @@ namespace UWPAdvance.Vibration
 
             if (l_int > 0)
             {
-                leftAnimation.startAnimation1(5);
-                l2Animation.startAnimation1(5);
+                leftAnimation.startAnimationIfIdle(5);
+                l2Animation.startAnimationIfIdle(5);
                 vibration_left = (S_Vibration_new.l_value_max - S_Vibration_new.l_value_min) * l_int / 255 + S_Vibration_new.l_value_min;
                 vibration_left_l2 = (S_Vibration_new.l2_value_max - S_Vibration_new.l2_value_min) * l_int / 255 + S_Vibration_new.l2_value_min;
             }
             if (r_int > 0)
             {
-                rightAnimation.startAnimation1(5);
-                r2Animation.startAnimation1(5);
+                rightAnimation.startAnimationIfIdle(5);
+                r2Animation.startAnimationIfIdle(5);
                 vibration_right = (S_Vibration_new.r_value_max - S_Vibration_new.r_value_min) * r_int / 255 + S_Vibration_new.r_value_min;
                 vibration_right_r2 = (S_Vibration_new.r2_value_max - S_Vibration_new.r2_value_min) * r_int / 255 + S_Vibration_new.r2_value_min;
             }

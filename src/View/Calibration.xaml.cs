@@ -32,7 +32,7 @@ namespace UWPAdvance.View
         private readonly BitmapImage bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_Target_Img.png"));
 
         private readonly BitmapImage check_Normal_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_check_Normal_Img.png"));
-        private readonly BitmapImage check_check_Selection_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_check_Selection_Img.png"));
+        private readonly BitmapImage check_Selection_bitmapImage = new BitmapImage(new Uri("ms-appx:///Assets/SticksController/Sticks_check_Selection_Img.png"));
 
         Ellipse ellipse_Left_Bg;
         Ellipse ellipse_Right_Bg;
@@ -66,7 +66,7 @@ namespace UWPAdvance.View
             LStick.Visibility = Visibility.Collapsed;
             RStick.Visibility = Visibility.Collapsed;
             TispText.Visibility = Visibility.Collapsed;
-            cancalText.Text = S_Strings.getCancel();
+            cancelText.Text = S_Strings.getCancel();
 
             // 与 SticksController 相同的圆：直径 144，圆心在 myCanvas 里，有效区为整个圆
             sticks_distance_MAX = 144;
@@ -100,7 +100,7 @@ namespace UWPAdvance.View
             base.OnNavigatedFrom(e);
         }
 
-        private void SticksController_KeyDown(object sender, KeyRoutedEventArgs e)
+        private void Calibration_KeyDown(object sender, KeyRoutedEventArgs e)
         {
             if (e.OriginalKey == Windows.System.VirtualKey.GamepadLeftThumbstickLeft ||
                 e.OriginalKey == Windows.System.VirtualKey.GamepadLeftThumbstickDown ||
@@ -218,44 +218,44 @@ namespace UWPAdvance.View
                 double XX = (pointDistance.X - (pointDistance.X * XYMAX / distanceF));
                 double YY = (pointDistance.Y - (pointDistance.Y * XYMAX / distanceF));
 
-                SticksDirection dircetion = getDirection(targetPoint);
+                SticksDirection direction = getDirection(targetPoint);
                 double xx = XX;
                 double yy = YY;
-                if (dircetion == SticksDirection.SticksDirection_Up)
+                if (direction == SticksDirection.SticksDirection_Up)
                 {
                     xx = 0;
                     yy = -YY;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Up_Right)
+                else if (direction == SticksDirection.SticksDirection_Up_Right)
                 {
                     yy = -YY;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Right)
+                else if (direction == SticksDirection.SticksDirection_Right)
                 {
                     yy = 0;
                     xx = XX;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Down_Right)
+                else if (direction == SticksDirection.SticksDirection_Down_Right)
                 {
                     yy = YY;
                     xx = XX;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Down)
+                else if (direction == SticksDirection.SticksDirection_Down)
                 {
                     yy = YY;
                     xx = 0;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Down_Left)
+                else if (direction == SticksDirection.SticksDirection_Down_Left)
                 {
                     yy = YY;
                     xx = -XX;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Left)
+                else if (direction == SticksDirection.SticksDirection_Left)
                 {
                     yy = 0;
                     xx = -XX;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Up_Left)
+                else if (direction == SticksDirection.SticksDirection_Up_Left)
                 {
                     yy = -YY;
                     xx = -XX;
@@ -407,10 +407,10 @@ namespace UWPAdvance.View
             Canvas.SetTop(image, imageY);
         }
 
-        private void draw_String(Point origin, Point targetPoint, float stringF,
-            SticksDirection dircetion, ref TextBlock textBlock)
+        private void draw_String(Point origin, Point targetPoint, float percentage,
+            SticksDirection direction, ref TextBlock textBlock)
         {
-            int intString = (int)stringF;
+            int intString = (int)percentage;
             if (intString > 0)
             {
                 const int padd = 10;
@@ -434,7 +434,7 @@ namespace UWPAdvance.View
                 pointX += (int)(origin.X - (int)(sticks_distance_MAX * 0.5));
                 pointY += (int)(origin.Y - (int)(sticks_distance_MAX * 0.5));
 
-                string String = intString.ToString();
+                string numberText = intString.ToString();
 
                 if (textBlock == null)
                 {
@@ -455,24 +455,24 @@ namespace UWPAdvance.View
                     textBlock.HorizontalAlignment = HorizontalAlignment.Center;
                 }
                 textBlock.Visibility = Visibility.Visible;
-                textBlock.Text = String;
-                if (dircetion == SticksDirection.SticksDirection_Down || dircetion == SticksDirection.SticksDirection_Down_Right)
+                textBlock.Text = numberText;
+                if (direction == SticksDirection.SticksDirection_Down || direction == SticksDirection.SticksDirection_Down_Right)
                 {
                     pointX += padd;
                     pointY += padd;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Right || dircetion == SticksDirection.SticksDirection_Up_Right
-                    || dircetion == SticksDirection.SticksDirection_Up)
+                else if (direction == SticksDirection.SticksDirection_Right || direction == SticksDirection.SticksDirection_Up_Right
+                    || direction == SticksDirection.SticksDirection_Up)
                 {
                     pointX += padd;
                     pointY = pointY - padd - height;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Up_Left || dircetion == SticksDirection.SticksDirection_Left)
+                else if (direction == SticksDirection.SticksDirection_Up_Left || direction == SticksDirection.SticksDirection_Left)
                 {
                     pointX = pointX - padd - width;
                     pointY = pointY - padd - height;
                 }
-                else if (dircetion == SticksDirection.SticksDirection_Down_Left)
+                else if (direction == SticksDirection.SticksDirection_Down_Left)
                 {
                     pointX = pointX - padd - width;
                     pointY += padd;
@@ -507,7 +507,7 @@ namespace UWPAdvance.View
             Canvas.SetTop(ellipse, imageY);
         }
 
-        private void drawEllipse1(Point origin, Point origin1, int distance, Color fillColor, Color StrokeColor, ref Ellipse ellipse)
+        private void drawEllipse1(Point targetPoint, Point origin, int distance, Color fillColor, Color StrokeColor, ref Ellipse ellipse)
         {
             if (ellipse == null)
             {
@@ -519,8 +519,8 @@ namespace UWPAdvance.View
             ellipse.Height = distance;
             ellipse.Fill = new SolidColorBrush(fillColor);
             ellipse.Stroke = new SolidColorBrush(StrokeColor);
-            int imageX = (int)(origin.X + (int)(sticks_distance_MAX * 0.5));
-            int imageY = (int)(origin.Y + (int)(sticks_distance_MAX * 0.5));
+            int imageX = (int)(targetPoint.X + (int)(sticks_distance_MAX * 0.5));
+            int imageY = (int)(targetPoint.Y + (int)(sticks_distance_MAX * 0.5));
             if ((imageX - (int)(sticks_distance_MAX * 0.5)) * (imageX - (int)(sticks_distance_MAX * 0.5))
                + (imageY - (int)(sticks_distance_MAX * 0.5)) * (imageY - (int)(sticks_distance_MAX * 0.5))
                > (int)(sticks_distance_MAX * 0.5) * (int)(sticks_distance_MAX * 0.5))
@@ -529,13 +529,13 @@ namespace UWPAdvance.View
                 imageX = (int)((int)(sticks_distance_MAX * 0.5) + (int)(sticks_distance_MAX * 0.5) * Math.Cos(b * 3.14 / 180));
                 imageY = (int)((int)(sticks_distance_MAX * 0.5) + (int)(sticks_distance_MAX * 0.5) * Math.Sin(b * 3.14 / 180));
             }
-            imageX += (int)(origin1.X - distance * 0.5 - (int)(sticks_distance_MAX * 0.5));
-            imageY += (int)(origin1.Y - distance * 0.5 - (int)(sticks_distance_MAX * 0.5));
+            imageX += (int)(origin.X - distance * 0.5 - (int)(sticks_distance_MAX * 0.5));
+            imageY += (int)(origin.Y - distance * 0.5 - (int)(sticks_distance_MAX * 0.5));
             Canvas.SetLeft(ellipse, imageX);
             Canvas.SetTop(ellipse, imageY);
         }
 
-        private void cancalButton_Click(object sender, RoutedEventArgs e)
+        private void cancelButton_Click(object sender, RoutedEventArgs e)
         {
             if (step == 0)
             {

@@ -9,30 +9,30 @@ namespace UWPAdvance.View {
 
             okButtonTextBlock.Text = UWPAdvance.Strings.S_Strings.getOk();
 
-            newVersion.Text = UWPAdvance.Strings.S_Strings.getDeadZoreTip();
+            tipText.Text = UWPAdvance.Strings.S_Strings.getDeadZoneTip();
         }
 
         public void setText(int i)
         {
             if (i == 1)
             {
-                newVersion.Text = UWPAdvance.Strings.S_Strings.getDeadZorefailTip();
+                tipText.Text = UWPAdvance.Strings.S_Strings.getDeadZoneFailTip();
                 return;
             }
 
             if (i == 2)
             {
-                newVersion.Text = UWPAdvance.Strings.S_Strings.getCalibrationfailTip();
+                tipText.Text = UWPAdvance.Strings.S_Strings.getCalibrationfailTip();
                 return;
             }
 
             if (i == 3)
             {
-                newVersion.Text = UWPAdvance.Strings.S_Strings.getCalibrationTip();
+                tipText.Text = UWPAdvance.Strings.S_Strings.getCalibrationTip();
                 return;
             }
 
-            newVersion.Text = UWPAdvance.Strings.S_Strings.getDeadZoreTip();
+            tipText.Text = UWPAdvance.Strings.S_Strings.getDeadZoneTip();
         }
 
         private void okButton_Click(object sender, Windows.UI.Xaml.RoutedEventArgs e)

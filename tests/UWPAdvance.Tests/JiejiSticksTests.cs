@@ -27,7 +27,7 @@ namespace UWPAdvance.Tests
             S_JiejiSticks.RS = 0;
             S_JiejiSticks.DP = 1;
             JiejiAdvanceUI.Instance.PrepareWrite();
-            Assert.Equal(0b01_00_01u, JiejiAdvance.Instance.record_Jieji.joy_feature.featrue);
+            Assert.Equal(0b01_00_01u, JiejiAdvance.Instance.record_Jieji.joy_feature.feature);
 
             S_JiejiSticks.LS = S_JiejiSticks.DP = 0;
             S_JiejiSticks.RS = 1;

@@ -27,7 +27,7 @@ namespace UWPAdvance.Tests
                 Choose(KeyMap.KeyMap_A, KeyMap.KeyMap_B);
                 Choose(KeyMap.KeyMap_Start, KeyMap.KeyMap_N);
 
-                XboxWriedAdvanceUI.Instance.PrepareWrite();
+                XboxWiredAdvanceUI.Instance.PrepareWrite();
 
                 var map_key = XboxWiredAdvance.Instance.record_xboxwired.map_key;
                 Assert.Equal((uint)KeyMap.KeyMap_B, map_key.mode.key[(int)BasicAdvance.MAP_KEY_E.MAP_A]);

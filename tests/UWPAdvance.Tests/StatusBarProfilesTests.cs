@@ -44,7 +44,7 @@ namespace UWPAdvance.Tests
             r.joystick.range[1].end_value = 90;
             r.trigger.range[0].end_value = 100;
             r.rumble.range = new[] { 0.2f, 0.4f, 0.6f, 0.8f };
-            r.special_feature.featrue = 1 | 4096 | 8192;
+            r.special_feature.feature = 1 | 4096 | 8192;
             return r;
         }
 
@@ -57,9 +57,9 @@ namespace UWPAdvance.Tests
             return p;
         }
 
-        static UltimateWiredAdvance.ultimate_wired_adator_info_record_t Ultimate(KeyMap key1, KeyMap key2, KeyMap key3, byte stickStart)
+        static UltimateWiredAdvance.ultimate_wired_adapter_info_record_t Ultimate(KeyMap key1, KeyMap key2, KeyMap key3, byte stickStart)
         {
-            var r = SHBuffer.malloc<UltimateWiredAdvance.ultimate_wired_adator_info_record_t>();
+            var r = SHBuffer.malloc<UltimateWiredAdvance.ultimate_wired_adapter_info_record_t>();
             r.record1 = Profile(key1, stickStart);
             r.record2 = Profile(key2, stickStart);
             r.record3 = Profile(key3, stickStart);
@@ -79,13 +79,13 @@ namespace UWPAdvance.Tests
             XboxWiredAdvance.Instance.record_xboxwired = XboxRecord();
 
             // RestoreFactoryController.okButton_Click
-            XboxWriedAdvanceUI.Instance.clearALL();
-            XboxWriedAdvanceUI.Instance.PrepareRefreshUI();
+            XboxWiredAdvanceUI.Instance.clearALL();
+            XboxWiredAdvanceUI.Instance.PrepareRefreshUI();
 
             Assert.Equal(new[] { 0, 128, 0, 128 }, new[] { S_Sticks.leftStart_value, S_Sticks.leftEnd_value, S_Sticks.rightStart_value, S_Sticks.rightEnd_value });
             Assert.Equal(new[] { 0, 255, 0, 255 }, new[] { S_Triggers.leftStart_value, S_Triggers.leftEnd_value, S_Triggers.rightStart_value, S_Triggers.rightEnd_value });
             Assert.Equal(new[] { 5, 5, 5, 5 }, new[] { S_Vibration.l_value, S_Vibration.r_value, S_Vibration.l2_value, S_Vibration.r2_value });
-            Assert.False(S_Sticks.isLeftX_Flip || S_Sticks.DeadZore || S_Sticks.fourdire);
+            Assert.False(S_Sticks.isLeftX_Flip || S_Sticks.DeadZone || S_Sticks.fourdire);
             Assert.All(S_KeyMappings.KeyMappings.Take(12), m => Assert.Equal(m.type, m.mapping));
         }
 
@@ -98,24 +98,24 @@ namespace UWPAdvance.Tests
             GamepadManager.PrepareRefreshUI();
             GamepadManager.PrepareWrite();
             GamepadManager.saveReset();
-            Assert.False(XboxWriedAdvanceUI.Instance.isSync());
+            Assert.False(XboxWiredAdvanceUI.Instance.isSync());
 
             // 同步时读到的 profile flag 不算改动
             XboxWiredAdvance.Instance.record_xboxwired.reserve0 = 1;
-            Assert.False(XboxWriedAdvanceUI.Instance.isSync());
+            Assert.False(XboxWiredAdvanceUI.Instance.isSync());
 
-            // 扳机页、震动页改动，StatusBarView.TimerVoid；这两页也可重置
+            // 扳机页、震动页改动，StatusBarView.Timer_Tick；这两页也可重置
             S_Triggers.leftEnd_value = 200;
             S_Vibration.l_value = 5;
             GamepadManager.PrepareWrite();
-            Assert.True(XboxWriedAdvanceUI.Instance.isSync());
-            Assert.True(XboxWriedAdvanceUI.Instance.isReset(MenuType.MenuType_Trigger));
-            Assert.True(XboxWriedAdvanceUI.Instance.isReset(MenuType.MenuType_Vibration));
+            Assert.True(XboxWiredAdvanceUI.Instance.isSync());
+            Assert.True(XboxWiredAdvanceUI.Instance.isReset(MenuType.MenuType_Trigger));
+            Assert.True(XboxWiredAdvanceUI.Instance.isReset(MenuType.MenuType_Vibration));
 
             // StatusBarView.writeConfigDone
             GamepadManager.saveReset();
-            Assert.False(XboxWriedAdvanceUI.Instance.isSync());
-            Assert.False(XboxWriedAdvanceUI.Instance.isReset(MenuType.MenuType_Trigger));
+            Assert.False(XboxWiredAdvanceUI.Instance.isSync());
+            Assert.False(XboxWiredAdvanceUI.Instance.isReset(MenuType.MenuType_Trigger));
         }
 
         [Theory]
@@ -145,16 +145,16 @@ namespace UWPAdvance.Tests
         {
             PIDVID.current_PID = PIDVID.jieJi_PID;
             var reset = SHBuffer.malloc<JiejiAdvance.user_custom_info_record_t>();
-            reset.joy_feature.featrue = 0x15;
+            reset.joy_feature.feature = 0x15;
             var record = SHBuffer.malloc<JiejiAdvance.user_custom_info_record_t>();
-            record.joy_feature.featrue = 0x2A;
+            record.joy_feature.feature = 0x2A;
             record.map_key.key[0] = (uint)KeyMap.KeyMap_B;
             JiejiAdvance.Instance.record_Jieji_Reset = reset;
             JiejiAdvance.Instance.record_Jieji = record;
 
             GamepadManager.reset(MenuType.MenuType_Sticks);
 
-            Assert.Equal(0x15u, JiejiAdvance.Instance.record_Jieji.joy_feature.featrue);
+            Assert.Equal(0x15u, JiejiAdvance.Instance.record_Jieji.joy_feature.feature);
             Assert.Equal((uint)KeyMap.KeyMap_B, JiejiAdvance.Instance.record_Jieji.map_key.key[0]);
         }
 

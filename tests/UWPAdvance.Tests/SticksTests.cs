@@ -38,25 +38,25 @@ namespace UWPAdvance.Tests
             Assert.Equal(new[] { 12, 100, 30, 127 }, back);
         }
 
-        // 每个开关只置自己的位，读回时落在 XboxWriedAdvanceUI/UltimateWiredAdvanceUI.readSpecialFeature 读的下标
+        // 每个开关只置自己的位，读回时落在 XboxWiredAdvanceUI/UltimateWiredAdvanceUI.readSpecialFeature 读的下标
         [Theory]
         [InlineData(nameof(S_Sticks.isLeftX_Flip), 0)]
         [InlineData(nameof(S_Sticks.isLeftY_Flip), 1)]
         [InlineData(nameof(S_Sticks.isRightX_Flip), 2)]
         [InlineData(nameof(S_Sticks.isRightY_Flip), 3)]
-        [InlineData(nameof(S_Sticks.isLR_Filp), 4)]
+        [InlineData(nameof(S_Sticks.isLR_Flip), 4)]
         [InlineData(nameof(S_Sticks.isDpad), 6)]
-        [InlineData(nameof(S_Sticks.DeadZore), 9)]
+        [InlineData(nameof(S_Sticks.DeadZone), 9)]
         [InlineData(nameof(S_Sticks.fourdire), 10)]
         public void EachStickToggleSyncedReadsBackAtItsOwnIndexOnly(string toggle, int index)
         {
             foreach (var f in fields.Where(f => f.FieldType == typeof(bool))) f.SetValue(null, false);
-            bool triggers = UWPAdvance.Triggers.S_Triggers.isLR_Filp;
-            UWPAdvance.Triggers.S_Triggers.isLR_Filp = false;
+            bool triggers = UWPAdvance.Triggers.S_Triggers.isLR_Flip;
+            UWPAdvance.Triggers.S_Triggers.isLR_Flip = false;
             typeof(S_Sticks).GetField(toggle).SetValue(null, true);
 
             bool[] back = BasicAdvanceUI.getS_SpecialFeature(Packed(BasicAdvanceUI.getSpecialFeature()));
-            UWPAdvance.Triggers.S_Triggers.isLR_Filp = triggers;
+            UWPAdvance.Triggers.S_Triggers.isLR_Flip = triggers;
 
             Assert.Equal(Enumerable.Range(0, back.Length).Select(i => i == index), back);
         }

@@ -32,25 +32,25 @@ namespace UWPAdvance.Tests
             finally { SetRanges(saved); }
         }
 
-        // 交换扳机键：同步写 bit 128（不是摇杆交换的 bit 16），读回到 S_Triggers.isLR_Filp 所取的 data[5]
+        // 交换扳机键：同步写 bit 128（不是摇杆交换的 bit 16），读回到 S_Triggers.isLR_Flip 所取的 data[5]
         [Fact]
         public void SwapTriggersIsBit128AndReadsBack()
         {
-            bool savedTriggers = S_Triggers.isLR_Filp, savedSticks = S_Sticks.isLR_Filp;
+            bool savedTriggers = S_Triggers.isLR_Flip, savedSticks = S_Sticks.isLR_Flip;
             try
             {
-                S_Triggers.isLR_Filp = true;
-                S_Sticks.isLR_Filp = false;
+                S_Triggers.isLR_Flip = true;
+                S_Sticks.isLR_Flip = false;
                 BasicAdvance.joy_trigger_special_feature_t feature = BasicAdvanceUI.getSpecialFeature();
-                Assert.Equal(128u, feature.featrue & (128u | 16u));
+                Assert.Equal(128u, feature.feature & (128u | 16u));
                 bool[] read = BasicAdvanceUI.getS_SpecialFeature(feature);
                 Assert.True(read[5]);
                 Assert.False(read[4]);
             }
             finally
             {
-                S_Triggers.isLR_Filp = savedTriggers;
-                S_Sticks.isLR_Filp = savedSticks;
+                S_Triggers.isLR_Flip = savedTriggers;
+                S_Sticks.isLR_Flip = savedSticks;
             }
         }
     }

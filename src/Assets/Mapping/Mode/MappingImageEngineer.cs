@@ -27,7 +27,7 @@ namespace UWPAdvance.Assets.Mapping.Mode
             return str + btn;
         }
 
-        private static string getMapKeyString(KeyMap keymap, bool isSettingMaaping, bool isjieji)
+        private static string getMapKeyString(KeyMap keymap, bool isSettingMapping, bool isjieji)
         {
             string btn = "";
 
@@ -124,7 +124,7 @@ namespace UWPAdvance.Assets.Mapping.Mode
             if (keymap == KeyMap.KeyMap_N)
             {
                 btn = "Null";
-                if (Tools.Language.isCN() & isSettingMaaping)
+                if (Tools.Language.isCN() & isSettingMapping)
                 {
                     btn = "Null_cn";
                 }
@@ -132,7 +132,7 @@ namespace UWPAdvance.Assets.Mapping.Mode
             if (keymap == KeyMap.KeyMap_Swap)
             {
                 btn = "Swap";
-                if (Tools.Language.isCN() & isSettingMaaping)
+                if (Tools.Language.isCN() & isSettingMapping)
                 {
                     btn = "Swap_cn";
                 }

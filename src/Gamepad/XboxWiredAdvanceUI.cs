@@ -14,15 +14,15 @@ using Windows.UI.Xaml.Media;
 
 namespace UWPAdvance.Gamepad
 {
-    public sealed class XboxWriedAdvanceUI : BasicAdvanceUI
+    public sealed class XboxWiredAdvanceUI : BasicAdvanceUI
     {
-        private XboxWriedAdvanceUI()
+        private XboxWiredAdvanceUI()
         {
 
         }
-        static XboxWriedAdvanceUI instance = null;
+        static XboxWiredAdvanceUI instance = null;
         static readonly object padlock = new object();
-        public static XboxWriedAdvanceUI  Instance
+        public static XboxWiredAdvanceUI  Instance
         {
             get
             {
@@ -30,14 +30,14 @@ namespace UWPAdvance.Gamepad
                 {
                     if (instance == null)
                     {
-                        instance = new XboxWriedAdvanceUI();
+                        instance = new XboxWiredAdvanceUI();
                     }
                     return instance;
                 }
             }
         }
 
-        private uint[] emtypKeys = {
+        private uint[] emptyKeys = {
             8192u,
             4096u,
             16u,
@@ -126,10 +126,10 @@ namespace UWPAdvance.Gamepad
             S_Sticks.isLeftY_Flip = list[1];
             S_Sticks.isRightX_Flip = list[2];
             S_Sticks.isRightY_Flip = list[3];
-            S_Sticks.isLR_Filp = list[4];  
-            S_Triggers.isLR_Filp = list[5];
+            S_Sticks.isLR_Flip = list[4];  
+            S_Triggers.isLR_Flip = list[5];
             S_Sticks.isDpad = list[6];
-            S_Sticks.DeadZore = list[9];
+            S_Sticks.DeadZone = list[9];
             S_Sticks.fourdire = list[10];
 
 
@@ -249,8 +249,8 @@ namespace UWPAdvance.Gamepad
                         return true;
                     }
                 }
-                uint src_specialfeature = (uint)((XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue & (~(1ul << 7))));
-                uint  dst_specialfeature = (uint)((XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.featrue & (~(1ul << 7))));
+                uint src_specialfeature = (uint)((XboxWiredAdvance.Instance.record_xboxwired.special_feature.feature & (~(1ul << 7))));
+                uint  dst_specialfeature = (uint)((XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.feature & (~(1ul << 7))));
                 if (src_specialfeature != dst_specialfeature)
                 {
                     return true;
@@ -259,7 +259,7 @@ namespace UWPAdvance.Gamepad
             if (menuType == MenuType.MenuType_Trigger)
             {
                 if (!SHBuffer.StructToBytes(XboxWiredAdvance.Instance.record_xboxwired.trigger).SequenceEqual(SHBuffer.StructToBytes(XboxWiredAdvance.Instance.record_xboxwired_Reset.trigger))
-                    || (XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue & (1ul << 7)) != (XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.featrue & (1ul << 7)))
+                    || (XboxWiredAdvance.Instance.record_xboxwired.special_feature.feature & (1ul << 7)) != (XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.feature & (1ul << 7)))
                 {
                     return true;
                 }
@@ -282,15 +282,15 @@ namespace UWPAdvance.Gamepad
             if (menuType == MenuType.MenuType_Sticks)
             {
                 XboxWiredAdvance.Instance.record_xboxwired.joystick = SHBuffer.DeepCopyByXml(XboxWiredAdvance.Instance.record_xboxwired_Reset.joystick);
-                uint g_special = (uint)(((XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.featrue & (~(1ul << 7))) | (XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue & (1ul << 7))));
-                XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue = g_special;
+                uint g_special = (uint)(((XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.feature & (~(1ul << 7))) | (XboxWiredAdvance.Instance.record_xboxwired.special_feature.feature & (1ul << 7))));
+                XboxWiredAdvance.Instance.record_xboxwired.special_feature.feature = g_special;
             }
             if (menuType == MenuType.MenuType_Trigger)
             {
 
                 XboxWiredAdvance.Instance.record_xboxwired.trigger = SHBuffer.DeepCopyByXml(XboxWiredAdvance.Instance.record_xboxwired_Reset.trigger);
-                uint g_special = (uint)(((XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.featrue & ((1ul << 7))) | (XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue & (~(1ul << 7)))));
-                XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue = g_special;
+                uint g_special = (uint)(((XboxWiredAdvance.Instance.record_xboxwired_Reset.special_feature.feature & ((1ul << 7))) | (XboxWiredAdvance.Instance.record_xboxwired.special_feature.feature & (~(1ul << 7)))));
+                XboxWiredAdvance.Instance.record_xboxwired.special_feature.feature = g_special;
             }
             if (menuType == MenuType.MenuType_Vibration)
             {
@@ -311,13 +311,13 @@ namespace UWPAdvance.Gamepad
         public bool isnotEmptyConfig()
         {
             uint[] keys = XboxWiredAdvance.Instance.record_xboxwired.map_key.mode.key;
-            if (keys.Length != emtypKeys.Length)
+            if (keys.Length != emptyKeys.Length)
             {
                 return true;
             }
             for (int i = 0; i < keys.Length;++i)
             {
-                if (keys[i] != emtypKeys[i])
+                if (keys[i] != emptyKeys[i])
                 {
                     return true;
                 }
@@ -345,7 +345,7 @@ namespace UWPAdvance.Gamepad
                 return true;
             }
 
-            if (XboxWiredAdvance.Instance.record_xboxwired.special_feature.featrue != 0)
+            if (XboxWiredAdvance.Instance.record_xboxwired.special_feature.feature != 0)
             {
                 return true;
             }
