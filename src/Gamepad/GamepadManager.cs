@@ -338,7 +338,6 @@ namespace UWPAdvance.Gamepad
 
         public static Advances.JiejiAdvance.joy_feature_t getJiejiSticks()
         {
-            var jieji_custom = Advances.JiejiAdvance.Instance.record_Jieji;
             Advances.JiejiAdvance.joy_feature_t new_joy_feature = SHBuffer.malloc<Advances.JiejiAdvance.joy_feature_t>();
             Debug.WriteLine("LS:" + Sticks.S_JiejiSticks.LS + "RS:" + Sticks.S_JiejiSticks.RS + "DP:" + Sticks.S_JiejiSticks.DP);
 

@@ -25,11 +25,9 @@ namespace UWPAdvance.HID
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void start()
         {
-            bool flag = this.outTimer <= 0;
-            if (!flag)
+            if (this.outTimer > 0)
             {
-                bool flag2 = this.Timer != null;
-                if (!flag2)
+                if (this.Timer == null)
                 {
                     TimeSpan period = TimeSpan.FromSeconds((double)this.outTimer);
                     this.Timer = ThreadPoolTimer.CreatePeriodicTimer(new TimerElapsedHandler(this.SHChannelTimer), period);
@@ -40,8 +38,7 @@ namespace UWPAdvance.HID
         [MethodImpl(MethodImplOptions.Synchronized)]
         private void SHChannelTimer(ThreadPoolTimer timer)
         {
-            bool flag = this.Timer == null;
-            if (!flag)
+            if (this.Timer != null)
             {
                 this.Timer.Cancel();
                 this.Timer = null;
@@ -52,8 +49,7 @@ namespace UWPAdvance.HID
         [MethodImpl(MethodImplOptions.Synchronized)]
         public void end()
         {
-            bool flag = this.Timer == null;
-            if (!flag)
+            if (this.Timer != null)
             {
                 this.Timer.Cancel();
                 this.Timer = null;
@@ -62,8 +58,7 @@ namespace UWPAdvance.HID
 
         public void runOnfinished()
         {
-            bool flag = this.onfinished != null;
-            if (flag)
+            if (this.onfinished != null)
             {
                 this.onfinished(this);
             }
@@ -71,8 +66,7 @@ namespace UWPAdvance.HID
 
         public void runUnfinished()
         {
-            bool flag = this.unfinished != null && this.unfinished(this);
-            if (flag)
+            if (this.unfinished != null && this.unfinished(this))
             {
                 SHHIDChannel.cmd_packet = this.cmd_packet;
                 this.start();
@@ -82,11 +76,9 @@ namespace UWPAdvance.HID
 
         public void runOvertime()
         {
-            bool flag = this.overtime != null && this.overtime(this);
-            if (flag)
+            if (this.overtime != null && this.overtime(this))
             {
-                bool flag2 = this.overtimeCount >= this.overtimeTotal;
-                if (flag2)
+                if (this.overtimeCount >= this.overtimeTotal)
                 {
                     SHHIDChannel.channels_Custom.Remove(this);
                     Debug.WriteLine("超时结束");

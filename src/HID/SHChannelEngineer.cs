@@ -62,12 +62,12 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.custom_config_data_offset = 0;
             ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Custom_config.custom_config_data_total_len = (uint)0;
+            ch.m_Custom_config.custom_config_data_total_len = 0;
             ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
             ch.m_Custom_config.custom_config_data_src = null;
 
             ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.SET_REPORT_EN;
-            ch.m_Custom_config.cmd_params = (byte)isEnable;
+            ch.m_Custom_config.cmd_params = isEnable;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.SET_REPORT_EN;
 
@@ -111,7 +111,7 @@ namespace UWPAdvance.HID
 
 
             ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.SAVE_GAMEPAD_CONFIG;
-            ch.m_Custom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.SAVE_GAMEPAD_CONFIG;
 
@@ -132,7 +132,7 @@ namespace UWPAdvance.HID
 
 
             ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.SET_GAMEPAD_VIBRATION;
-            ch.m_Custom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.SET_GAMEPAD_VIBRATION;
 
@@ -175,7 +175,7 @@ namespace UWPAdvance.HID
 
 
             ch.m_Custom_config.cmd = (byte)SH_CHANNEL_CMD.APPLICATION_VERSION;
-            ch.m_Custom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SH_CHANNEL_CMD.APPLICATION_VERSION;
 
@@ -257,7 +257,7 @@ namespace UWPAdvance.HID
 
 
             ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GET_GAMEPAD_INFO;
-            ch.m_Custom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GET_GAMEPAD_INFO;
 
@@ -362,7 +362,7 @@ namespace UWPAdvance.HID
 
 
             ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
-            ch.m_Custom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
@@ -491,7 +491,7 @@ namespace UWPAdvance.HID
 
 
             ch.m_Custom_config.cmd = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
-            ch.m_Custom_config.cmd_params = (byte)0;
+            ch.m_Custom_config.cmd_params = 0;
 
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
 
@@ -754,7 +754,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.custom_config_data_offset = 0;
             ch.m_Custom_config.custom_config_data_offset_address = 0;
 
-            ch.m_Custom_config.custom_config_data_total_len = (uint)5;
+            ch.m_Custom_config.custom_config_data_total_len = 5;
             ch.m_Custom_config.custom_config_data_len = ch.m_Custom_config.custom_config_data_total_len - ch.m_Custom_config.custom_config_data_offset;
             ch.m_Custom_config.custom_config_data_src = version;
 

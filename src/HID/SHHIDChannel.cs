@@ -40,10 +40,10 @@ namespace UWPAdvance.HID
             }
             readData = new byte[data.Length - SHBuffer.getLength<custom_header_t>()];
             
-            SHBuffer.memcpy(readData, 0, data, (int)SHBuffer.getLength<custom_header_t>(), data.Length - (int)SHBuffer.getLength<custom_header_t>());
+            SHBuffer.memcpy(readData, 0, data, SHBuffer.getLength<custom_header_t>(), data.Length - SHBuffer.getLength<custom_header_t>());
             if (XControllerUpdate.isUpdate)
             {
-                SHBuffer.memcpy(readData, 0, data, (int)SHBuffer.getLength<custom_header_t>() + 2, data.Length - (int)SHBuffer.getLength<custom_header_t>() - 2);
+                SHBuffer.memcpy(readData, 0, data, SHBuffer.getLength<custom_header_t>() + 2, data.Length - SHBuffer.getLength<custom_header_t>() - 2);
             }
             SHChannel channel = null;
             //根据任务的cmd查找任务
@@ -207,7 +207,7 @@ namespace UWPAdvance.HID
 
             if (config.custom_config_data_src != null && config.custom_config_data_len > 0)
             {
-                SHBuffer.memcpy(buf, (int)SHBuffer.getLength<custom_header_t>(), config.custom_config_data_src, (int)config.custom_config_data_offset, (int)config.custom_config_data_len);
+                SHBuffer.memcpy(buf, SHBuffer.getLength<custom_header_t>(), config.custom_config_data_src, (int)config.custom_config_data_offset, (int)config.custom_config_data_len);
             }
             else
             {

@@ -135,20 +135,20 @@ namespace UWPAdvance.Sticks
         private void RefreshUI()
         {
 
-            int leftStart_value_pixel = (int)((float)S_Sticks.leftStart_value * 1.0f / 128.0f * LeftStick.getPageWidth);
-            int leftEnd_value_pixel = (int)((float)S_Sticks.leftEnd_value * 1.0f / 128.0f * LeftStick.getPageWidth);
+            int leftStart_value_pixel = (int)(S_Sticks.leftStart_value * 1.0f / 128.0f * LeftStick.getPageWidth);
+            int leftEnd_value_pixel = (int)(S_Sticks.leftEnd_value * 1.0f / 128.0f * LeftStick.getPageWidth);
 
-            int rightStart_value_pixel = (int)((float)S_Sticks.rightStart_value * 1.0f / 128.0f * RightStick.getPageWidth);
-            int rightEnd_value_pixel = (int)((float)S_Sticks.rightEnd_value * 1.0f / 128.0f * RightStick.getPageWidth);
+            int rightStart_value_pixel = (int)(S_Sticks.rightStart_value * 1.0f / 128.0f * RightStick.getPageWidth);
+            int rightEnd_value_pixel = (int)(S_Sticks.rightEnd_value * 1.0f / 128.0f * RightStick.getPageWidth);
 
             this.LeftStick.setProgress(leftStart_value_pixel, leftEnd_value_pixel);
             this.RightStick.setProgress(rightStart_value_pixel, rightEnd_value_pixel);
 
-            this.left_NoEffective_distance = (int)((float)S_Sticks.leftStart_value * 1.0f / 128.0f * sticks_distance_MAX);
-            this.left_effective_distance = (int)((float)S_Sticks.leftEnd_value * 1.0f / 128.0f * sticks_distance_MAX);
+            this.left_NoEffective_distance = (int)(S_Sticks.leftStart_value * 1.0f / 128.0f * sticks_distance_MAX);
+            this.left_effective_distance = (int)(S_Sticks.leftEnd_value * 1.0f / 128.0f * sticks_distance_MAX);
 
-            this.right_NoEffective_distance = (int)((float)S_Sticks.rightStart_value * 1.0f / 128.0f * sticks_distance_MAX);
-            this.right_effective_distance = (int)((float)S_Sticks.rightEnd_value * 1.0f / 128.0f * sticks_distance_MAX);
+            this.right_NoEffective_distance = (int)(S_Sticks.rightStart_value * 1.0f / 128.0f * sticks_distance_MAX);
+            this.right_effective_distance = (int)(S_Sticks.rightEnd_value * 1.0f / 128.0f * sticks_distance_MAX);
 
             this.changeLR();
 
@@ -744,8 +744,7 @@ namespace UWPAdvance.Sticks
 
         private int proportion(double value, int maxValue, int width)
         {
-            double leftValueB = (value * 1.0 / (double)width) * (double)maxValue;
-            return (int)leftValueB;
+            return (int)(value * 1.0 / width * maxValue);
         }
 
         private void leftStickDelegate(double leftValue, double rightValue, int width)
@@ -948,10 +947,10 @@ namespace UWPAdvance.Sticks
             int right_X = BitConverter.ToInt16(byteArray, 10);
             int right_Y = ~BitConverter.ToInt16(byteArray, 12);
 
-            int leftx_128_127 = (int)((float)left_X * 1.0f / 32768.0f * 128.0f);
-            int lefty_128_127 = (int)((float)left_Y * 1.0f / 32768.0f * 128.0f);
-            int rightx_128_127 = (int)((float)right_X * 1.0f / 32768.0f * 128.0f);
-            int righty_128_127 = (int)((float)right_Y * 1.0f / 32768.0f * 128.0f);
+            int leftx_128_127 = (int)(left_X * 1.0f / 32768.0f * 128.0f);
+            int lefty_128_127 = (int)(left_Y * 1.0f / 32768.0f * 128.0f);
+            int rightx_128_127 = (int)(right_X * 1.0f / 32768.0f * 128.0f);
+            int righty_128_127 = (int)(right_Y * 1.0f / 32768.0f * 128.0f);
 
             if (S_Sticks.isDpad == true)
             {
@@ -1059,14 +1058,14 @@ namespace UWPAdvance.Sticks
             // 对摇杆数值映射成Canvas上的坐标
             if (S_Sticks.isDpad == false)
             {
-                float leftX = (float)(leftx_128_127 * 1.0f / 255.0f * (float)sticks_distance_MAX);
-                float leftY = (float)(lefty_128_127 * 1.0f / 255.0f * (float)sticks_distance_MAX);
+                float leftX = leftx_128_127 * 1.0f / 255.0f * sticks_distance_MAX;
+                float leftY = lefty_128_127 * 1.0f / 255.0f * sticks_distance_MAX;
 
                 left_targetPoint = new Point(leftX, leftY);
             }
 
-            float rightX = (float)(rightx_128_127 * 1.0f / 255.0f * (float)sticks_distance_MAX);
-            float rightY = (float)(righty_128_127 * 1.0f / 255.0f * (float)sticks_distance_MAX);
+            float rightX = rightx_128_127 * 1.0f / 255.0f * sticks_distance_MAX;
+            float rightY = righty_128_127 * 1.0f / 255.0f * sticks_distance_MAX;
 
             right_targetPoint = new Point(rightX, rightY);
 

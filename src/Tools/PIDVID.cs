@@ -4,16 +4,16 @@ namespace UWPAdvance.Tools
 {
     public static class PIDVID
     {
-        public static UInt32 VID = (UInt32)0x2DC8;
-        public static UInt32 USB_BTValue_Specialised = (UInt32)0x2006;
+        public static UInt32 VID = 0x2DC8;
+        public static UInt32 USB_BTValue_Specialised = 0x2006;
 
-        public static  UInt32 xboxWired_PID = (UInt32)0x807;
-        public static UInt32 jieJi_PID = (UInt32)0x10;
-        public static UInt32 jieJi_PID1 = (UInt32)0x16;
+        public static  UInt32 xboxWired_PID = 0x807;
+        public static UInt32 jieJi_PID = 0x10;
+        public static UInt32 jieJi_PID1 = 0x16;
         public static UInt32 jieJi_SetID = jieJi_PID;
         public static UInt32 jieJi_SetID1 = jieJi_PID1;
-        public static UInt32 UltimateWired_PID = (UInt32)0x811;
-        public static UInt32 none_PID = (UInt32)0xffff;
+        public static UInt32 UltimateWired_PID = 0x811;
+        public static UInt32 none_PID = 0xffff;
         /// <summary>
         /// 当前连接设备的PID
         /// </summary>

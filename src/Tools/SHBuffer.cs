@@ -28,8 +28,7 @@ namespace UWPAdvance.Tools
 
         public static int getLength<T>()
         {
-            byte[] dstBytes = new byte[Marshal.SizeOf(typeof(T))];
-            return dstBytes.Length;
+            return Marshal.SizeOf(typeof(T));
         }
 
         public static byte[] StructToBytes(Object structObj)

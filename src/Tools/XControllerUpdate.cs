@@ -100,7 +100,7 @@ namespace UWPAdvance.Tools
             int length = firmwareBytes.Length;
             while (offset < length)
             {
-                SHBootChannel.FIRMWARE_HEADER_T firmwareHeader = new SHBootChannel.FIRMWARE_HEADER_T() { };;
+                SHBootChannel.FIRMWARE_HEADER_T firmwareHeader = new SHBootChannel.FIRMWARE_HEADER_T();
                 var structBytes = SHBuffer.StructToBytes(firmwareHeader);
                 SHBuffer.memcpy(
                         structBytes, 0,
@@ -127,7 +127,7 @@ namespace UWPAdvance.Tools
                 return;
             }
             firmwareHeader_offset = offset;
-            firmwareHeader = new SHBootChannel.FIRMWARE_HEADER_T() {};
+            firmwareHeader = new SHBootChannel.FIRMWARE_HEADER_T();
             var structBytes=SHBuffer.StructToBytes(firmwareHeader);
             SHBuffer.memcpy(
                 structBytes, 0,
@@ -140,7 +140,7 @@ namespace UWPAdvance.Tools
 
         static int getFirmwareHeaderOffset(SHBootChannel.FIRMWARE_HEADER_T firmwareHeader)
         { 
-            SHBootChannel.FIRMWARE_HEADER_T firmwareHeader_new = new SHBootChannel.FIRMWARE_HEADER_T() { };
+            SHBootChannel.FIRMWARE_HEADER_T firmwareHeader_new = new SHBootChannel.FIRMWARE_HEADER_T();
             var structBytes = SHBuffer.StructToBytes(firmwareHeader_new);
             SHBuffer.memcpy(
                 structBytes, 0,
@@ -159,7 +159,7 @@ namespace UWPAdvance.Tools
                 return;
             }
             firmwareHeaderBLE_offset = offset;
-            firmwareHeaderBLE = new SHBootChannel.FIRMWARE_HEADER_T() { };
+            firmwareHeaderBLE = new SHBootChannel.FIRMWARE_HEADER_T();
             var structBytes=SHBuffer.StructToBytes(firmwareHeaderBLE);
             SHBuffer.memcpy(
                 structBytes, 0,
