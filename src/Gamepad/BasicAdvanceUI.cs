@@ -254,14 +254,14 @@ namespace UWPAdvance.Gamepad
             mappings[9] = getMappings((int)KeyMap.KeyMap_R3, S_KeyMappings.KeyMappings);
             mappings[10] = getMappings((int)KeyMap.KeyMap_Select, S_KeyMappings.KeyMappings);
             mappings[11] = getMappings((int)KeyMap.KeyMap_Start, S_KeyMappings.KeyMappings);
-            mappings[12] = getMappings(123, S_KeyMappings.KeyMappings);
-            mappings[13] = getMappings(124, S_KeyMappings.KeyMappings);
+            mappings[12] = getMappings((int)KeyMap.KeyMap_Share, S_KeyMappings.KeyMappings);
+            mappings[13] = getMappings((int)KeyMap.KeyMap_Logo, S_KeyMappings.KeyMappings);
             mappings[14] = getMappings((int)KeyMap.KeyMap_Up, S_KeyMappings.KeyMappings);
             mappings[15] = getMappings((int)KeyMap.KeyMap_Down, S_KeyMappings.KeyMappings);
             mappings[16] = getMappings((int)KeyMap.KeyMap_Left, S_KeyMappings.KeyMappings);
             mappings[17] = getMappings((int)KeyMap.KeyMap_Right, S_KeyMappings.KeyMappings);
-            mappings[18] = getMappings(33554432, S_KeyMappings.KeyMappings);
-            mappings[19] = getMappings(67108864, S_KeyMappings.KeyMappings);
+            mappings[18] = getMappings((int)KeyMap.KeyMap_P1, S_KeyMappings.KeyMappings);
+            mappings[19] = getMappings((int)KeyMap.KeyMap_P2, S_KeyMappings.KeyMappings);
 
             return mappings;
         }

@@ -277,10 +277,10 @@ namespace UWPAdvance.Gamepad
                 else
                 {
                     if ((type >= 262144)
-                        || (type == 64)
-                        || (type == 128)
-                        || (type == 256)
-                        || (type == 512))
+                        || (type == (long)Mode.KeyMap.KeyMap_Right)
+                        || (type == (long)Mode.KeyMap.KeyMap_Left)
+                        || (type == (long)Mode.KeyMap.KeyMap_Down)
+                        || (type == (long)Mode.KeyMap.KeyMap_Up))
                     {
                         newMapping =(UInt32) type;
                         break;
@@ -293,33 +293,33 @@ namespace UWPAdvance.Gamepad
         {
             Int32 length = Mode.S_KeyMappings.KeyMappings.Count;
 
-            UInt32[] keyscode = new UInt32[32];
+            UInt32[] keyscode = new UInt32[(int)Advances.JiejiAdvance.MAP_KEY.MAP_MAX];
             if(length == 0)
             {
                 return keyscode;
             }
-            keyscode[0] = getMappings(8192, Mode.S_KeyMappings.KeyMappings);
-            keyscode[1] = getMappings(4096, Mode.S_KeyMappings.KeyMappings);
-            keyscode[2] = getMappings(16, Mode.S_KeyMappings.KeyMappings);
-            keyscode[3] = getMappings(32, Mode.S_KeyMappings.KeyMappings);
+            keyscode[0] = getMappings((long)Mode.KeyMap.KeyMap_A, Mode.S_KeyMappings.KeyMappings);
+            keyscode[1] = getMappings((long)Mode.KeyMap.KeyMap_B, Mode.S_KeyMappings.KeyMappings);
+            keyscode[2] = getMappings((long)Mode.KeyMap.KeyMap_X, Mode.S_KeyMappings.KeyMappings);
+            keyscode[3] = getMappings((long)Mode.KeyMap.KeyMap_Y, Mode.S_KeyMappings.KeyMappings);
 
-            keyscode[4] = getMappings(1024, Mode.S_KeyMappings.KeyMappings);
-            keyscode[5] = getMappings(2048, Mode.S_KeyMappings.KeyMappings);
-            keyscode[6] = getMappings(16384, Mode.S_KeyMappings.KeyMappings);
-            keyscode[7] = getMappings(32768, Mode.S_KeyMappings.KeyMappings);
+            keyscode[4] = getMappings((long)Mode.KeyMap.KeyMap_L1, Mode.S_KeyMappings.KeyMappings);
+            keyscode[5] = getMappings((long)Mode.KeyMap.KeyMap_R1, Mode.S_KeyMappings.KeyMappings);
+            keyscode[6] = getMappings((long)Mode.KeyMap.KeyMap_L2, Mode.S_KeyMappings.KeyMappings);
+            keyscode[7] = getMappings((long)Mode.KeyMap.KeyMap_R2, Mode.S_KeyMappings.KeyMappings);
 
-            keyscode[8] = getMappings(2, Mode.S_KeyMappings.KeyMappings);
-            keyscode[9] = getMappings(4, Mode.S_KeyMappings.KeyMappings);
+            keyscode[8] = getMappings((long)Mode.KeyMap.KeyMap_L3, Mode.S_KeyMappings.KeyMappings);
+            keyscode[9] = getMappings((long)Mode.KeyMap.KeyMap_R3, Mode.S_KeyMappings.KeyMappings);
 
-            keyscode[10] = getMappings(8, Mode.S_KeyMappings.KeyMappings);
-            keyscode[11] = getMappings(1, Mode.S_KeyMappings.KeyMappings);
+            keyscode[10] = getMappings((long)Mode.KeyMap.KeyMap_Select, Mode.S_KeyMappings.KeyMappings);
+            keyscode[11] = getMappings((long)Mode.KeyMap.KeyMap_Start, Mode.S_KeyMappings.KeyMappings);
 
-            keyscode[12] = getMappings(123, Mode.S_KeyMappings.KeyMappings);
-            keyscode[13] = getMappings(124, Mode.S_KeyMappings.KeyMappings);
-            keyscode[14] = getMappings(512, Mode.S_KeyMappings.KeyMappings);
-            keyscode[15] = getMappings(256, Mode.S_KeyMappings.KeyMappings);
-            keyscode[16] = getMappings(128, Mode.S_KeyMappings.KeyMappings);
-            keyscode[17] = getMappings(64, Mode.S_KeyMappings.KeyMappings);
+            keyscode[12] = getMappings((long)Mode.KeyMap.KeyMap_Share, Mode.S_KeyMappings.KeyMappings);
+            keyscode[13] = getMappings((long)Mode.KeyMap.KeyMap_Logo, Mode.S_KeyMappings.KeyMappings);
+            keyscode[14] = getMappings((long)Mode.KeyMap.KeyMap_Up, Mode.S_KeyMappings.KeyMappings);
+            keyscode[15] = getMappings((long)Mode.KeyMap.KeyMap_Down, Mode.S_KeyMappings.KeyMappings);
+            keyscode[16] = getMappings((long)Mode.KeyMap.KeyMap_Left, Mode.S_KeyMappings.KeyMappings);
+            keyscode[17] = getMappings((long)Mode.KeyMap.KeyMap_Right, Mode.S_KeyMappings.KeyMappings);
 
             for (int i = 0;i<14;i++)
             {
@@ -434,24 +434,24 @@ namespace UWPAdvance.Gamepad
         }
 
         uint[] emptyKeys = new uint[]{
-            8192,
-            4096,
-            16,
-            32,
-            1024,
-            2048,
-            16384,
-            32768,
-            2,
-            4,
-            8,
-            1,
-            65536,
-            131072,
-            512,
-            256,
-            128,
-            64,
+            (uint)Mode.KeyMap.KeyMap_A,
+            (uint)Mode.KeyMap.KeyMap_B,
+            (uint)Mode.KeyMap.KeyMap_X,
+            (uint)Mode.KeyMap.KeyMap_Y,
+            (uint)Mode.KeyMap.KeyMap_L1,
+            (uint)Mode.KeyMap.KeyMap_R1,
+            (uint)Mode.KeyMap.KeyMap_L2,
+            (uint)Mode.KeyMap.KeyMap_R2,
+            (uint)Mode.KeyMap.KeyMap_L3,
+            (uint)Mode.KeyMap.KeyMap_R3,
+            (uint)Mode.KeyMap.KeyMap_Select,
+            (uint)Mode.KeyMap.KeyMap_Start,
+            (uint)Mode.KeyMap.KeyMap_Turbo,
+            (uint)Mode.KeyMap.KeyMap_Home,
+            (uint)Mode.KeyMap.KeyMap_Up,
+            (uint)Mode.KeyMap.KeyMap_Down,
+            (uint)Mode.KeyMap.KeyMap_Left,
+            (uint)Mode.KeyMap.KeyMap_Right,
             1u<<18,
             1u<<19,
             1u<<20,

@@ -30,7 +30,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
 
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -52,7 +52,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
 
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -72,7 +72,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.SET_REPORT_EN;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -95,7 +95,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -116,7 +116,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.SAVE_GAMEPAD_CONFIG;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -137,7 +137,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.SET_GAMEPAD_VIBRATION;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -157,7 +157,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.GOTO_BOOT;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -180,7 +180,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.APPLICATION_VERSION;
 
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -201,7 +201,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.UPDATE_SYNC_CMD;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -219,7 +219,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
         private static uint VIRTUAL_APPLICATION_ADDRESS;
@@ -262,7 +262,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GET_GAMEPAD_INFO;
 
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -280,7 +280,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -297,7 +297,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -319,7 +319,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASE_FLASH;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -339,7 +339,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -367,7 +367,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -434,7 +434,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -453,7 +453,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.GOTO_APP;
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -474,7 +474,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.PID;
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -496,7 +496,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
 
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -518,7 +518,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
 
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -540,7 +540,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -562,7 +562,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG;
 
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -584,7 +584,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -612,7 +612,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -630,7 +630,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.READ_FLASH;
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -651,7 +651,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.ERASE_FLASH;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -673,7 +673,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FIRMWARE;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -716,7 +716,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -741,7 +741,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SHBootChannel.SH_BOOT_CHANNEL_CMD.WRITE_FLASH;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 5;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_BOOT;
             return ch;
         }
 
@@ -765,7 +765,7 @@ namespace UWPAdvance.HID
             ch.CMD = (ushort)SH_CHANNEL_CMD.JIEJI_DONGLE_VERSION;
 
             ch.isSave_Custom_config_Pointer = true;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -784,7 +784,7 @@ namespace UWPAdvance.HID
             ch.m_Custom_config.cmd_params = 0;
             ch.CMD = (byte)SH_CHANNEL_CMD.UPDATE_DONGLE;
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 4;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_CUSTOM;
             return ch;
         }
 
@@ -805,7 +805,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.UPDATE_CALIBRATION;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 0;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_NONE;
             return ch;
         }
 
@@ -826,7 +826,7 @@ namespace UWPAdvance.HID
             ch.CMD = (byte)SH_CHANNEL_CMD.UPDATE_CALIBRATION_END;
 
             ch.isSave_Custom_config_Pointer = false;
-            ch.cmd_packet = 0;
+            ch.cmd_packet = (int)CMD_PACKET.CMD_PACKET_NONE;
             return ch;
         }
     }

@@ -28,7 +28,7 @@ namespace UWPAdvance.HID
         /// </summary>
         public static void read_XboxWiredCustomConfig()
         {
-            if (!HID.SHHIDChannel.isSendCustom(2))
+            if (!HID.SHHIDChannel.isSendCustom((int)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG))
             {
                 return;
             }
@@ -60,7 +60,7 @@ namespace UWPAdvance.HID
         }
         public static void write_CustomConfig_XboxWired()
         {
-            if (!HID.SHHIDChannel.isSendCustom(1))
+            if (!HID.SHHIDChannel.isSendCustom((int)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG))
             {
                 return;
             }
@@ -93,7 +93,7 @@ namespace UWPAdvance.HID
         }
         static void write_SaveCustomConfig()
         {
-            if (!HID.SHHIDChannel.isSendCustom(6))
+            if (!HID.SHHIDChannel.isSendCustom((int)SH_CHANNEL_CMD.SAVE_GAMEPAD_CONFIG))
             {
                 return;
             }
@@ -127,7 +127,7 @@ namespace UWPAdvance.HID
         //执行发送ReportID
         public static void enableReportID(byte isEnable)
         {
-            if (!HID.SHHIDChannel.isSendCustom(7))
+            if (!HID.SHHIDChannel.isSendCustom((int)SH_CHANNEL_CMD.SET_REPORT_EN))
             {
                 return;
             }
@@ -159,7 +159,7 @@ namespace UWPAdvance.HID
         }
         public static void setVibration_Xbox(uint data)
         {
-            if (!HID.SHHIDChannel.isSendCustom(8))
+            if (!HID.SHHIDChannel.isSendCustom((int)SH_CHANNEL_CMD.SET_GAMEPAD_VIBRATION))
             {
                 return;
             }

@@ -48,13 +48,13 @@ namespace UWPAdvance.HID
             SHChannel channel = null;
             //根据任务的cmd查找任务
 
-            if (custom_header.cmd == 4)
+            if (custom_header.cmd == (int)CUSTOM_CMD_E.CUSTOM_RSP_OK_CMD)
                 channel = getCustomChannelsWithCMD(custom_header.cmd_params);
 
-            if (custom_header.cmd == 0)
+            if (custom_header.cmd == (int)SHBootChannel.BOOT_CMD_E.BOOT_RSP_OK_CMD)
                 channel = getBootChannelsWithCMD(custom_header.cmd_params);
 
-            if (custom_header.cmd == 5)
+            if (custom_header.cmd == (int)CUSTOM_CMD_E.CUSTOM_RSP_ERROR_CMD)
             {
                 Const.mainPage.showViewTip(1);
                 System.Diagnostics.Debug.WriteLine("回应出现错误了");
@@ -129,9 +129,9 @@ namespace UWPAdvance.HID
             System.Diagnostics.Debug.WriteLine("offest:" + custom_config.custom_config_data_offset + "---len:" + custom_config.custom_config_data_total_len + "---header:" + header.len);
             if (custom_config.custom_config_data_offset >= custom_config.custom_config_data_total_len)
             {
-                if (cmd == 4)
+                if (cmd == (int)CUSTOM_CMD_E.CUSTOM_RSP_OK_CMD)
                     channels_Custom.Remove(channel);
-                if (cmd == 0)
+                if (cmd == (int)SHBootChannel.BOOT_CMD_E.BOOT_RSP_OK_CMD)
                     channels_Boot.Remove(channel);
                 if (cmd == 311 || cmd == 313)
                     channels_Custom.Remove(channel);
@@ -148,11 +148,11 @@ namespace UWPAdvance.HID
         //发配置
         public static void baseSendSHChannel(SHChannel channel)
         {
-            if (channel.cmd_packet == 5)
+            if (channel.cmd_packet == (int)CMD_PACKET.CMD_PACKET_BOOT)
                 baseBootChannel(channel);
-            if (channel.cmd_packet == 4)
+            if (channel.cmd_packet == (int)CMD_PACKET.CMD_PACKET_CUSTOM)
                 baseCustomChannel(channel);
-            if (channel.cmd_packet == 0)
+            if (channel.cmd_packet == (int)CMD_PACKET.CMD_PACKET_NONE)
                 baseCustomChannel(channel);
         }
         private static void baseBootChannel(SHChannel channel)
@@ -301,7 +301,7 @@ namespace UWPAdvance.HID
             SHChannel channel = null;
             foreach (var i in channels_Custom)
             {
-                if ((i.CMD == 54 && cmd == 311) || (i.CMD == 56 && cmd == 313))
+                if ((i.CMD == (int)SH_CHANNEL_CMD.UPDATE_CALIBRATION && cmd == 311) || (i.CMD == (int)SH_CHANNEL_CMD.UPDATE_CALIBRATION_END && cmd == 313))
                 {
                     channel = i;
                     break;
@@ -336,9 +336,9 @@ namespace UWPAdvance.HID
             }
 
             //读写按键互斥
-            if (1 == cmd)
+            if ((int)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG == cmd)
             {
-                if (getCustomChannelsWithCMD(2) != null)
+                if (getCustomChannelsWithCMD((int)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG) != null)
                 {
                     System.Diagnostics.Debug.WriteLine("当前有读起配置指令，不可以继续操作 : " + cmd);
                     return false;
@@ -346,9 +346,9 @@ namespace UWPAdvance.HID
 
 
             }
-            else if (2 == cmd)
+            else if ((int)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG == cmd)
             {
-                if (getCustomChannelsWithCMD(1) != null)
+                if (getCustomChannelsWithCMD((int)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG) != null)
                 {
                     System.Diagnostics.Debug.WriteLine("当前有写入配置指令，不可以继续操作 : " + cmd);
                     return false;
@@ -357,12 +357,12 @@ namespace UWPAdvance.HID
             }
             else
             {
-                if (getCustomChannelsWithCMD(2) != null)
+                if (getCustomChannelsWithCMD((int)SH_CHANNEL_CMD.READ_CUSTOM_CONFIG) != null)
                 {
                     System.Diagnostics.Debug.WriteLine("当前有读起配置指令，不可以继续操作 : " + cmd);
                     return false;
                 }
-                if (getCustomChannelsWithCMD(1) != null)
+                if (getCustomChannelsWithCMD((int)SH_CHANNEL_CMD.WRITE_CUSTOM_CONFIG) != null)
                 {
                     System.Diagnostics.Debug.WriteLine("当前有写入配置指令，不可以继续操作 : " + cmd);
                     return false;

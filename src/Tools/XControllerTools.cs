@@ -62,7 +62,7 @@ namespace UWPAdvance.Tools
                 {
                     Const.mainPage.setxboxWiredButton();
                 }
-                if(PIDVID.current_PID == 0x2002 || PIDVID.current_PID == 0x2003 || PIDVID.current_PID == 0x2006)
+                if(PIDVID.current_PID == 0x2002 || PIDVID.current_PID == 0x2003 || PIDVID.current_PID == PIDVID.USB_BTValue_Specialised)
                 {
                     PIDVID.current_PID = PIDVID.UltimateWired_PID;
                 }
