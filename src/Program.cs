@@ -1,11 +1,11 @@
 namespace UWPAdvance
 {
-    using global::System;
-    using global::System.Diagnostics;
-    using global::Windows.ApplicationModel;
-    using global::Windows.UI.Xaml;
-    using global::Windows.UI.Xaml.Controls;
-    using global::Windows.UI.Xaml.Navigation;
+    using System;
+    using System.Diagnostics;
+    using Windows.ApplicationModel;
+    using Windows.UI.Xaml;
+    using Windows.UI.Xaml.Controls;
+    using Windows.UI.Xaml.Navigation;
 
     /// <summary>
     /// Program class
@@ -15,7 +15,7 @@ namespace UWPAdvance
         [DebuggerNonUserCode]
         static void Main(string[] args)
         {
-            global::Windows.UI.Xaml.Application.Start((p) => new App());
+            Windows.UI.Xaml.Application.Start((p) => new App());
         }
     }
 }

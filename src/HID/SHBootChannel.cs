@@ -47,7 +47,7 @@ namespace UWPAdvance.HID
 
             public uint mcu;
 
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2, ArraySubType = (UnmanagedType)80)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
             public uint[] reserved;
         }
 
@@ -61,10 +61,10 @@ namespace UWPAdvance.HID
 
             public uint version;
 
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = (UnmanagedType)80)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
             public uint[] chip_uid;
 
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = (UnmanagedType)80)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
             public uint[] boot_id;
 
             public uint boot_id_flash_address;
@@ -170,9 +170,9 @@ namespace UWPAdvance.HID
         {
             SHChannel gamepadInfo = SHChannelEngineer.getGamepadInfo();
             gamepadInfo.outTimer = 2;
-            gamepadInfo.onfinished += new SHChannel.ChannelBlock(Gamepad_infoChannel_onfinished);
-            gamepadInfo.unfinished += new SHChannel.ChannelBlock(Gamepad_infoChannel_unfinished);
-            gamepadInfo.overtime += new SHChannel.ChannelBlock(Gamepad_infoChannel_overtime);
+            gamepadInfo.onfinished += Gamepad_infoChannel_onfinished;
+            gamepadInfo.unfinished += Gamepad_infoChannel_unfinished;
+            gamepadInfo.overtime += Gamepad_infoChannel_overtime;
             SHHIDChannel.cmd_packet = gamepadInfo.cmd_packet;
             SHHIDChannel.baseSendSHChannel(gamepadInfo);
         }
@@ -198,9 +198,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("read_Serial: " + XControllerUpdate.isUpdate);
             SHChannel readDeviceSerial = SHChannelEngineer.getReadDeviceSerial();
             readDeviceSerial.outTimer = 2;
-            readDeviceSerial.onfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerialChannel_onfinished);
-            readDeviceSerial.unfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerialChannel_unfinished);
-            readDeviceSerial.overtime += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerialChannel_overtime);
+            readDeviceSerial.onfinished += ReadDeviceSerialChannel_onfinished;
+            readDeviceSerial.unfinished += ReadDeviceSerialChannel_unfinished;
+            readDeviceSerial.overtime += ReadDeviceSerialChannel_overtime;
             SHHIDChannel.cmd_packet = readDeviceSerial.cmd_packet;
             SHHIDChannel.baseSendSHChannel(readDeviceSerial);
         }
@@ -226,9 +226,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("read_BootEncodeID");
             SHChannel readBootEncodeID = SHChannelEngineer.getReadBootEncodeID();
             readBootEncodeID.outTimer = 2;
-            readBootEncodeID.onfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadBootEncodeChannel_onfinished);
-            readBootEncodeID.unfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadBootEncodeChannel_unfinished);
-            readBootEncodeID.overtime += new SHChannel.ChannelBlock(SHBootChannel.ReadBootEncodeChannel_overtime);
+            readBootEncodeID.onfinished += ReadBootEncodeChannel_onfinished;
+            readBootEncodeID.unfinished += ReadBootEncodeChannel_unfinished;
+            readBootEncodeID.overtime += ReadBootEncodeChannel_overtime;
             SHHIDChannel.cmd_packet = readBootEncodeID.cmd_packet;
             SHHIDChannel.baseSendSHChannel(readBootEncodeID);
         }
@@ -254,9 +254,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("EraseFlash");
             SHChannel eraseFlashChannel = SHChannelEngineer.getEraseFlashChannel(XControllerUpdate.firmwareHeader);
             eraseFlashChannel.outTimer = 2;
-            eraseFlashChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_onfinished);
-            eraseFlashChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_unfinished);
-            eraseFlashChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_overtime);
+            eraseFlashChannel.onfinished += EraseFlashChannel_onfinished;
+            eraseFlashChannel.unfinished += EraseFlashChannel_unfinished;
+            eraseFlashChannel.overtime += EraseFlashChannel_overtime;
             SHHIDChannel.cmd_packet = eraseFlashChannel.cmd_packet;
             SHHIDChannel.baseSendSHChannel(eraseFlashChannel);
         }
@@ -285,9 +285,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("WriteFirmware");
             SHChannel writeFirmwarefileChannel = SHChannelEngineer.getWriteFirmwarefileChannel(XControllerUpdate.firmwareHeader);
             writeFirmwarefileChannel.outTimer = 2;
-            writeFirmwarefileChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_onfinished);
-            writeFirmwarefileChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_unfinished);
-            writeFirmwarefileChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_overtime);
+            writeFirmwarefileChannel.onfinished += WriteFirmwarefileChannel_onfinished;
+            writeFirmwarefileChannel.unfinished += WriteFirmwarefileChannel_unfinished;
+            writeFirmwarefileChannel.overtime += WriteFirmwarefileChannel_overtime;
             SHHIDChannel.cmd_packet = writeFirmwarefileChannel.cmd_packet;
             SHHIDChannel.baseSendSHChannel(writeFirmwarefileChannel);
         }
@@ -313,9 +313,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("WriteFirmwareVersion");
             SHChannel writeFirmwarefileVersionChannel = SHChannelEngineer.getWriteFirmwarefileVersionChannel();
             writeFirmwarefileVersionChannel.outTimer = 2;
-            writeFirmwarefileVersionChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_onfinished);
-            writeFirmwarefileVersionChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_unfinished);
-            writeFirmwarefileVersionChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_overtime);
+            writeFirmwarefileVersionChannel.onfinished += WriteFirmwareVersionChannel_onfinished;
+            writeFirmwarefileVersionChannel.unfinished += WriteFirmwareVersionChannel_unfinished;
+            writeFirmwarefileVersionChannel.overtime += WriteFirmwareVersionChannel_overtime;
             SHHIDChannel.cmd_packet = writeFirmwarefileVersionChannel.cmd_packet;
             SHHIDChannel.baseSendSHChannel(writeFirmwarefileVersionChannel);
         }
@@ -349,9 +349,9 @@ namespace UWPAdvance.HID
             SHBootChannel.initialize();
             SHChannel writeENCRYPTAPPIDChannel = SHChannelEngineer.getWriteENCRYPTAPPIDChannel();
             writeENCRYPTAPPIDChannel.outTimer = 1;
-            writeENCRYPTAPPIDChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_onfinished);
-            writeENCRYPTAPPIDChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_unfinished);
-            writeENCRYPTAPPIDChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_overtime);
+            writeENCRYPTAPPIDChannel.onfinished += WriteENCRYPTAPPIDChannel_onfinished;
+            writeENCRYPTAPPIDChannel.unfinished += WriteENCRYPTAPPIDChannel_unfinished;
+            writeENCRYPTAPPIDChannel.overtime += WriteENCRYPTAPPIDChannel_overtime;
             SHHIDChannel.cmd_packet = writeENCRYPTAPPIDChannel.cmd_packet;
             SHHIDChannel.baseSendSHChannel(writeENCRYPTAPPIDChannel);
         }
@@ -378,9 +378,9 @@ namespace UWPAdvance.HID
             SHChannel changeAppChannel = SHChannelEngineer.getChangeAppChannel();
             changeAppChannel.outTimer = 0;
             changeAppChannel.overtimeTotal = 0;
-            changeAppChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.ChangeAppChannel_onfinished);
-            changeAppChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.ChangeAppChannel_unfinished);
-            changeAppChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.ChangeAppChannel_overtime);
+            changeAppChannel.onfinished += ChangeAppChannel_onfinished;
+            changeAppChannel.unfinished += ChangeAppChannel_unfinished;
+            changeAppChannel.overtime += ChangeAppChannel_overtime;
             SHHIDChannel.cmd_packet = changeAppChannel.cmd_packet;
             SHHIDChannel.baseSendSHChannel(changeAppChannel);
         }
@@ -405,9 +405,9 @@ namespace UWPAdvance.HID
         {
             SHChannel pidchannel = SHChannelEngineer.getPIDChannel();
             pidchannel.outTimer = 2;
-            pidchannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.PIDChannel_onfinished);
-            pidchannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.PIDChannel_unfinished);
-            pidchannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.PIDChannel_overtime);
+            pidchannel.onfinished += PIDChannel_onfinished;
+            pidchannel.unfinished += PIDChannel_unfinished;
+            pidchannel.overtime += PIDChannel_overtime;
             SHHIDChannel.cmd_packet = pidchannel.cmd_packet;
             SHHIDChannel.baseSendSHChannel(pidchannel);
         }
@@ -432,9 +432,9 @@ namespace UWPAdvance.HID
         {
             SHChannel versionInBootChannel = SHChannelEngineer.getVersionInBootChannel();
             versionInBootChannel.outTimer = 2;
-            versionInBootChannel.onfinished += new SHChannel.ChannelBlock(SHBootChannel.VersionInBootChannel_onfinished);
-            versionInBootChannel.unfinished += new SHChannel.ChannelBlock(SHBootChannel.VersionInBootChannel_unfinished);
-            versionInBootChannel.overtime += new SHChannel.ChannelBlock(SHBootChannel.VersionInBootChannel_overtime);
+            versionInBootChannel.onfinished += VersionInBootChannel_onfinished;
+            versionInBootChannel.unfinished += VersionInBootChannel_unfinished;
+            versionInBootChannel.overtime += VersionInBootChannel_overtime;
             SHHIDChannel.cmd_packet = versionInBootChannel.cmd_packet;
             SHHIDChannel.baseSendSHChannel(versionInBootChannel);
         }
@@ -460,9 +460,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("read_BootEncodeID_BLE");
             SHChannel readBootEncodeID_BLE = SHChannelEngineer.getReadBootEncodeID_BLE();
             readBootEncodeID_BLE.outTimer = 2;
-            readBootEncodeID_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.BootEncodeID_BLE_onfinished);
-            readBootEncodeID_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.BootEncodeID_BLE_unfinished);
-            readBootEncodeID_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.BootEncodeID_BLE_overtime);
+            readBootEncodeID_BLE.onfinished += BootEncodeID_BLE_onfinished;
+            readBootEncodeID_BLE.unfinished += BootEncodeID_BLE_unfinished;
+            readBootEncodeID_BLE.overtime += BootEncodeID_BLE_overtime;
             SHHIDChannel.cmd_packet = readBootEncodeID_BLE.cmd_packet;
             SHHIDChannel.baseSendSHChannel(readBootEncodeID_BLE);
         }
@@ -488,9 +488,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("read_Serial_BLE");
             SHChannel readDeviceSerial_BLE = SHChannelEngineer.getReadDeviceSerial_BLE();
             readDeviceSerial_BLE.outTimer = 2;
-            readDeviceSerial_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerial_BLE_onfinished);
-            readDeviceSerial_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerial_BLE_unfinished);
-            readDeviceSerial_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.ReadDeviceSerial_BLE_overtime);
+            readDeviceSerial_BLE.onfinished += ReadDeviceSerial_BLE_onfinished;
+            readDeviceSerial_BLE.unfinished += ReadDeviceSerial_BLE_unfinished;
+            readDeviceSerial_BLE.overtime += ReadDeviceSerial_BLE_overtime;
             SHHIDChannel.cmd_packet = readDeviceSerial_BLE.cmd_packet;
             SHHIDChannel.baseSendSHChannel(readDeviceSerial_BLE);
         }
@@ -516,9 +516,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("EraseFlash_BLE");
             SHChannel eraseFlashChannel_BLE = SHChannelEngineer.getEraseFlashChannel_BLE(XControllerUpdate.firmwareHeaderBLE);
             eraseFlashChannel_BLE.outTimer = 4;
-            eraseFlashChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_BLE_onfinished);
-            eraseFlashChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_BLE_unfinished);
-            eraseFlashChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.EraseFlashChannel_BLE_overtime);
+            eraseFlashChannel_BLE.onfinished += EraseFlashChannel_BLE_onfinished;
+            eraseFlashChannel_BLE.unfinished += EraseFlashChannel_BLE_unfinished;
+            eraseFlashChannel_BLE.overtime += EraseFlashChannel_BLE_overtime;
             SHHIDChannel.cmd_packet = eraseFlashChannel_BLE.cmd_packet;
             SHHIDChannel.baseSendSHChannel(eraseFlashChannel_BLE);
         }
@@ -548,9 +548,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("WriteFirmware_BLE");
             SHChannel writeFirmwarefileChannel_BLE = SHChannelEngineer.getWriteFirmwarefileChannel_BLE(XControllerUpdate.firmwareHeaderBLE);
             writeFirmwarefileChannel_BLE.outTimer = 2;
-            writeFirmwarefileChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_BLE_onfinished);
-            writeFirmwarefileChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_BLE_unfinished);
-            writeFirmwarefileChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwarefileChannel_BLE_overtime);
+            writeFirmwarefileChannel_BLE.onfinished += WriteFirmwarefileChannel_BLE_onfinished;
+            writeFirmwarefileChannel_BLE.unfinished += WriteFirmwarefileChannel_BLE_unfinished;
+            writeFirmwarefileChannel_BLE.overtime += WriteFirmwarefileChannel_BLE_overtime;
             SHHIDChannel.cmd_packet = writeFirmwarefileChannel_BLE.cmd_packet;
             SHHIDChannel.baseSendSHChannel(writeFirmwarefileChannel_BLE);
         }
@@ -576,9 +576,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("WriteAPPID_BLE");
             SHChannel writeENCRYPTAPPIDChannel_BLE = SHChannelEngineer.getWriteENCRYPTAPPIDChannel_BLE();
             writeENCRYPTAPPIDChannel_BLE.outTimer = 1;
-            writeENCRYPTAPPIDChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_BLE_onfinished);
-            writeENCRYPTAPPIDChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_BLE_unfinished);
-            writeENCRYPTAPPIDChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteENCRYPTAPPIDChannel_BLE_overtime);
+            writeENCRYPTAPPIDChannel_BLE.onfinished += WriteENCRYPTAPPIDChannel_BLE_onfinished;
+            writeENCRYPTAPPIDChannel_BLE.unfinished += WriteENCRYPTAPPIDChannel_BLE_unfinished;
+            writeENCRYPTAPPIDChannel_BLE.overtime += WriteENCRYPTAPPIDChannel_BLE_overtime;
             SHHIDChannel.cmd_packet = writeENCRYPTAPPIDChannel_BLE.cmd_packet;
             SHHIDChannel.baseSendSHChannel(writeENCRYPTAPPIDChannel_BLE);
         }
@@ -604,9 +604,9 @@ namespace UWPAdvance.HID
             Debug.WriteLine("WriteFirmwareVersion_BLE");
             SHChannel writeFirmwarefileVersionChannel_BLE = SHChannelEngineer.getWriteFirmwarefileVersionChannel_BLE();
             writeFirmwarefileVersionChannel_BLE.outTimer = 2;
-            writeFirmwarefileVersionChannel_BLE.onfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_BLE_onfinished);
-            writeFirmwarefileVersionChannel_BLE.unfinished += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_BLE_unfinished);
-            writeFirmwarefileVersionChannel_BLE.overtime += new SHChannel.ChannelBlock(SHBootChannel.WriteFirmwareVersionChannel_BLE_overtime);
+            writeFirmwarefileVersionChannel_BLE.onfinished += WriteFirmwareVersionChannel_BLE_onfinished;
+            writeFirmwarefileVersionChannel_BLE.unfinished += WriteFirmwareVersionChannel_BLE_unfinished;
+            writeFirmwarefileVersionChannel_BLE.overtime += WriteFirmwareVersionChannel_BLE_overtime;
             SHHIDChannel.cmd_packet = writeFirmwarefileVersionChannel_BLE.cmd_packet;
             SHHIDChannel.baseSendSHChannel(writeFirmwarefileVersionChannel_BLE);
         }

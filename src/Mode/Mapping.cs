@@ -4,16 +4,16 @@ namespace UWPAdvance.Mode
 {
     public sealed class Mapping
     {
-        public global::Windows.Foundation.Point point1;
-        public global::Windows.Foundation.Point point2;
-        public global::Windows.Foundation.Point point3;
-        public global::Windows.Foundation.Point point4;
-        public global::Windows.Foundation.Point point5;
-        public global::Windows.Foundation.Point keyButtonPoint;
+        public Windows.Foundation.Point point1;
+        public Windows.Foundation.Point point2;
+        public Windows.Foundation.Point point3;
+        public Windows.Foundation.Point point4;
+        public Windows.Foundation.Point point5;
+        public Windows.Foundation.Point keyButtonPoint;
         public bool isHighlight;
         public bool isActivity = true;
 
-        public global::UWPAdvance.Mode.MappingButtonDirection buttonDirection;
+        public MappingButtonDirection buttonDirection;
         public KeyMap typeImage
         {
             get { return type; }
@@ -26,9 +26,9 @@ namespace UWPAdvance.Mode
 
         public KeyMap type;
         public KeyMap mapping;
-        public global::Windows.UI.Xaml.Shapes.Polyline polyline;
-        public global::Windows.UI.Xaml.Controls.Button button;
-        public global::Windows.UI.Xaml.Controls.Image image;
+        public Windows.UI.Xaml.Shapes.Polyline polyline;
+        public Windows.UI.Xaml.Controls.Button button;
+        public Windows.UI.Xaml.Controls.Image image;
     }
 
     public static class S_KeyMappings

@@ -16,10 +16,10 @@ namespace UWPAdvance.Triggers
     using Windows.UI.Xaml.Media;
     using Windows.UI.Xaml.Media.Imaging;
 
-    public sealed class ArcImage : global::Windows.UI.Xaml.Controls.Canvas
+    public sealed class ArcImage : Windows.UI.Xaml.Controls.Canvas
     {
         private static double RADIANS = Math.PI / 180;
-        private global::Windows.UI.Xaml.Media.Imaging.BitmapImage bitmapImage;
+        private Windows.UI.Xaml.Media.Imaging.BitmapImage bitmapImage;
         private int ImageWidthAndHeight;
 
         public ArcImage()

@@ -1,7 +1,7 @@
 namespace UWPAdvance.View {
     
     
-    public sealed partial class ViewTip : global::Windows.UI.Xaml.Controls.Page
+    public sealed partial class ViewTip : Windows.UI.Xaml.Controls.Page
     {
         public ViewTip()
         {

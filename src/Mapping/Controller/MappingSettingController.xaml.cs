@@ -4,18 +4,18 @@ using Windows.UI.Xaml.Controls;
 namespace UWPAdvance.Mapping.Controller
 {
     /// 【page】控制器按键设置
-    public sealed partial class MappingSettingController : global::Windows.UI.Xaml.Controls.Page
+    public sealed partial class MappingSettingController : Windows.UI.Xaml.Controls.Page
     {
         public delegate void MappingSettingControllerDelegate(KeyMap type, KeyMap mapping);
         public MappingSettingController.MappingSettingControllerDelegate m_delegate;
 
 
-        private global::Windows.UI.Xaml.Controls.Button focusButton;
-        private global::UWPAdvance.Mode.KeyMap focusKeymap;
-        private global::UWPAdvance.Mode.KeyMap setTypeKeymap;
-        private global::UWPAdvance.Mode.KeyMap setMappingKeyMap;
-        private global::UWPAdvance.Mode.KeyMap[] settingMappings;
-        private global::UWPAdvance.Mode.KeyMap[] settingMappings_Swap;
+        private Windows.UI.Xaml.Controls.Button focusButton;
+        private KeyMap focusKeymap;
+        private KeyMap setTypeKeymap;
+        private KeyMap setMappingKeyMap;
+        private KeyMap[] settingMappings;
+        private KeyMap[] settingMappings_Swap;
 
 
         public MappingSettingController(KeyMap typeKeyMap)
@@ -41,7 +41,7 @@ namespace UWPAdvance.Mapping.Controller
             initButton();
         }
 
-        private void MappingSettingController_KeyUp(object sender, global::Windows.UI.Xaml.Input.KeyRoutedEventArgs e)
+        private void MappingSettingController_KeyUp(object sender, Windows.UI.Xaml.Input.KeyRoutedEventArgs e)
         {
             if (UWPAdvance.Tools.KeyTools.isEscape(e))
             {
@@ -49,10 +49,10 @@ namespace UWPAdvance.Mapping.Controller
                 e.Handled = true;
             }
         }
-        private void MappingSettingController_Loaded(object sender, global::Windows.UI.Xaml.RoutedEventArgs e)
+        private void MappingSettingController_Loaded(object sender, Windows.UI.Xaml.RoutedEventArgs e)
         {
             if (focusButton == null) { return; }
-            focusButton.Focus(global::Windows.UI.Xaml.FocusState.Programmatic);
+            focusButton.Focus(Windows.UI.Xaml.FocusState.Programmatic);
         }
 
 
@@ -122,7 +122,7 @@ namespace UWPAdvance.Mapping.Controller
                 myCanvas.Children.Add(btn);
                 Image img = new Image();
                 string str = "/Assets/XboxWired/mapping/settingMapping/" + UWPAdvance.Assets.Mapping.Mode.MappingImageEngineer.getMappingSettingString(item, false, isjieji) + ".png";
-                img.Source = new global::Windows.UI.Xaml.Media.Imaging.BitmapImage(new global::System.Uri(this.BaseUri, str));
+                img.Source = new Windows.UI.Xaml.Media.Imaging.BitmapImage(new System.Uri(this.BaseUri, str));
                 img.Style = Windows.UI.Xaml.Application.Current.Resources["MappingSettingImageStyle"] as Windows.UI.Xaml.Style;
 
                 img.Width = width;
@@ -143,7 +143,7 @@ namespace UWPAdvance.Mapping.Controller
 
                 if (item == setTypeKeymap || ((setTypeKeymap == KeyMap.KeyMap_P2 || setTypeKeymap == KeyMap.KeyMap_P1) && item == KeyMap.KeyMap_N) || (setTypeKeymap == KeyMap.KeyMap_Share && item == KeyMap.KeyMap_Swap))
                 {
-                    Windows.UI.Xaml.Shapes.Ellipse arc = new global::Windows.UI.Xaml.Shapes.Ellipse();
+                    Windows.UI.Xaml.Shapes.Ellipse arc = new Windows.UI.Xaml.Shapes.Ellipse();
                     arc.Width = 4;
                     arc.Height = 4;
 
@@ -166,12 +166,12 @@ namespace UWPAdvance.Mapping.Controller
             }
         }
 
-        private void Button_PointerEntered(object sender, global::Windows.UI.Xaml.Input.PointerRoutedEventArgs e)
+        private void Button_PointerEntered(object sender, Windows.UI.Xaml.Input.PointerRoutedEventArgs e)
         {
             (sender as Button).Focus(Windows.UI.Xaml.FocusState.Pointer);
         }
 
-        private void mapping_Click(object sender, global::Windows.UI.Xaml.RoutedEventArgs e)
+        private void mapping_Click(object sender, Windows.UI.Xaml.RoutedEventArgs e)
         {
             KeyMap selectedKeyMap = (KeyMap)((Button)sender).Tag;
             if (m_delegate != null)
