@@ -669,7 +669,7 @@ namespace UWPAdvance
 
                 getCurrentMenu = MenuType.MenuType_Platform;
 
-                if (Const.platformController is not null & isGamepadController)
+                if (Const.platformController is not null && isGamepadController)
                 {
                     Const.platformController.loadFirstFocus();
                 }
@@ -693,8 +693,8 @@ namespace UWPAdvance
                 getCurrentMenu = MenuType.MenuType_Mapping;
 
                 if (mappingController is not null
-                    & isGamepadController
-                    & PIDVID.current_PID != PIDVID.UltimateWired_PID)
+                    && isGamepadController
+                    && PIDVID.current_PID != PIDVID.UltimateWired_PID)
                 {
                     mappingController.loadFirstFocus();
                 }

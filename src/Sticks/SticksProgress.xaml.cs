@@ -449,7 +449,7 @@ namespace UWPAdvance.Sticks
             if (leftGrid != null && left == 20)
             {
                 Grid grid = leftGrid;
-                base.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
+                Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                 {
                     canvas.Children.Remove(grid);
                     leftGrid = null;
@@ -465,7 +465,7 @@ namespace UWPAdvance.Sticks
             if (rightGrid != null && right == 20)
             {
                 Grid grid = rightGrid;
-                base.Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
+                Dispatcher.RunAsync(CoreDispatcherPriority.Normal, () =>
                 {
                     canvas.Children.Remove(grid);
                     rightGrid = null;

@@ -160,7 +160,7 @@ namespace UWPAdvance.Vibration
             r = (int)(r * 1.0f / 5.0f * 100);
             //3级震动
             l2 = (int)((l2 * 1.0f / 5.0f * 100)) / 3;
-            r2 = (int)((r2 * 1.0f / 5.0f * 100)) / 3; ;
+            r2 = (int)((r2 * 1.0f / 5.0f * 100)) / 3;
 
             SHCustomChannel.setVibration_Xbox((UInt32)(l | r << 8 | l2 << 16 | r2 << 24));
         }
