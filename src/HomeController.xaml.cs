@@ -1,6 +1,6 @@
 using UWPAdvance.Gamepad;
 using UWPAdvance.HID;
-using UWPAdvance.Other;
+using UWPAdvance.Ohter;
 using UWPAdvance.StatusBar;
 using UWPAdvance.Tools;
 using Windows.UI.Xaml;

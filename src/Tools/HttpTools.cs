@@ -6,7 +6,7 @@ using System.Threading;
 
 using System.Runtime.Serialization.Json;
 using UWPAdvance.HID;
-using UWPAdvance.Other;
+using UWPAdvance.Ohter;
 
 namespace UWPAdvance.Tools
 {

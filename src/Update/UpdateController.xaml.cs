@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using UWPAdvance.Gamepad;
 using UWPAdvance.HID;
-using UWPAdvance.Other;
+using UWPAdvance.Ohter;
 using UWPAdvance.Strings;
 using UWPAdvance.Tools;
 using Windows.Storage;

@@ -25,7 +25,7 @@ using System.Web;
 
 namespace UpdateServer
 {
-    // Same fields as the app's UWPAdvance.Other.Firmware
+    // Same fields as the app's UWPAdvance.Ohter.Firmware
     public sealed class Firmware
     {
         public string date { get; set; } = "";

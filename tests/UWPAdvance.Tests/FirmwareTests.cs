@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Threading;
 using UWPAdvance.Gamepad;
 using UWPAdvance.HID;
-using UWPAdvance.Other;
+using UWPAdvance.Ohter;
 using UWPAdvance.Tools;
 using Xunit;
 

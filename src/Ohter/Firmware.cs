@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace UWPAdvance.Other
+namespace UWPAdvance.Ohter
 {
     public sealed class FirmwareMessage
     {
