@@ -470,10 +470,7 @@ namespace UWPAdvance.Platform
             if (mainPage != null && mainPage.statusBarView != null && Tools.PIDVID.current_PID == Tools.PIDVID.UltimateWired_PID)
             {
                 Debug.WriteLine("设置按键5");
-                if (mainPage.statusBarView != null)
-                {
-                    mainPage.statusBarView.getSyncButton.XYFocusUp = (isEnable ? button3 : null);
-                }
+                mainPage.statusBarView.getSyncButton.XYFocusUp = (isEnable ? button3 : null);
                 if (Tools.Const.click1 == 0)
                 {
                     button1.XYFocusDown = mainPage.statusBarView.getSyncButton;
